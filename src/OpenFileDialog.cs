@@ -1,0 +1,41 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class OpenFileDialog : MonoBehaviour, IPointerDownHandler {
+    public UIImageList imageList;
+    public Texture texture;
+
+    void Start() {
+	}
+
+    public void OnPointerDown(PointerEventData eventData) {
+        System.Windows.Forms.OpenFileDialog openFileDialog = new System.Windows.Forms.OpenFileDialog();
+
+        if(openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
+            // Packs name and file URL into one string split at the first '@', so a file name
+            // containing '@' splits wrongly.
+            FileDialogResult(System.IO.Path.GetFileName(openFileDialog.FileName) + "@file:///"  + openFileDialog.FileName);
+        }
+    }
+ 
+    public void FileDialogResult(string fileUrl) {
+        var splitedIndex = fileUrl.IndexOf('@');
+        var filename = fileUrl.Substring(0, splitedIndex);
+        fileUrl = fileUrl.Remove(0, splitedIndex + 1);
+        StartCoroutine(PreviewCoroutine(fileUrl, filename));
+    }
+
+    IEnumerator PreviewCoroutine(string url, string filename) {
+        var www = new WWW(url);
+        yield return www;
+
+        // A copy is made so its name can be set and it outlives the WWW object.
+        Texture2D texture = Instantiate(www.texture);
+        texture.name = filename;
+        FileManager.addImage(texture);
+        imageList.addItem(texture, filename);
+    }
+}

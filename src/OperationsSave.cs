@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// Serializable so Unity can serialize the public save string.
+/// </summary>
+[Serializable]
+public class OperationsSave {
+	public string save;
+}

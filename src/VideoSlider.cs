@@ -1,0 +1,41 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Links the slider to video position; only drags the user makes seek the video.
+/// </summary>
+public class VideoSlider : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
+	public Slider slider;
+	public MediaPlayerCtrl mediaPlayer;
+	public bool manuallyValueChange;
+
+	void Awake () {
+		slider.onValueChanged.AddListener(OnSliderValueChanged);
+	}
+
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		// Setting value each frame fires onValueChanged; manuallyValueChange stops that from
+		// seeking.
+		slider.value = mediaPlayer.GetSeekBarValue();
+	}
+
+	public void OnPointerUp(PointerEventData e){
+		manuallyValueChange = false;
+	}
+
+	public void OnPointerDown(PointerEventData e){
+		manuallyValueChange = true;
+	}
+
+	public void OnSliderValueChanged(float value){  
+
+		if(manuallyValueChange)
+			mediaPlayer.SetSeekBarValue(value); 
+	}
+
+}
