@@ -21,6 +21,10 @@ public class AttachPage : MonoBehaviour
 
 	public InputField url;
 
+	// Templates the server's modules allow (MainMenu.loadModules fills it); the basic grid
+	// templates are always offered.
+	public System.Collections.Generic.List<PageTemplate> availableTemplates = new System.Collections.Generic.List<PageTemplate>();
+
 	private UIButton button;
 
 	public void SetCurrentButton(UIButton button)
@@ -33,6 +37,11 @@ public class AttachPage : MonoBehaviour
 	/// </summary>
 	private void OnEnable()
 	{
+		foreach (PageTemplateToggle toggle in GetComponentsInChildren<PageTemplateToggle>(true))
+		{
+			PageTemplate t = toggle.template;
+			toggle.gameObject.SetActive(t == PageTemplate.Free || t == PageTemplate.Grid || t == PageTemplate.GridWithLeftMenu || availableTemplates.Contains(t));
+		}
 		dropdown.ClearOptions();
 		System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
 		list.Add("Нет");

@@ -504,8 +504,8 @@ class DataTransfer
         MultipartFormDataContent form = new MultipartFormDataContent();
 
         {
-            var content = new ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(EditContent.instance.KEY));
-            form.Add(content, "key");
+            var keyContent = new ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(EditContent.instance.KEY));
+            form.Add(keyContent, "key");
         }
         Debug.Log(pdfBytes);
         var content_ = new ByteArrayContent(pdfBytes);

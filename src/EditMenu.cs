@@ -8,7 +8,7 @@ public class EditMenu : MonoBehaviour
     /// </summary>
     private void OnDisable()
     {
-        if (SelectRect.sChecker != null && SelectRect.sChecker.type == ElementType.Text)
+        if (SelectRect.sChecker != null && SelectRect.sChecker.type == ElementType.TextField)
             SelectRect.instance.EndEditText();
     }
 }

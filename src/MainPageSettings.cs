@@ -224,7 +224,7 @@ public class MainPageSettings : MonoBehaviour
         {
             pagedRect = transform.Find("BannerSlider").GetComponent<PagedRect>();
         }
-        Page curPage = pagedRect.GetCurrentPage();
+        UI.Pagination.Page curPage = pagedRect.GetCurrentPage();
         bool wasLast = pagedRect.NumberOfPages > 1 && curPage == pagedRect.Pages[pagedRect.NumberOfPages - 1];
         if (wasLast) pagedRect.SetCurrentPage(pagedRect.NumberOfPages - 1);
         // The page removed is the one currently shown, not necessarily the last one.
@@ -248,13 +248,13 @@ public class MainPageSettings : MonoBehaviour
         // The language is stored as the option's text, not its index. Reordering the dropdown
         // options therefore does not change saved page languages.
         string newLang = pagedRect.Pagination.transform.Find("Langs").GetComponent<Dropdown>().options[value].text;
-        Page page = pagedRect.GetCurrentPage();
+        UI.Pagination.Page page = pagedRect.GetCurrentPage();
         // With no current page there is nothing to tag, so the selection is ignored.
         if (page == null)
             return;
         page.GetComponentInChildren<BannerButton>().lang = newLang;
     }
-    public void onPageChanged(Page curr, Page prev)
+    public void onPageChanged(UI.Pagination.Page curr, UI.Pagination.Page prev)
     {
         if (curr != null)
         {

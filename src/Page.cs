@@ -278,7 +278,7 @@ public class Page : MonoBehaviour
                     position = new Vector2(20, container.GetComponent<UIContainer>().GetOffset());
 
 
-                    if (element.type == ElementType.Text)
+                    if (element.type == ElementType.TextField)
                     {
                         newElement.GetComponentInChildren<Text>().text =
                         "Текст ";
@@ -553,7 +553,7 @@ public class Page : MonoBehaviour
 
         switch (element.type)
         {
-            case ElementType.Text:
+            case ElementType.TextField:
                 {
                     bufObj.AddField("type", "text");
 

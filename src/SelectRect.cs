@@ -215,7 +215,7 @@ public class SelectRect : MonoBehaviour
     void Update()
     {
         // Handles input only while the editor is in its default state.
-        if (EditContent.currState != EditContent.State.Default)
+        if (EditContent.currState != EditContent.MouseState.arrow)
             return;
 
         if (Input.GetMouseButtonDown(0))
@@ -481,9 +481,9 @@ public class SelectRect : MonoBehaviour
                     }
                     break;
                 case State.Top:
-                    // Top and corner handles work only on Div pages; on other templates they do
+                    // Top and corner handles work only on Free pages; on other templates they do
                     // nothing.
-                    if (page.template != Page.Template.Div)
+                    if (page.template != PageTemplate.Free)
                         break;
                     trans.sizeDelta = new Vector2(trans.sizeDelta.x, trans.sizeDelta.y + delta.y);
                     sChecker.rescaleObject.sizeDelta = new Vector2(sChecker.rescaleObject.sizeDelta.x, sChecker.rescaleObject.sizeDelta.y + delta.y);
@@ -492,7 +492,7 @@ public class SelectRect : MonoBehaviour
                     sChecker.trans.anchoredPosition = new Vector2(sChecker.trans.anchoredPosition.x, sChecker.trans.anchoredPosition.y + delta.y);
                     break;
                 case State.TopLeft:
-                    if (page.template != Page.Template.Div)
+                    if (page.template != PageTemplate.Free)
                         break;
                     trans.sizeDelta = new Vector2(trans.sizeDelta.x, trans.sizeDelta.y + delta.y);
                     sChecker.rescaleObject.sizeDelta = new Vector2(sChecker.rescaleObject.sizeDelta.x, sChecker.rescaleObject.sizeDelta.y + delta.y);
@@ -502,7 +502,7 @@ public class SelectRect : MonoBehaviour
                     sChecker.trans.anchoredPosition = new Vector2(sChecker.trans.anchoredPosition.x + delta.x, sChecker.trans.anchoredPosition.y);
                     break;
                 case State.TopRight:
-                    if (page.template != Page.Template.Div)
+                    if (page.template != PageTemplate.Free)
                     break;
                     trans.sizeDelta = new Vector2(trans.sizeDelta.x, trans.sizeDelta.y + delta.y);
                     sChecker.rescaleObject.sizeDelta = new Vector2(sChecker.rescaleObject.sizeDelta.x, sChecker.rescaleObject.sizeDelta.y + delta.y);
@@ -511,7 +511,7 @@ public class SelectRect : MonoBehaviour
                     sChecker.rescaleObject.sizeDelta = new Vector2(sChecker.rescaleObject.sizeDelta.x + delta.x, sChecker.rescaleObject.sizeDelta.y);
                     break;
                 case State.BottomLeft:
-                    if (page.template != Page.Template.Div)
+                    if (page.template != PageTemplate.Free)
                         break;
                     trans.sizeDelta = new Vector2(trans.sizeDelta.x, trans.sizeDelta.y - delta.y);
                     sChecker.rescaleObject.sizeDelta = new Vector2(sChecker.rescaleObject.sizeDelta.x, sChecker.rescaleObject.sizeDelta.y - delta.y);
@@ -520,7 +520,7 @@ public class SelectRect : MonoBehaviour
                     sChecker.trans.anchoredPosition = new Vector2(sChecker.trans.anchoredPosition.x + delta.x, sChecker.trans.anchoredPosition.y);
                     break;
                 case State.BottomRight:
-                    if (page.template != Page.Template.Div)
+                    if (page.template != PageTemplate.Free)
                         break;
                     trans.sizeDelta = new Vector2(trans.sizeDelta.x, trans.sizeDelta.y - delta.y);
                     sChecker.rescaleObject.sizeDelta = new Vector2(sChecker.rescaleObject.sizeDelta.x, sChecker.rescaleObject.sizeDelta.y - delta.y);

@@ -50,7 +50,7 @@ public class TeacherForm : MonoBehaviour
             JSONObject PersonData = new JSONObject(JSONObject.Type.ARRAY);
             foreach (string value in person.values)
             {
-                PersonData.Add(value.inUtfSequence());
+                PersonData.Add(StringUtils.inUtfSequence(value));
             }
             JSONObject Person = new JSONObject(JSONObject.Type.OBJECT);
             Person.AddField("image",person.icon.texture.name);

@@ -16,7 +16,7 @@ public class TextEditContextMenu : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        if (SelectRect.sChecker.type == SelectableType.Text)
+        if (SelectRect.sChecker.type == ElementType.TextField)
         {
             Text text = SelectRect.sChecker.rescaleObject.GetComponent<Text>();
 
@@ -51,7 +51,7 @@ public class TextEditContextMenu : MonoBehaviour
 
     public void onTextSizeEditEnd(InputField input)
     {
-        if (SelectRect.sChecker.type == SelectableType.Text)
+        if (SelectRect.sChecker.type == ElementType.TextField)
         {
 
         }
@@ -65,7 +65,7 @@ public class TextEditContextMenu : MonoBehaviour
             return;
         }
 
-        if (SelectRect.sChecker.type == SelectableType.Text)
+        if (SelectRect.sChecker.type == ElementType.TextField)
         {
             SelectRect.sChecker.rescaleObject.GetComponent<Text>().font = fonts[fontDropList.value];
         }
@@ -73,7 +73,7 @@ public class TextEditContextMenu : MonoBehaviour
 
     public void onColorEditEnd(InputField input)
     {
-        if (SelectRect.sChecker.type == SelectableType.Text)
+        if (SelectRect.sChecker.type == ElementType.TextField)
         {
             
         }

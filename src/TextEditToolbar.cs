@@ -219,7 +219,7 @@ public class TextEditToolbar : MonoBehaviour
         }
 
         if(SelectRect.sChecker)
-        if (SelectRect.sChecker.type == SelectableType.Text)
+        if (SelectRect.sChecker.type == ElementType.TextField)
         {
             SelectRect.sChecker.UpdateSize(inputField.text);
         }

@@ -31,7 +31,7 @@ public class UIElement : MonoBehaviour, IPointerDownHandler
         trans = GetComponent<RectTransform>();
         // Only text elements with a rescale object seed the current language from the text already
         // in the Text component.
-        if (type == ElementType.text && rescaleObject)
+        if (type == ElementType.TextField && rescaleObject)
         {
             langs[currentLang] = rescaleObject.GetComponent<Text>().text;
         }
@@ -56,7 +56,7 @@ public class UIElement : MonoBehaviour, IPointerDownHandler
     {
         // Selection happens only in free mouse mode and only once; zoom modes ignore selection and
         // zoom instead.
-        if (EditContent.currState == EditContent.MouseState.free && !selected && selectable)
+        if (EditContent.currState == EditContent.MouseState.arrow && !selected && selectable)
         {
             SelectRect.select(this);
             selected = true;

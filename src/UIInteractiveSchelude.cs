@@ -329,10 +329,10 @@ public class UIInteractiveSchelude : MonoBehaviour
             }
         }
 
-        // LowSchool uses class labels. Every other type uses group labels.
-        m_txtHeader.text = m_InteractiveSchelude.m_Type == CInteractiveSchedule.Type.LowSchool ? "ВЫБЕРИТЕ КЛАСС" : "ВЫБЕРИТЕ ГРУППУ";
-        m_txtClassNumber.text = m_InteractiveSchelude.m_Type == CInteractiveSchedule.Type.LowSchool ? "Номер класса" : "Номер курса";
-        m_txtClassWord.text = m_InteractiveSchelude.m_Type == CInteractiveSchedule.Type.LowSchool ? "Буква" : "Специальность";
+        // School uses class labels. Every other type uses group labels.
+        m_txtHeader.text = m_InteractiveSchelude.m_Type == CInteractiveSchedule.Type.School ? "ВЫБЕРИТЕ КЛАСС" : "ВЫБЕРИТЕ ГРУППУ";
+        m_txtClassNumber.text = m_InteractiveSchelude.m_Type == CInteractiveSchedule.Type.School ? "Номер класса" : "Номер курса";
+        m_txtClassWord.text = m_InteractiveSchelude.m_Type == CInteractiveSchedule.Type.School ? "Буква" : "Специальность";
 
         LoadDropdowns();
 

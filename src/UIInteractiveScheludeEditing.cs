@@ -130,9 +130,9 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
         UIVariousTextHelper _varioustext = GetComponent<UIVariousTextHelper>();
         if (_varioustext == null)
         { return; }
-        // Option 0 is used only for the InteractiveScheldue type; every other type, including
+        // Option 0 is used only for the School type; every other type, including
         // HighSchool, gets option 1.
-        int _idx = interactiveSchelude.m_Type == CInteractiveSchedule.Type.InteractiveScheldue ? 0 : 1;
+        int _idx = interactiveSchelude.m_Type == CInteractiveSchedule.Type.School ? 0 : 1;
         _varioustext.SetOption(_idx);
     }
     
@@ -367,7 +367,7 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
         }
         m_EditClassScheludePanel.gameObject.SetActive(true);
         m_EditClassScheludePanel.SetGroup(_selectedgroup, m_InteractiveSchelude);
-        m_EditClassScheludePanel.SetVariousTexts(m_InteractiveSchelude.m_Type == CInteractiveSchedule.Type.InteractiveScheldue ? 0 : 1);
+        m_EditClassScheludePanel.SetVariousTexts(m_InteractiveSchelude.m_Type == CInteractiveSchedule.Type.School ? 0 : 1);
     }
 
     public void LoadTypes(CInteractiveSchedule interactiveSchelude)

@@ -31,11 +31,11 @@ public class UIPageVideoElementEditing : MonoBehaviour {
         // A failed result leaves the file list as it is.
         if (data.isFail) return;
 
-        if(data.stage == NetHandleData.Stage.File)
+        if(data.type == NetHandleData.Type.File)
         {
-            switch(data.type)
+            switch(data.stage)
             {
-                case NetHandleData.Type.File:
+                case NetHandleData.Stage.Upload:
                     dropdown_MyFiles.AddOptions(new List<string> { data.fileInfo.FileName });
                     // Selects the file just added, which is always the last option. With 3
                     // existing options, the new one is index 3.

@@ -143,7 +143,7 @@ namespace TorriZo.Acs.Settings
                 bool isException = false;
                 try
                 {
-                    settings = StringSerialize.Deserialize<Settings>(content);
+                    settings = StringSerialize.Deserialize<Settings>(content) ?? throw new System.FormatException();
                 }
                 catch (System.Exception)
                 {

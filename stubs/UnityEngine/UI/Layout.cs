@@ -1,0 +1,56 @@
+// Stand-in for Unity's UnityEngine.UI layout components: properties kept, no layout pass.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public abstract class LayoutGroup : UIBehaviour
+    {
+        [SerializeField] protected RectOffset m_Padding = new RectOffset();
+        [SerializeField] protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
+        public RectOffset padding { get => m_Padding; set => m_Padding = value; }
+        public TextAnchor childAlignment { get => m_ChildAlignment; set => m_ChildAlignment = value; }
+    }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        [SerializeField] protected float m_Spacing;
+        [SerializeField] protected bool m_ChildForceExpandWidth = true, m_ChildForceExpandHeight = true;
+        [SerializeField] protected bool m_ChildControlWidth = true, m_ChildControlHeight = true;
+        public float spacing { get => m_Spacing; set => m_Spacing = value; }
+        public bool childForceExpandWidth { get => m_ChildForceExpandWidth; set => m_ChildForceExpandWidth = value; }
+        public bool childForceExpandHeight { get => m_ChildForceExpandHeight; set => m_ChildForceExpandHeight = value; }
+        public bool childControlWidth { get => m_ChildControlWidth; set => m_ChildControlWidth = value; }
+        public bool childControlHeight { get => m_ChildControlHeight; set => m_ChildControlHeight = value; }
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
+    public class GridLayoutGroup : LayoutGroup
+    {
+        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
+        public enum Axis { Horizontal, Vertical }
+        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+        [SerializeField] protected Corner m_StartCorner;
+        [SerializeField] protected Axis m_StartAxis;
+        [SerializeField] protected Vector2 m_CellSize = new Vector2(100, 100);
+        [SerializeField] protected Vector2 m_Spacing;
+        [SerializeField] protected Constraint m_Constraint;
+        [SerializeField] protected int m_ConstraintCount = 2;
+        public Corner startCorner { get => m_StartCorner; set => m_StartCorner = value; }
+        public Axis startAxis { get => m_StartAxis; set => m_StartAxis = value; }
+        public Vector2 cellSize { get => m_CellSize; set => m_CellSize = value; }
+        public Vector2 spacing { get => m_Spacing; set => m_Spacing = value; }
+        public Constraint constraint { get => m_Constraint; set => m_Constraint = value; }
+        public int constraintCount { get => m_ConstraintCount; set => m_ConstraintCount = Mathf.Max(1, value); }
+    }
+
+    public class ContentSizeFitter : UIBehaviour
+    {
+        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        [SerializeField] protected FitMode m_HorizontalFit;
+        [SerializeField] protected FitMode m_VerticalFit;
+        public FitMode horizontalFit { get => m_HorizontalFit; set => m_HorizontalFit = value; }
+        public FitMode verticalFit { get => m_VerticalFit; set => m_VerticalFit = value; }
+    }
+}
