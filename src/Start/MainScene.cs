@@ -18,7 +18,7 @@ public static class MainScene
         manager.panelError.img = Image("Image", manager.panelError.transform);
         Shows(Button("CloseButton", manager.panelError.transform, "OK"), manager.panelError.gameObject, false);
 
-        var constructor = BuildEditor(root);
+        var constructor = EditorScene.Build(root);
         BuildMainMenu(root, constructor);
 
         var upMenu = Add<UpMenu>("UpMenu", root);
@@ -44,10 +44,16 @@ public static class MainScene
         var panel = Node("ButtonPanel", menu.transform, false);
         Set(menu, "_buttonPanel", panel);
         Shows(Button("EditorButton", panel.transform, "Редактор"), constructor.gameObject);
-        menu.feedbackBtn = Button("FeedbackButton", panel.transform, "Отзывы").gameObject;
+        Shows(Button("MediaButton", panel.transform, "Медиатека"), MediaScreen.Build(root));
+        var feedback = Button("FeedbackButton", panel.transform, "Отзывы");
+        Shows(feedback, FeedbackScreen.Build(root));
+        menu.feedbackBtn = feedback.gameObject;
         menu.feedbackBtn.SetActive(false);
-        menu.analiticsBtn = Button("AnalyticsButton", panel.transform, "Аналитика").gameObject;
+        var analytics = Button("AnalyticsButton", panel.transform, "Аналитика");
+        Shows(analytics, AnalyticsScreen.Build(root));
+        menu.analiticsBtn = analytics.gameObject;
         menu.analiticsBtn.SetActive(false);
+        Shows(Button("SettingsButton", panel.transform, "Настройки"), SettingsScreen.Build(root, panel.transform));
 
         menu.Authorization = Node("Authorization", menu.transform, false);
         var auth = Node("Auth", menu.Authorization.transform).transform;
@@ -55,42 +61,5 @@ public static class MainScene
         Field("password", auth).contentType = InputField.ContentType.Password;
         Button("OkButton", menu.Authorization.transform, "OK", menu.AuthorizationProxy);
         Button("CancelButton", menu.Authorization.transform, "Cancel", menu.NotAuthorizationProxy);
-    }
-
-    /// <summary>The editor's root: hidden until the editor button opens it.</summary>
-    static Constructor BuildEditor(Transform root)
-    {
-        var constructor = Add<Constructor>("Constructor", root, false);
-        constructor.choosePageTemplate = Add<AttachPage>("ChoosePageTemplate", constructor.transform, false);
-
-        var edit = Add<EditContent>("EditContent", constructor.transform);
-        constructor.editContent = edit;
-        edit.DynamicMap = Node("DynamicMap", edit.transform, false);
-
-        var settings = Add<MainPageSettings>("MainPageSettings", edit.transform);
-        edit.mainPageSettings = settings;
-        settings.background = RawImage("Background", settings.transform);
-        settings.logoCustomButton = RawImage("LogoCustomButton", settings.transform);
-        settings.tactilePanel = Node("TactilePanel", settings.transform, false).GetComponent<RectTransform>();
-
-        settings.infoScreen = Node("InfoScreen", settings.transform).GetComponent<RectTransform>();
-        var horizontal = Node("Horizontal", settings.infoScreen).transform;
-        Image("Logo", horizontal);
-        Label("TorriZo", horizontal);
-        Label("Sigma-Media", horizontal);
-
-        var medium = Add<AvailableMedium>("AvailableMedium", settings.transform);
-        settings.availableMedium = medium.GetComponent<RectTransform>();
-        var panel = Add<AvailableMediumSettings>("AvailableMediumSettings", constructor.transform, false);
-        medium.availableMediumSettings = panel;
-        panel.MGNToggle = Toggle("MGNToggle", panel.transform);
-        panel.ZoomToggle = Toggle("ZoomToggle", panel.transform);
-        panel.MonohrToggle = Toggle("MonohrToggle", panel.transform);
-        panel.EarToggle = Toggle("EarToggle", panel.transform);
-        panel.HelpToggle = Toggle("HelpToggle", panel.transform);
-        panel.LangToggle = Toggle("LangToggle", panel.transform);
-        panel.SpeakToggle = Toggle("SpeakToggle", panel.transform);
-        panel.freePositionToggle = Toggle("FreePositionToggle", panel.transform);
-        return constructor;
     }
 }
