@@ -41,11 +41,6 @@ public class MainMenu : MonoBehaviour
 
         RegistryKey rk = Registry.CurrentUser;
 
-        if (!String.IsNullOrEmpty(key))
-        {
-            CheckKeyOnServer(key);
-        }
-
         if (rk.OpenSubKey("Software").OpenSubKey("Microsoft").OpenSubKey("Windows").OpenSubKey("CurrentVersion").OpenSubKey("Internet Settings").GetValue("ProxyEnable").ToString() == "1")
         {
             if (!PlayerPrefs.HasKey("auth_proxy"))
@@ -262,6 +257,7 @@ public class MainMenu : MonoBehaviour
 
                 if (pageTempates)
                 {
+                    constructor.choosePageTemplate.availableTemplates.Clear();
                     foreach (JSONObject page in pageTempates.list)
                     {
                         PageTemplate p = (PageTemplate)Enum.Parse(typeof(PageTemplate), page.str);

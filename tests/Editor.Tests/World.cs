@@ -27,14 +27,20 @@ public sealed class World : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Dir, "prefs"));
         EngineLoop.Reset();
         File.WriteAllText(Path.Combine(Application.dataPath, "key.lic"), "");
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        Port = FreePort();
         ServerDir = Path.Combine(Dir, "server");
         Server = ContentServer.Start(Port, ServerDir);
         PlayerPrefs.SetString("address.prop", Address);
         if (licensed) PlayerPrefs.SetString(MainMenu.KEY_STRING, Key);
+    }
+
+    public static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
     }
 
     /// <summary>Builds the main scene through the start's code.</summary>

@@ -200,7 +200,9 @@ namespace UnityEngine
             s_Coroutines.Clear();
             s_Invokes.Clear();
             s_DestroyQueue.Clear();
+            // A fresh context: continuations of work started before the reset never run in the new world.
             s_Context?.Clear();
+            s_Context = null;
             InstallSynchronizationContext();
             PlayerPrefs.ClearCache();
             Time.Reset();
