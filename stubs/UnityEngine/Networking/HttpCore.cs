@@ -1,4 +1,4 @@
-// Stand-in plumbing behind Unity's WWW and UnityWebRequest: one HttpClient (proxy from http_proxy), file:// reads, Unity-style error texts.
+// Stand-in plumbing behind Unity's WWW: one HttpClient (proxy from http_proxy), file:// reads, Unity-style error texts.
 using System;
 using System.Collections.Generic;
 using System.IO;
