@@ -35,6 +35,7 @@ public class AnDcMode : MonoBehaviour
 
 		_dropdownDcMode.ClearOptions();
 		_dropdownDcMode.AddOptions(od);
+		_dropdownDcMode.value = _selectPage;
 		// The data list and calendar are kept from the first call only; later calls still chart
 		// the first list, even if they pass a different one.
 		if (_listAnaliticsData == null)
@@ -70,10 +71,12 @@ public class AnDcMode : MonoBehaviour
 			days = 3.4f;
 		else if (days == 365 || days == 366)
 			days = 12.4f;
+		else
+			days++;
 
 		// This check comes after the remap, so quarters and years pass and every other range over
 		// 31 days is refused.
-		if (days > 31)
+		if (days > 32)
 		{
 			Singleton<MediaControlManager>.Instance.panelError.Show("Выберите промежуток не более месяца.");
 			return;
@@ -125,14 +128,14 @@ public class AnDcMode : MonoBehaviour
 			}
 			else
 			{
-				count = elementsTime.Where(x => x.DateStart.Date == from.AddDays(i).Date).Sum(z => z.DcMode.Count(t => t == dc));
+				count = elementsTime.Where(x => x.DateStart.Date == from.AddDays(i-1).Date).Sum(z => z.DcMode.Count(t => t == dc));
 				if (count > 0)
 				{
 					if (count > maxY)
 						maxY = count;
 					chartCountList.Add(new Vector2(i, count));
 				}
-				var chartElements =  elementsTime.Where(x => x.DateStart.Date == from.AddDays(i).Date).Where(x => x.DcMode.Any(z => z == dc));
+				var chartElements =  elementsTime.Where(x => x.DateStart.Date == from.AddDays(i-1).Date).Where(x => x.DcMode.Any(z => z == dc));
 				if (chartElements.Count() > 0)
 				{
 					var average = chartElements.Average(x => x.Duration.TotalSeconds);

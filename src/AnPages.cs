@@ -36,6 +36,7 @@ public class AnPages : MonoBehaviour
 
 		_dropdownPage.ClearOptions();
 		_dropdownPage.AddOptions(od);
+		_dropdownPage.value = _selectPage;
 		// The data list and calendar are kept from the first call only; later calls reuse them.
 		if (_listAnaliticsData == null)
 			_listAnaliticsData = listAnaliticsData;
@@ -68,9 +69,11 @@ public class AnPages : MonoBehaviour
 			days = 3.4f;
 		else if (days == 365 || days == 366)
 			days = 12.4f;
+		else
+			days++;
 
 		// This runs after remapping, so only a quarter or a year may exceed a month.
-		if (days > 31)
+		if (days > 32)
 		{
 			Singleton<MediaControlManager>.Instance.panelError.Show("Выберите промежуток не более месяца.");
 			return;
@@ -125,14 +128,14 @@ public class AnPages : MonoBehaviour
 			}
 			else
 			{
-				count = elementsTime.Where(x => x.DateStart.Date == from.AddDays(i).Date).Sum(z => z.PagesAndDuration.Count(t => t.Key == page));
+				count = elementsTime.Where(x => x.DateStart.Date == from.AddDays(i-1).Date).Sum(z => z.PagesAndDuration.Count(t => t.Key == page));
 				if (count > 0)
 				{
 					if (count > maxY)
 						maxY = count;
 					chartCountList.Add(new Vector2(i, count));
 				}
-				var chartElements =  elementsTime.Where(x => x.DateStart.Date == from.AddDays(i).Date).Where(x => x.PagesAndDuration.Any(z => z.Key == page));
+				var chartElements =  elementsTime.Where(x => x.DateStart.Date == from.AddDays(i-1).Date).Where(x => x.PagesAndDuration.Any(z => z.Key == page));
 				if (chartElements.Count() > 0)
 				{
 					var average = chartElements.Average(x => x.PagesAndDuration.Where(t => t.Key == page).Average(t => t.Value.TotalSeconds));

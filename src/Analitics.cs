@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
-using System.Globalization;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -46,9 +44,6 @@ public class Analitics : MonoBehaviour
     // загружаем данные аналитики
     void Start()
     {
-        // Sets ru-RU culture on the main thread so dates and numbers in the charts and tables
-        // format the Russian way.
-        Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
         // загружаем данные аналитик
         DataTransfer.LoadAnaliticData(MediaControlManager.Instance.Key, LoadData);
     }

@@ -16,10 +16,8 @@ public class CalendarController : MonoBehaviour
 
     public void DateYesterday()
     {
-        // Subtracting 0.9 days from midnight lands on yesterday at about 02:24, which still counts
-        // as yesterday for date-only filtering.
-        _datePickerRange.FromDate = System.DateTime.Today.Date.AddDays(-0.9d);
-        _datePickerRange.ToDate = System.DateTime.Today.Date.AddDays(-0.9d);
+        _datePickerRange.FromDate = System.DateTime.Today.AddDays(-1);
+        _datePickerRange.ToDate = System.DateTime.Today.AddDays(-1);
     }
 
     public void DateWeek()
@@ -37,7 +35,9 @@ public class CalendarController : MonoBehaviour
 
     public void DateQuarter()
     {
-        _datePickerRange.FromDate = System.DateTime.Today.AddMonths(-3);
+        // Three months back span only 89 days in part of May of a non-leap year, which the tabs refuse: a day more then.
+        var from = System.DateTime.Today.AddMonths(-3);
+        _datePickerRange.FromDate = System.DateTime.Today.Subtract(from).Days == 89 ? from.AddDays(-1) : from;
         _datePickerRange.ToDate = System.DateTime.Today;
     }
 

@@ -169,9 +169,7 @@ public class CtrlPageBtnNavigation : MonoBehaviour
         _countPage = countPages;
 
         PressBtn();
-        // Page 0 falls into the first-window branch. The callback then gets 0, and _curretPage
-        // stays 0 until a button is pressed.
-        ChangePanel(0);
+        ChangePanel(1);
     }
 
     /// <summary>

@@ -1,6 +1,9 @@
-// Stand-in for the ToucanSystems SmartChart asset: keeps the series, axis range and labels it is given; drawing is plain.
+// Stand-in for the ToucanSystems SmartChart asset: keeps the series, axis range and labels it is given; drawing is plain:
+// UpdateChart writes the points as "x:y" into a Text on the chart's object, if it has one (the screen stand-in shows Texts).
 using System;
+using System.Globalization;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace ToucanSystems
 {
@@ -28,6 +31,10 @@ namespace ToucanSystems
 
         public void DeleteMarkers(int from) { }
 
-        public void UpdateChart() { }
+        public void UpdateChart()
+        {
+            var text = GetComponent<Text>();
+            if (text != null) text.text = string.Join(" ", Array.ConvertAll(chartData[0].data, p => p.x.ToString(CultureInfo.InvariantCulture) + ":" + p.y.ToString(CultureInfo.InvariantCulture)));
+        }
     }
 }
