@@ -68,6 +68,7 @@ public class UpdateApp : MonoBehaviour
             else
             {
                 MediaControlManager.Instance.panelError.Show("serverVersion null");
+                return;
             }
         }
         catch (Exception e)

@@ -100,7 +100,7 @@ namespace TorriZo.Acs.Settings
             {
                 shortAdress = DataTransfer.AdressServer.Substring(7);
             }
-            input_ServerAddress.text = shortAdress == "default-server.example" ? "" : shortAdress;
+            input_ServerAddress.text = shortAdress == "media-api.example" ? "" : shortAdress;
 
             Debug.Log(url);
             var client = new HttpClient();
