@@ -848,13 +848,13 @@ class DataTransfer
 
         Debug.Log(content_);
 
-        if (content_ == null)
+        if (post.IsSuccessStatusCode)
         {
             callback.Invoke(accept, id);
         }
     }
     /// <summary>
-    /// The callback receives the status name, such as "OK", not the response body.
+    /// The callback receives an empty string on success, else the status name, not the response body.
     /// </summary>
     public static async void Savefeedbacksettings(string key, string data, Action<string> callback)
     {
@@ -893,7 +893,7 @@ class DataTransfer
         Debug.Log(content_);
         if (content_ != null)
         {
-            callback.Invoke(response.StatusCode.ToString());
+            callback.Invoke(response.IsSuccessStatusCode ? string.Empty : response.StatusCode.ToString());
         }
     }
     /// <summary>

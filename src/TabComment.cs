@@ -312,7 +312,7 @@ public class TabComment : MonoBehaviour
     /// <summary>
     /// Clearing blanks the text but keeps the cells. Status backgrounds go back to alternating
     /// light and dark by child index, because the accept and decline colours would otherwise stick
-    /// to a reused slot.
+    /// to a reused slot. The cells' texts are found also while the detail view hides the list.
     /// </summary>
     private void ClearFields()
     {
@@ -332,7 +332,7 @@ public class TabComment : MonoBehaviour
                     }
                 }
 
-                curretKVP.Value.GetChild(i).GetComponentInChildren<Text>().text = string.Empty;
+                curretKVP.Value.GetChild(i).GetComponentInChildren<Text>(true).text = string.Empty;
             }
         }
     }
@@ -409,22 +409,22 @@ public class TabComment : MonoBehaviour
 
         if (kvp.Key == FieldType.id)
         {
-            targetField.GetComponentInChildren<Text>().text = dictId.ToString();
+            targetField.GetComponentInChildren<Text>(true).text = dictId.ToString();
         }
         else if (kvp.Key == FieldType.contact)
         {
             if (string.IsNullOrEmpty(_table.Rows.SingleOrDefault(t => t.id == dictId).phone))
             {
-                targetField.GetComponentInChildren<Text>().text = FormatTextField(_table.Rows.SingleOrDefault(t => t.id == dictId).email, FieldType.email, true);
+                targetField.GetComponentInChildren<Text>(true).text = FormatTextField(_table.Rows.SingleOrDefault(t => t.id == dictId).email, FieldType.email, true);
             }
             else
             {
-                targetField.GetComponentInChildren<Text>().text = FormatTextField(_table.Rows.SingleOrDefault(t => t.id == dictId).phone, FieldType.phone, true);
+                targetField.GetComponentInChildren<Text>(true).text = FormatTextField(_table.Rows.SingleOrDefault(t => t.id == dictId).phone, FieldType.phone, true);
             }
         }
         else
         {
-            targetField.GetComponentInChildren<Text>().text = FormatTextField(dictValue, kvp.Key, true);
+            targetField.GetComponentInChildren<Text>(true).text = FormatTextField(dictValue, kvp.Key, true);
 
             if (kvp.Key == FieldType.status)
             {
@@ -530,9 +530,10 @@ public class TabComment : MonoBehaviour
                 break;
 
             case FieldType.status:
-                // A status text that does not name a StatusComment member makes Enum.Parse throw,
-                // and null does too.
-                StatusComment sc = (StatusComment)Enum.Parse(typeof(StatusComment), txt);
+                // A status text that does not name a StatusComment member, or null, leaves 0 and
+                // shows "Ошибка".
+                StatusComment sc;
+                Enum.TryParse(txt, out sc);
                 result = sc == StatusComment.decline ? "Отклонен" : sc == StatusComment.moderate ? "В рассмотрении" : sc == StatusComment.accept ? "Одобрен" : "Ошибка";
                 break;
 
@@ -562,8 +563,9 @@ public class TabComment : MonoBehaviour
         int id = -1;
         // The row is identified by reading the id text back from the id column at the same child
         // index, not from the data. This relies on the id column being the first entry of _fields,
-        // which follows the child order under _parentField.
-        int.TryParse(_fields[0].Value.GetChild(numField).GetComponentInChildren<Text>().text, out id);
+        // which follows the child order under _parentField. The list is hidden by then, so the
+        // search includes inactive objects.
+        int.TryParse(_fields[0].Value.GetChild(numField).GetComponentInChildren<Text>(true).text, out id);
         // A failed parse sets id to 0, not -1, so this check only returns if the parse left -1,
         // and an unreadable id goes on with id 0.
         if (id == -1) { return; }
@@ -573,12 +575,10 @@ public class TabComment : MonoBehaviour
             FieldType typeField = FieldType.contact;
             typeField = (FieldType)Enum.Parse(typeof(FieldType), curretCPWFIFI.gameObject.name);
 
-            // Leaving on contact skips every detail field after it, and also the status, comment
-            // and rating fill below. The contact child must therefore be last under
-            // _fieldsInComment, or it must not be there at all.
+            // The contact child is a heading: it is skipped, and the fields after it are filled.
             if (typeField == FieldType.contact)
             {
-                return;
+                continue;
             }
             string dictValue = string.Empty;
 

@@ -53,6 +53,12 @@ public class TabSetting : MonoBehaviour
     /// </summary>
     public void ViewFeedbackForAll(bool yes)
     {
+        // LoadSetting sets the toggle before _loaded: that is the loaded value, not a change.
+        if (!_loaded)
+        {
+            return;
+        }
+
         _setting.viewAll = yes;
 
         _isChanged = true;

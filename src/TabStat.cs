@@ -70,15 +70,15 @@ public class TabStat : MonoBehaviour
     private void CreatePanel(KeyValuePair<string, List<int>> criteryDict, int index)
     {
         GameObject goCritery;
-        if (!_created)
+        if (index >= _criteryParent.childCount)
         {
             goCritery = Instantiate(_panelCritery);
             goCritery.transform.SetParent(_criteryParent);
         }
         else
         {
-            // Reuse assumes one existing child per criterion. A criterion added after the first
-            // build has no child to fetch.
+            // Reuse takes the existing child of a criterion; a criterion added after the first
+            // build gets a new panel above.
             goCritery = _criteryParent.transform.GetChild(index).gameObject;
         }
 
