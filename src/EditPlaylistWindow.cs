@@ -290,8 +290,8 @@ public class EditPlaylistWindow : MonoBehaviour
             foreach (Playlist p in MediaControlManager.Instance.playlists)
             {
                 // Default playlists take no part in the clash check, either as the one being
-                // edited or as the other one.
-                if (p.IsDefault || playlist.IsDefault)
+                // edited (as its checkbox now says) or as the other one.
+                if (p.IsDefault || chkBox_Default.isOn)
                     continue;
 
                 // Playlists whose date range lies entirely before or after this one are skipped.

@@ -338,10 +338,8 @@ public class MediaControlManager : Singleton<MediaControlManager>
 
         HttpResponseMessage response = await client.PostAsync(uri, multipartContent);
         string res = await response.Content.ReadAsStringAsync();
-        // The loop body never changes the response, so it runs forever if the status is ever
-        // Continue; it is reached only after the whole body has been read.
-        while (response.StatusCode == HttpStatusCode.Continue)
-            ProgressChanged(0);
+        // HttpClient reports no progress on the way: the file is all sent once the answer is read.
+        ProgressChanged(1);
 
         Debug.Log(res);
 

@@ -65,15 +65,13 @@ public class MediaListBox : MonoBehaviour
         // handlers of a hidden list.
         Singleton<MediaControlManager>.Instance.NetDone += OnNetDone;
         Singleton<MediaControlManager>.Instance.MediaListLoaded += OnMediaListLoaded;
-        LoadListFromManager();
+        Singleton<MediaControlManager>.Instance.StartLoadMediaList();
     }
 
     private void OnDisable()
     {
         Debug.Log(gameObject.name + ": OnDisable()");
         txtStatus.text = "";
-        // Clear destroys the rows but keeps selectedItems, so stale entries can stay there until
-        // they are removed.
         Clear();
         
         Singleton<MediaControlManager>.Instance.NetDone -= OnNetDone;
@@ -113,6 +111,7 @@ public class MediaListBox : MonoBehaviour
             Destroy(transform.GetChild(i).gameObject);
         }
         rect.sizeDelta = new Vector2(rect.sizeDelta.x, 0);
+        selectedItems.Clear();
     }
 
     public void OnItemChecked(MediaListBoxItem item)

@@ -66,6 +66,8 @@ public class PanelUploadFile : MonoBehaviour
     private void OnEnable()
     {
         filePath = "";
+        // The list the upload adds to must be the server's, also when the panel opens outside the media screen.
+        MediaControlManager.Instance.StartLoadMediaList();
     }
 
     public void BrowseFile()
@@ -141,8 +143,9 @@ public class PanelUploadFile : MonoBehaviour
             return;
         }
 
-        MediaControlManager.Instance.StartUploadMediaFile(fileName, data, fileInfo);
+        // The progress panel listens before the upload starts, as the answer can come before the call returns.
         MediaControlManager.Instance.OpenUploadProgressPanel(fileName);
+        MediaControlManager.Instance.StartUploadMediaFile(fileName, data, fileInfo);
         gameObject.SetActive(false);
     }
 
@@ -163,8 +166,9 @@ public class PanelUploadFile : MonoBehaviour
             return;
         }
 
-        MediaControlManager.Instance.StartUploadMediaFile(fileName, data, fileInfo);
+        // The progress panel listens before the upload starts, as the answer can come before the call returns.
         MediaControlManager.Instance.OpenUploadProgressPanel(fileName);
+        MediaControlManager.Instance.StartUploadMediaFile(fileName, data, fileInfo);
         gameObject.SetActive(false);
         // Unlike StartUpload, also passes the local path to the image UI.
         UIImage.Instance.FileDialogResult(fileInfo.LocalPath);

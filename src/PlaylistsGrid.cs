@@ -29,7 +29,7 @@ public class PlaylistsGrid : MonoBehaviour
     private void OnEnable()
     {
         MediaControlManager.Instance.PlaylistsLoaded += OnPlaylistsLoaded;
-        LoadListFromManager();
+        MediaControlManager.Instance.StartLoadPlaylists();
     }
 
     private void OnDisable()
