@@ -137,11 +137,12 @@ namespace UnityEngine
                 var c = s_Live[i];
                 if (c.m_Started && c.m_EnabledState && !c.m_Destroyed) Call(c, LifeOf(c.GetType()).LateUpdate);
             }
+            // As Unity: destruction after the update loop, before the end of the frame.
+            ProcessDestroyQueue();
             RunCoroutines(true);
             if (FrameEnded != null)
                 foreach (Action a in FrameEnded.GetInvocationList())
                     try { a(); } catch (Exception e) { Debug.LogException(e); }
-            ProcessDestroyQueue();
         }
 
         public static bool StepUntil(Func<bool> condition, float timeoutSeconds = 10)
