@@ -88,10 +88,10 @@ public class AttachPage : MonoBehaviour
 			System.Collections.Generic.IEnumerator<Toggle> enumerator = GetComponent<ToggleGroup>().ActiveToggles().GetEnumerator();
 			if (enumerator.MoveNext())
 			{
-				// Only the first active template toggle is used, and the returned index must be
-				// valid in pageItems.
-				int num = EditContent.instance.CreateNewPage(enumerator.Current.GetComponent<PageTemplateToggle>().template);
-				button.pageLink = paginator.pageItems[num];
+				// Only the first active template toggle is used. The new page's menu item is the last
+				// one: its page index differs once a left-menu page holds more than one item.
+				EditContent.instance.CreateNewPage(enumerator.Current.GetComponent<PageTemplateToggle>().template);
+				button.pageLink = paginator.pageItems[paginator.pageItems.Count - 1];
 				EditContent.instance.pageMask.SetActive(true);
 			}
 		}

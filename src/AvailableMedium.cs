@@ -354,9 +354,10 @@ public class AvailableMedium : MonoBehaviour, IDragHandler
             List<Color> fg_colors = availableMediumSettings.ColorSchemes.fgColors;
 
             Color color;
-            // Loaded colours are appended to the existing lists and never replace them. If a
-            // string fails to parse, the colour from TryParseHtmlString's out value is still
-            // added.
+            // Loaded colours replace the lists. If a string fails to parse, the colour from
+            // TryParseHtmlString's out value is still added.
+            bg_colors.Clear();
+            fg_colors.Clear();
             foreach (JSONObject j in jbg_colors.list)
             {
                 ColorUtility.TryParseHtmlString(j.str, out color);

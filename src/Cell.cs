@@ -28,8 +28,8 @@ public class Cell: MonoBehaviour {
     public int colIndex;
     public int rowIndex;
 
-    public InputField inputField { get { return this.transform.GetComponentInChildren<InputField>(); } }
-    public Image BackgroundPanel { get { return this.transform.GetComponentInChildren<BackgroundPanel>().gameObject.GetComponent<Image>(); } }
+    public InputField inputField { get { return this.transform.GetComponentInChildren<InputField>(true); } }
+    public Image BackgroundPanel { get { return this.transform.GetComponentInChildren<BackgroundPanel>(true).gameObject.GetComponent<Image>(); } }
 
     public NTable mainTable { get { return this.transform.parent.GetComponent<NTable>();} }
     public Vector2 size

@@ -68,8 +68,8 @@ public class CellInputField : MonoBehaviour, IPointerClickHandler, IPointerEnter
             }
             EditContent.instance.textEditToolbar.GetComponent<TextEditToolbar>().inputField = cell.inputField;
             EditContent.instance.textEditToolbar.GetComponent<TextEditToolbar>().BackgroundPanel = cell.BackgroundPanel;
-            EditContent.instance.textEditToolbar.GetComponent<TextEditToolbar>().ApplyTextSettings();
             EditContent.instance.textEditToolbar.SetActive(true);
+            EditContent.instance.textEditToolbar.GetComponent<TextEditToolbar>().ApplyTextSettings();
         }
         else if (uniCell != null)
         {
@@ -80,8 +80,8 @@ public class CellInputField : MonoBehaviour, IPointerClickHandler, IPointerEnter
 
             EditContent.instance.textEditToolbar.GetComponent<TextEditToolbar>().inputField = uniCell.inputField;
             EditContent.instance.textEditToolbar.GetComponent<TextEditToolbar>().BackgroundPanel = uniCell.BackgroundPanel;
-            EditContent.instance.textEditToolbar.GetComponent<TextEditToolbar>().ApplyTextSettings();
             EditContent.instance.textEditToolbar.SetActive(true);
+            EditContent.instance.textEditToolbar.GetComponent<TextEditToolbar>().ApplyTextSettings();
         }
     }
     public void OnPointerEnter(PointerEventData eventData)

@@ -7,9 +7,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Picture chooser window (Constructor/ChooseButtonBackgroundWindow). Callers point target at the
-/// RawImage to fill and clear preview before opening it. A picture comes from a file or from the
-/// library pictures in the window; noImage is shown while none is chosen and holds
-/// SiteAsBg/SiteAsBgInputField, the site address shown instead of a picture, which the layout saves.
+/// RawImage to fill and clear preview before opening it. noImage is shown while no picture is
+/// chosen and offers a file, the library pictures and SiteAsBg/SiteAsBgInputField, the site address
+/// shown instead of a background, which the layout saves.
 /// </summary>
 public class ChooseLogoDynamic : MonoBehaviour
 {
@@ -23,44 +23,43 @@ public class ChooseLogoDynamic : MonoBehaviour
         ShowPreview();
     }
 
-    public void OpenFile()
+    /// <summary>
+    /// Opens the window for a picture without a site address (the logo, a banner slider page), as
+    /// MainPageSettings.ChooseBackground does for the background.
+    /// </summary>
+    public void Show(RawImage picture)
     {
-        OpenPicture(texture =>
-        {
-            preview = texture;
-            ShowPreview();
-        });
+        preview = null;
+        target = picture;
+        gameObject.SetActive(true);
+        EditContent.instance.UIMaskWindow.EnableMask(transform);
+        noImage.transform.Find("SiteAsBg").gameObject.SetActive(false);
     }
 
-    /// <summary>
-    /// Asks for a picture file and hands it to done, named with a random suffix so uploads of
-    /// equally named files stay apart on the server.
-    /// </summary>
-    public static void OpenPicture(Action<Texture2D> done)
+    public void OpenFile()
     {
         FileBrowser.OpenFilePanel("Выберите изображение", Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), new string[] { "jpg", "jpeg", "png" }, "Open", (canceled, filePath) =>
         {
-            if (canceled)
+            if (!canceled)
             {
-                return;
-            }
-            try
-            {
-                Texture2D texture = new Texture2D(1, 1);
-                texture.name = StringUtils.NewName(Path.GetFileName(filePath));
-                texture.LoadImage(File.ReadAllBytes(filePath));
-                done(texture);
-            }
-            catch (Exception e)
-            {
-                Debug.Log(e.Message);
+                FileChosen(filePath);
             }
         });
     }
 
     /// <summary>
-    /// Wired to the library pictures of the window: the clicked picture becomes the preview.
+    /// The file dialog's result: the picture becomes the preview, named with a random suffix so
+    /// uploads of equally named files stay apart on the server.
     /// </summary>
+    public void FileChosen(string path)
+    {
+        Texture2D texture = new Texture2D(1, 1);
+        texture.name = StringUtils.NewName(Path.GetFileName(path));
+        texture.LoadImage(File.ReadAllBytes(path));
+        preview = texture;
+        ShowPreview();
+    }
+
     public void ChooseLibraryImage(RawImage picture)
     {
         preview = picture.texture as Texture2D;
@@ -68,16 +67,21 @@ public class ChooseLogoDynamic : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes the chosen picture into target and closes the window with its mask. Without a
-    /// picture only the site address (kept in its field) stays.
+    /// Writes the chosen picture into target (the home page's logo and background through
+    /// EditContent) and closes the window with its mask.
     /// </summary>
     public void Apply()
     {
-        if (preview && target)
+        if (preview)
         {
-            if (EditContent.instance.mainPageSettings && target == EditContent.instance.mainPageSettings.background)
+            MainPageSettings settings = EditContent.instance.mainPageSettings;
+            if (target == settings.background)
             {
                 EditContent.instance.setBackground(preview);
+            }
+            else if (target == settings.logoButton)
+            {
+                EditContent.instance.setLogo(preview);
             }
             else
             {
@@ -89,14 +93,8 @@ public class ChooseLogoDynamic : MonoBehaviour
 
     void ShowPreview()
     {
-        if (previewImage)
-        {
-            previewImage.texture = preview;
-            previewImage.gameObject.SetActive(preview != null);
-        }
-        if (noImage)
-        {
-            noImage.SetActive(preview == null);
-        }
+        previewImage.texture = preview;
+        previewImage.gameObject.SetActive(preview != null);
+        noImage.SetActive(preview == null);
     }
 }

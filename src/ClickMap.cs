@@ -6,12 +6,12 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Editor of the dynamic map's terminals and routes. A click on the map adds a terminal; a click on
-/// a terminal starts a route from it, later clicks add route points and a click on a terminal ends
-/// it; a right click removes the terminal under the pointer or drops the route being drawn.
-/// TerminalClick reports the terminal under the pointer through isTerminal and ClickPoint.
-/// Positions are anchored positions on the map, as the layout stores them.
+/// a terminal selects it (its description goes to descriptionField) and starts a route from it,
+/// later clicks add route points and a click on a terminal ends the route. TerminalClick reports
+/// the terminal under the pointer through isTerminal and ClickPoint. Positions are anchored
+/// positions on the map, as the layout stores them.
 /// </summary>
-public class ClickMap : MonoBehaviour, IPointerClickHandler
+public class ClickMap : MonoBehaviour, IPointerDownHandler, IPointerClickHandler
 {
     public static ClickMap instance;
 
@@ -20,8 +20,6 @@ public class ClickMap : MonoBehaviour, IPointerClickHandler
 
     public GameObject terminalPrefab;
     public InputField descriptionField;
-    public Color lineColor = Color.red;
-    public float lineWidth = 4;
 
     private readonly List<TerminalClick> terminals = new List<TerminalClick>();
     private readonly List<List<Vector2>> lines = new List<List<Vector2>>();
@@ -32,35 +30,23 @@ public class ClickMap : MonoBehaviour, IPointerClickHandler
     void Awake()
     {
         instance = this;
-        if (descriptionField)
+        descriptionField.onValueChanged.AddListener(text =>
         {
-            descriptionField.onValueChanged.AddListener(text =>
+            if (selected)
             {
-                if (selected)
-                {
-                    selected.TerminalDesc = text;
-                }
-            });
-        }
+                selected.TerminalDesc = text;
+            }
+        });
+    }
+
+    // Taking the press makes the click come here rather than go to EditContent's press handler.
+    public void OnPointerDown(PointerEventData eventData)
+    {
     }
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        bool onTerminal = isTerminal && ClickPoint;
-        if (eventData.button == PointerEventData.InputButton.Right)
-        {
-            if (drawing != null)
-            {
-                RemoveLine(lines.Count - 1);
-            }
-            else if (onTerminal)
-            {
-                RemoveTerminal(ClickPoint.GetComponent<TerminalClick>());
-            }
-            return;
-        }
-
-        if (onTerminal)
+        if (isTerminal && ClickPoint)
         {
             Select(ClickPoint.GetComponent<TerminalClick>());
             if (drawing == null)
@@ -89,13 +75,9 @@ public class ClickMap : MonoBehaviour, IPointerClickHandler
         }
     }
 
-    /// <summary>
-    /// Places a terminal; with select its description goes to descriptionField for editing.
-    /// </summary>
     public void AddTerminal(Vector2 position, bool select, string description)
     {
         GameObject go = Instantiate(terminalPrefab, transform, false);
-        go.SetActive(true);
         RectTransform rt = (RectTransform)go.transform;
         rt.anchorMin = rt.anchorMax = ((RectTransform)transform).pivot;
         rt.anchoredPosition = position;
@@ -126,8 +108,7 @@ public class ClickMap : MonoBehaviour, IPointerClickHandler
         map.AddField("Points", points);
         foreach (TerminalClick terminal in terminals)
         {
-            Vector2 p = ((RectTransform)terminal.transform).anchoredPosition;
-            JSONObject point = Point(p);
+            JSONObject point = Point(((RectTransform)terminal.transform).anchoredPosition);
             if (!string.IsNullOrEmpty(terminal.TerminalDesc))
             {
                 point.AddField("Description", StringUtils.inUtfSequence(terminal.TerminalDesc));
@@ -164,40 +145,8 @@ public class ClickMap : MonoBehaviour, IPointerClickHandler
     void Select(TerminalClick terminal)
     {
         selected = terminal;
-        if (descriptionField)
-        {
-            descriptionField.gameObject.SetActive(true);
-            descriptionField.text = terminal.TerminalDesc;
-        }
-    }
-
-    void RemoveTerminal(TerminalClick terminal)
-    {
-        terminals.Remove(terminal);
-        if (selected == terminal)
-        {
-            selected = null;
-            if (descriptionField)
-            {
-                descriptionField.gameObject.SetActive(false);
-            }
-        }
-        isTerminal = false;
-        Destroy(terminal.gameObject);
-    }
-
-    void RemoveLine(int index)
-    {
-        if (lineObjects[index])
-        {
-            Destroy(lineObjects[index]);
-        }
-        if (drawing == lines[index])
-        {
-            drawing = null;
-        }
-        lines.RemoveAt(index);
-        lineObjects.RemoveAt(index);
+        descriptionField.gameObject.SetActive(true);
+        descriptionField.text = terminal.TerminalDesc;
     }
 
     // One thin rotated Image per segment, under one object per route, drawn below the terminals.
@@ -212,7 +161,6 @@ public class ClickMap : MonoBehaviour, IPointerClickHandler
         RectTransform routeRect = (RectTransform)route.transform;
         routeRect.SetParent(transform, false);
         routeRect.SetAsFirstSibling();
-        routeRect.pivot = anchor;
         routeRect.anchorMin = Vector2.zero;
         routeRect.anchorMax = Vector2.one;
         routeRect.offsetMin = routeRect.offsetMax = Vector2.zero;
@@ -226,9 +174,9 @@ public class ClickMap : MonoBehaviour, IPointerClickHandler
             rt.anchorMin = rt.anchorMax = anchor;
             rt.pivot = new Vector2(0, 0.5f);
             rt.anchoredPosition = from;
-            rt.sizeDelta = new Vector2(to.magnitude, lineWidth);
+            rt.sizeDelta = new Vector2(to.magnitude, 4);
             rt.localRotation = Quaternion.Euler(0, 0, Mathf.Atan2(to.y, to.x) * Mathf.Rad2Deg);
-            segment.GetComponent<Image>().color = lineColor;
+            segment.GetComponent<Image>().color = Color.red;
         }
         lineObjects[index] = route;
     }

@@ -283,7 +283,6 @@ class DataTransfer
         Debug.Log(content_);
         // The body is parsed as JSON, and only its top-level list is copied into the history.
         List<JSONObject> history = new List<JSONObject>(new JSONObject(content_, -2, false, false).list);
-        Debug.Log(history[2].ToString());
 
         callback.Invoke(history);
     }

@@ -241,6 +241,15 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         // locale.
         Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
 
+        // cacheDir is assigned before the layout load starts, which builds cache paths.
+        cacheDir = Path.Combine(Application.persistentDataPath, "cache");
+        Debug.Log("Cache DIR: " + cacheDir);
+
+        if (!Directory.Exists(cacheDir))
+        {
+            Directory.CreateDirectory(cacheDir);
+        }
+
         // If reading the key or starting the load throws, the editor falls back to a single empty
         // first page. Its label is fixed and not editable, and its delete buttons are removed so
         // it cannot be deleted.
@@ -264,15 +273,6 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             }
         }
 
-        // cacheDir is assigned after the layout load has been started. Any code that builds cache
-        // paths has to run after this point.
-        cacheDir = Path.Combine(Application.persistentDataPath, "cache");
-        Debug.Log("Cache DIR: " + cacheDir);
-
-        if (!Directory.Exists(cacheDir))
-        {
-            Directory.CreateDirectory(cacheDir);
-        }
     }
 
     public void LoadLayout()
@@ -360,6 +360,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                 Button button = newView.GetComponent<Button>();
                 button.onClick.AddListener(() =>
                 {
+                    CancelOperation(new OperationsSave { save = el.Print(false) });
                 });
             }
 
@@ -552,6 +553,8 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
         JSONObject buttons = new JSONObject(JSONObject.Type.ARRAY);
         mainButtons.AddField("buttons", buttons);
+        // As in saveLayout: a button in edit mode hides its icon, whose colour is read below.
+        CloseAllMenus();
         foreach (var mainButton in iconMainButtons)
         {
             JSONObject jo = new JSONObject(JSONObject.Type.OBJECT);
@@ -568,16 +571,20 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
             jo.AddField("text", StringUtils.inUtfSequence(mainButton.buttonName.text));
 
-            jo.AddField("color_r", mainButton.GetComponent<Image>().color.r);
-            jo.AddField("color_g", mainButton.GetComponent<Image>().color.g);
-            jo.AddField("color_b", mainButton.GetComponent<Image>().color.b);
-            jo.AddField("color_alpha", mainButton.GetComponent<Image>().color.a);
+            // As in saveLayout: a Tile has no Image, and its RawImage is the background.
+            if (addButtonWindow.viewType == MainButtonViewType.Button)
+            {
+                jo.AddField("color_r", mainButton.GetComponent<Image>().color.r);
+                jo.AddField("color_g", mainButton.GetComponent<Image>().color.g);
+                jo.AddField("color_b", mainButton.GetComponent<Image>().color.b);
+                jo.AddField("color_alpha", mainButton.GetComponent<Image>().color.a);
 
 
-            jo.AddField("textColor_r", mainButton.GetComponentInChildren<RawImage>().color.r);
-            jo.AddField("textColor_g", mainButton.GetComponentInChildren<RawImage>().color.g);
-            jo.AddField("textColor_b", mainButton.GetComponentInChildren<RawImage>().color.b);
-            jo.AddField("textColor_alpha", mainButton.GetComponentInChildren<RawImage>().color.a);
+                jo.AddField("textColor_r", mainButton.GetComponentInChildren<RawImage>().color.r);
+                jo.AddField("textColor_g", mainButton.GetComponentInChildren<RawImage>().color.g);
+                jo.AddField("textColor_b", mainButton.GetComponentInChildren<RawImage>().color.b);
+                jo.AddField("textColor_alpha", mainButton.GetComponentInChildren<RawImage>().color.a);
+            }
 
             if (!mainButton.transform.parent.GetComponent<HorizontalLayoutGroup>().enabled) // CustomPosition
             {
@@ -685,12 +692,18 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     /// </summary>
     public void CancelOperation()
     {
+        CancelOperation(this.Operations[0]);
+    }
+
+    /// <summary>
+    /// Replaces the pages and main buttons with the given snapshot (a history entry too).
+    /// </summary>
+    void CancelOperation(OperationsSave OperationsSave)
+    {
         // Copies are taken because deletePage and DeleteMainMenuButton change the original lists
         // while they are looped over.
         List<MainMenuBotton> iconMainButtons = new List<MainMenuBotton>(this.iconMainButtons);
         List<GameObject> menuItems = new List<GameObject>(pageMenu.GetComponent<Paginator>().pageItems);
-        OperationsSave OperationsSave = new OperationsSave();
-        OperationsSave = this.Operations[0];
 
         try
         {
@@ -1872,11 +1885,11 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
             state.AddField("CustomThemeData", CustomTheme);
             CustomTheme.AddField("BGColor", BG);
-            // Only the banner background and banner text colors are stored. SetCustomTheme derives
-            // the other colors from these two.
-            BG.AddField("color_r", colorTheme.bannerBgColor.r);
-            BG.AddField("color_g", colorTheme.bannerBgColor.g);
-            BG.AddField("color_b", colorTheme.bannerBgColor.b);
+            // Only the base background (the ticker's, 0.1 darker than the banner) and the banner text
+            // colors are stored. SetCustomTheme derives the other colors from these two.
+            BG.AddField("color_r", colorTheme.tickerBgColor.r);
+            BG.AddField("color_g", colorTheme.tickerBgColor.g);
+            BG.AddField("color_b", colorTheme.tickerBgColor.b);
             CustomTheme.AddField("TextColor", Text);
             Text.AddField("color_r", colorTheme.bannerBgTextColor.r);
             Text.AddField("color_g", colorTheme.bannerBgTextColor.g);
@@ -3167,6 +3180,19 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
                 res = UIScheludeItem;
                 break;
+            case "CanteenMenu":
+                // The page's template has created the element already; it takes the saved place and size.
+                foreach (Transform child in parent)
+                {
+                    UIElement canteenMenu = child.GetComponent<UIElement>();
+                    if (canteenMenu != null && canteenMenu.type == ElementType.CanteenMenu)
+                    {
+                        canteenMenu.GetComponent<RectTransform>().anchoredPosition = new Vector2(x, y);
+                        canteenMenu.rescaleObject.sizeDelta = new Vector2(w, h);
+                        res = canteenMenu.gameObject;
+                    }
+                }
+                break;
 
 
             case "FeedCategory":
@@ -3364,12 +3390,12 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             MapSettings mapSet = DynamicMap.GetComponent<MapSettings>();
             if (mapItem.HasField("w") && mapItem.GetField("w").n > 0)
             {
-                mapSet.background.GetComponent<RectTransform>().sizeDelta = new Vector2(mapItem.GetField("w").n, 0);
+                mapSet.background.GetComponent<RectTransform>().sizeDelta = new Vector2(mapItem.GetField("w").n, mapSet.background.GetComponent<RectTransform>().sizeDelta.y);
 
             }
             if (mapItem.HasField("h") && mapItem.GetField("h").n > 0)
             {
-                mapSet.background.GetComponent<RectTransform>().sizeDelta = new Vector2(0, mapItem.GetField("h").n);
+                mapSet.background.GetComponent<RectTransform>().sizeDelta = new Vector2(mapSet.background.GetComponent<RectTransform>().sizeDelta.x, mapItem.GetField("h").n);
                 
             }
             if (mapItem.HasField("map"))
@@ -3385,11 +3411,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                     {
                         if (PoInts[i].HasField("x") && PoInts[i].HasField("y"))
                         {
-                            ClickMap.instance.AddTerminal(new Vector2(PoInts[i].GetField("x").f, PoInts[i].GetField("y").f), false, "");
-                            if (PoInts[i].HasField("Description"))
-                            {
-                                ClickMap.instance.AddTerminal(new Vector2(PoInts[i].GetField("x").f, PoInts[i].GetField("y").f), false, Regex.Unescape(PoInts[i].GetField("Description").str));
-                            }
+                            ClickMap.instance.AddTerminal(new Vector2(PoInts[i].GetField("x").f, PoInts[i].GetField("y").f), false, PoInts[i].HasField("Description") ? Regex.Unescape(PoInts[i].GetField("Description").str) : "");
                             
                         }
                     }
@@ -3906,11 +3928,15 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                     page.AddLeftMenuButton(leftMenuButton, subPageName, menuItems.Count - 1, subPageURL);
                     UIContainer container = page.pageLeftMenu.containers[page.pageLeftMenu.containers.Count - 1];
                     // Only the first layout entry of each sub-page is used, and its content holds
-                    // the elements.
+                    // the elements. Types renderElement cannot rebuild (datetime, mark, CanteenMenu)
+                    // come back as null and are skipped, as in a page's container.
                     foreach (JSONObject it in i.GetField("layout")[0].GetField("content").list)
                     {
                         GameObject item = renderElement(it, container.container.transform, indexies);
-                        container.addElement(item.GetComponent<UIElement>());
+                        if ((bool)item)
+                        {
+                            container.addElement(item.GetComponent<UIElement>());
+                        }
                     }
                     container.SetAutoSize();
 

@@ -12,10 +12,13 @@ public class EditContextMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// sChecker is never assigned in this class, so this call depends on it being set elsewhere.
+    /// Destroys the selected element (SelectRect.sChecker).
     /// </summary>
     public void deleteElement()
     {
+        sChecker = SelectRect.sChecker;
+        // The frame is a child of the element: it goes back first, or it would be destroyed with it.
+        SelectRect.unselect();
         Debug.Log(sChecker);
         Destroy(sChecker.gameObject);
     }

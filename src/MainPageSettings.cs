@@ -37,15 +37,15 @@ public class MainPageSettings : MonoBehaviour
     private Vector2 _btnSettingDefaultAnhPos;
     private Vector2 _chooseBtnDefaultAnhPos;
 
-    // Use this for initialization
-    void Start()
+    // Awake, not Start: render can run inside EditContent.Start when the layout comes back at once.
+    void Awake()
     {
         // These are the default anchored positions of the background's buttons. Horizontal and
         // Vertical restore them after Horizontal54 has moved the same buttons elsewhere.
         _btnSettingDefaultAnhPos = new Vector2(0, -154.5f);
         _chooseBtnDefaultAnhPos = new Vector2(0, -88);
-        // Both sliders are cached here because later code toggles them. Start must run before any
-        // layout method, or these fields are null.
+        // Both sliders are cached here because later code toggles them; every layout method needs
+        // these fields.
         _bannerSlider = transform.Find("BannerSlider").gameObject;
         _bannerMuseumGid = transform.Find("BannerSliderMuseumGid").gameObject;
     }

@@ -618,7 +618,7 @@ public class NTable : MonoBehaviour
                 {
                     // A Russian entry is always added if missing, since the cellValue field below
                     // reads langs["Русский"] directly.
-                    langs = transform.GetChild(i).GetComponentInChildren<CellInputField>().langs;
+                    langs = transform.GetChild(i).GetComponentInChildren<CellInputField>(true).langs;
                     if (!langs.ContainsKey("Русский"))
                     {
                         langs["Русский"] = string.Empty;

@@ -130,7 +130,9 @@ public class NewsForm : MonoBehaviour {
 
     public JSONObject Save(List<GameObject> pageItems) {
         var items = new JSONObject(JSONObject.Type.ARRAY);
-        foreach(var newsItem in GetComponentsInChildren<NewsItem>()) {
+        // Inactive entries too (the page may not be on show); the hidden template is not an entry.
+        foreach(var newsItem in GetComponentsInChildren<NewsItem>(true)) {
+            if(newsItem == prefab) continue;
             var item = new JSONObject(JSONObject.Type.OBJECT);
             items.Add(item);
             item.AddField("title", StringUtils.inUtfSequence(newsItem.title.text));

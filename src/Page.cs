@@ -829,8 +829,8 @@ public class Page : MonoBehaviour
                 {
                     bufObj.AddField("type", "FeedComment");
                     bufObj.AddField("SaveText", StringUtils.inUtfSequence((element as Feedback).SaveText.text));
-                    // Only the first Toggle of the first group is read.
-                    bool SaveToggle = (element as Feedback).SaveToggleGroup[0].GetComponentInChildren<Toggle>().isOn;
+                    // Only the first Toggle of the first group is read, inactive too (the page may not be on show).
+                    bool SaveToggle = (element as Feedback).SaveToggleGroup[0].GetComponentInChildren<Toggle>(true).isOn;
                     bufObj.AddField("SaveToggle", SaveToggle);
                     break;
                 }

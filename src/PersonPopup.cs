@@ -15,7 +15,8 @@ public class PersonPopup : MonoBehaviour
     {
         this.person = person;
             
-        InputField[] fields = GetComponentsInChildren<InputField>();
+        // The popup is still hidden here, so its fields are looked up inactive too.
+        InputField[] fields = GetComponentsInChildren<InputField>(true);
 
         if (person.values.Count == 0)
         {

@@ -186,8 +186,10 @@ public class SelectRect : MonoBehaviour
             // Listeners left from an earlier element are removed first; otherwise edits would also
             // reach that element.
             field.onValueChanged.RemoveAllListeners();
+            // Read first: pointing the field at the Text shows the field's previous text in it.
+            string text = sChecker.rescaleObject.GetComponent<Text>().text;
             field.textComponent = sChecker.rescaleObject.GetComponent<Text>();
-            field.text = field.textComponent.text;
+            field.text = text;
             field.lineType = InputField.LineType.MultiLineNewline;
             field.enabled = true;
             field.onValueChanged.AddListener(sChecker.onValueChanged);
@@ -232,8 +234,8 @@ public class SelectRect : MonoBehaviour
                 {
                     EditContent.instance.textEditToolbar.GetComponent<TextEditToolbar>().inputField = instance.GetComponent<SelectionInputField>();
                 }
-                EditContent.instance.textEditToolbar.GetComponent<TextEditToolbar>().ApplyTextSettings();
                 EditContent.instance.textEditToolbar.SetActive(true);
+                EditContent.instance.textEditToolbar.GetComponent<TextEditToolbar>().ApplyTextSettings();
             }
         }
         if (Input.GetMouseButtonUp(0))
@@ -430,7 +432,7 @@ public class SelectRect : MonoBehaviour
                                     newHeight = text.preferredHeight;
                                 }
                             }
-                            sChecker.rescaleObject.sizeDelta = new Vector2(newWidth, newHeight);
+                            sChecker.rescaleObject.sizeDelta = new Vector2(newWidth, sChecker.rescaleObject.sizeDelta.y);
                         }
                         if (sChecker.type == ElementType.Image)
                         {

@@ -20,8 +20,8 @@ public class TeacherForm : MonoBehaviour
         Person go = Instantiate(personPrefab);
         go.gameObject.SetActive(true);
         go.transform.SetParent(transform, false);
-        // Inserts the new card just ahead of the sibling before the "Add" child.
-        int addIndex = transform.Find("Add").GetSiblingIndex() - 1;
+        // Inserts the new card just ahead of the "Add" child.
+        int addIndex = transform.Find("Add").GetSiblingIndex();
         go.transform.SetSiblingIndex(addIndex);
 
         personCount++;
@@ -45,7 +45,8 @@ public class TeacherForm : MonoBehaviour
     public JSONObject SaveTeachers()
     {
         JSONObject Teachers = new JSONObject(JSONObject.Type.ARRAY);
-        foreach (Person person in GetComponentsInChildren<Person>())
+        // Inactive cards too, so a page that is not on show saves its teachers.
+        foreach (Person person in GetComponentsInChildren<Person>(true))
         {
             JSONObject PersonData = new JSONObject(JSONObject.Type.ARRAY);
             foreach (string value in person.values)

@@ -53,7 +53,7 @@ public class TextEditContextMenu : MonoBehaviour
     {
         if (SelectRect.sChecker.type == ElementType.TextField)
         {
-
+            SelectRect.sChecker.rescaleObject.GetComponent<Text>().fontSize = int.Parse(input.text);
         }
     }
 
@@ -73,9 +73,10 @@ public class TextEditContextMenu : MonoBehaviour
 
     public void onColorEditEnd(InputField input)
     {
-        if (SelectRect.sChecker.type == ElementType.TextField)
+        Color color;
+        if (SelectRect.sChecker.type == ElementType.TextField && ColorUtility.TryParseHtmlString("#" + input.text, out color))
         {
-            
+            SelectRect.sChecker.rescaleObject.GetComponent<Text>().color = color;
         }
     }
 }

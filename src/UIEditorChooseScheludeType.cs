@@ -36,16 +36,14 @@ public class UIEditorChooseScheludeType : MonoBehaviour
         // The new object comes back through the out parameter.
         EditContent.instance.createElement(EditContent.instance.m_prefInteractiveScheludeElement, out prefabGameObject);
 
-        UIInteractiveSchelude uiIS = prefabGameObject.GetComponent<UIInteractiveSchelude>();
+        // Nothing is created without a current page (its page was deleted); the chooser just closes.
+        UIInteractiveSchelude uiIS = prefabGameObject == null ? null : prefabGameObject.GetComponent<UIInteractiveSchelude>();
         if (uiIS != null)
         {
             // The type must be set before LoadLayout, since LoadLayout runs after it.
             uiIS.m_InteractiveSchelude.m_Type = CInteractiveSchedule.Type.School;
+            uiIS.LoadLayout();
         }
-
-        // Runs even when the null check above failed, so a prefab without UIInteractiveSchelude
-        // throws here.
-        uiIS.LoadLayout();
 
         gameObject.SetActive(false);
     }
@@ -58,13 +56,12 @@ public class UIEditorChooseScheludeType : MonoBehaviour
         GameObject prefabGameObject;
         EditContent.instance.createElement(EditContent.instance.m_prefInteractiveScheludeElement, out prefabGameObject);
 
-        UIInteractiveSchelude uiIS = prefabGameObject.GetComponent<UIInteractiveSchelude>();
+        UIInteractiveSchelude uiIS = prefabGameObject == null ? null : prefabGameObject.GetComponent<UIInteractiveSchelude>();
         if (uiIS != null)
         {
             uiIS.m_InteractiveSchelude.m_Type = CInteractiveSchedule.Type.HighSchool;
+            uiIS.LoadLayout();
         }
-
-        uiIS.LoadLayout();
 
         gameObject.SetActive(false);
     }

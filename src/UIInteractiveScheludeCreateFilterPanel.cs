@@ -12,9 +12,6 @@ public class UIInteractiveScheludeCreateFilterPanel : MonoBehaviour
     void Awake()
     {
         m_btnSave.onClick.AddListener(btnSaveClick);
-        // Both run on one click in the order added; btn_Save3Click runs even when the input is
-        // empty.
-        m_btnSave.onClick.AddListener(btn_Save3Click);
     }
 
     void btnSaveClick()
@@ -25,17 +22,6 @@ public class UIInteractiveScheludeCreateFilterPanel : MonoBehaviour
         }
         FilterSave(new CFilter(m_input.text));
         gameObject.SetActive(false);
-    }
-
-    void btn_Save3Click()
-    {
-        // Rebuilds the list from each editor's Filter in grid order; every child needs
-        // UIInteractiveScheludeTypeEditor.
-        interactiveScheludeEditing.m_InteractiveSchelude.m_listFilters.Clear();
-        for (int i = 0; i < interactiveScheludeEditing.m_gridTypes.childCount; i++)
-        {
-            interactiveScheludeEditing.m_InteractiveSchelude.m_listFilters.Add(interactiveScheludeEditing.m_gridTypes.GetChild(i).GetComponent<UIInteractiveScheludeTypeEditor>().Filter);
-        }
     }
 
 }

@@ -390,12 +390,30 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
         _instance.transform.SetParent(m_gridTypes);
         _instance.GetComponent<UIInteractiveScheludeTypeEditor>().Filter = filter;
     }
+    /// <summary>
+    /// Classes link types by name, so a rename is carried at once to the classes and to the
+    /// schedule's type list, as a department rename is.
+    /// </summary>
     private void EditFilterPanel_FilterSave(CFilter filter)
     {
         for (int i = 0; i < m_gridTypes.childCount; i++)
         {
             if (((Transform)m_gridTypes.GetChild(i)).GetComponent<UIInteractiveScheludeTypeEditor>().IsSelected)
+            {
+                string _typeold = ((Transform)m_gridTypes.GetChild(i)).GetComponent<UIInteractiveScheludeTypeEditor>().Filter.m_sName;
+                foreach (CGroup iter in m_InteractiveSchelude.m_listGroups)
+                {
+                    int _idx = iter.m_listFilters.IndexOf(_typeold);
+                    if (_idx >= 0)
+                        iter.m_listFilters[_idx] = filter.m_sName;
+                }
+                foreach (CFilter iter in m_InteractiveSchelude.m_listFilters)
+                {
+                    if (iter.m_sName == _typeold)
+                        iter.m_sName = filter.m_sName;
+                }
                 ((Transform)m_gridTypes.GetChild(i)).GetComponent<UIInteractiveScheludeTypeEditor>().Filter = filter;
+            }
         }
     }
     private void btn_Cancel3Click()

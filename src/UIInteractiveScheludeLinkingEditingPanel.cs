@@ -53,7 +53,7 @@ public class UIInteractiveScheludeLinkingEditingPanel : MonoBehaviour
             //Group
             foreach (CGroup iter in ((Transform)m_GridFilters.GetChild(i)).GetComponent<UIInteractiveScheludeLink>().GetSelectedItems())
             {
-                // Links are stored by type name, so renaming a type breaks its existing links.
+                // Links are stored by type name; a type rename is carried to them by the editor.
                 iter.m_listFilters.Add(((Transform)m_GridFilters.GetChild(i)).GetComponent<UIInteractiveScheludeLink>().Filter.m_sName);
             }
         }

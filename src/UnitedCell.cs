@@ -18,11 +18,11 @@ public class UnitedCell : MonoBehaviour
         set { GetComponentInChildren<InputField>().text = value; }
     }
 
-    public InputField inputField => GetComponentInChildren<InputField>();
+    public InputField inputField => GetComponentInChildren<InputField>(true);
 
     public Image BackgroundPanel
     {
-        get { return GetComponentInChildren<BackgroundPanel>().gameObject.GetComponent<Image>(); }
+        get { return GetComponentInChildren<BackgroundPanel>(true).gameObject.GetComponent<Image>(); }
     }
 
     public NTable mainTable => transform.parent.GetComponent<NTable>();
@@ -50,7 +50,11 @@ public class UnitedCell : MonoBehaviour
             foreach (var cell in _cells)
             {
                 if (cell != null)
+                {
                     cell.gameObject.SetActive(true);
+                    // A loaded merge also turned their images off (NTable.LoadUniCellsJson).
+                    cell.GetComponent<Image>().enabled = true;
+                }
             }
         }
         Destroy(gameObject);

@@ -36,9 +36,11 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
     }
 
+    // Written by JSON serializers as {"x","y","z"} only, as the layout's navigation start point is kept.
+    [System.Runtime.Serialization.DataContract]
     public struct Vector3 : IEquatable<Vector3>
     {
-        public float x, y, z;
+        [System.Runtime.Serialization.DataMember] public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
         public float this[int i] { get => i == 0 ? x : i == 1 ? y : z; set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; } }
