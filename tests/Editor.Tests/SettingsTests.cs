@@ -1,8 +1,6 @@
 using System;
 using System.CodeDom.Compiler;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using Microsoft.Win32;
 using TorriZo.Acs.Settings;
@@ -26,10 +24,7 @@ static class FixedHosts
     [System.Runtime.CompilerServices.ModuleInitializer]
     internal static void SetProxy()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        Port = World.FreePort();
         Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + Port);
         Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1");
     }
