@@ -580,6 +580,8 @@ public class Page : MonoBehaviour
                 }
             case ElementType.Image:
                 {
+                    // An image with no picture picked yet is saved without a type, so loading skips it.
+                    if (!(element as UIImage).imageLangs.ContainsKey("Русский")) break;
                     bufObj.AddField("type", "image");
 
                     RawImage rawImage = element.rescaleObject.GetComponent<RawImage>();
@@ -635,7 +637,7 @@ public class Page : MonoBehaviour
 
                     if (button.text)
                     {
-                        UIElement text = button.text.GetComponentInChildren<UIElement>();
+                        UIElement text = button.text.GetComponentInChildren<UIElement>(true);
                         // The button's caption is serialized recursively and nested under
                         // "content".
                         bufObj.AddField("content", serializeElement(text, pageItems));

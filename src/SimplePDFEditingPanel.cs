@@ -37,7 +37,7 @@ public class SimplePDFEditingPanel : MonoBehaviour
             }
 
             path = filePath;
-            pdfName = StringUtils.NewName(Path.GetFileName(path));
+            pdfName = Path.GetFileName(path);
             Debug.Log("[Open File] Selected file: " + filePath);
         });
 

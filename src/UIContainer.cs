@@ -123,7 +123,8 @@ public class UIContainer : UIElement
     /// </summary>
     public void UpdateVerticalScrollbar()
     {
-        Scrollbar bar = GetComponentInChildren<Scrollbar>(true);
+        // The page's own bar: elements in the content (a 3D model's sliders) have scrollbars too.
+        Scrollbar bar = GetComponent<ScrollRect>().verticalScrollbar;
         if (bar == null)
         {
             return;

@@ -5,8 +5,8 @@ using System.IO;
 using PygmyMonkey.FileBrowser;
 
 /// <summary>
-/// Image element holding one picture and size per language; Instance points at whichever image last
-/// ran Start.
+/// Image element holding one picture and size per language; Instance points at the image whose upload
+/// was opened last, which the upload panel hands the picked file to.
 /// </summary>
 public class UIImage : UIElement
 {
@@ -17,11 +17,6 @@ public class UIImage : UIElement
     public PanelUploadFile panelUploadImageFile;
     public GameObject panelUploadImageFile_cap;
     public Dictionary<string, ImageLang> imageLangs = new Dictionary<string, ImageLang>();
-
-    void Start()
-    {
-        Instance = this;
-     }
 
 
 
@@ -119,6 +114,7 @@ public class UIImage : UIElement
 
     public void uploadImage()
     {
+        Instance = this;
         OpenPanelUploadImageFile();
     }
 
@@ -145,7 +141,8 @@ public class UIImage : UIElement
         soundField.onValueChanged.AddListener(delegate (string txt) { soundText = txt; });
 
         Dropdown langs = Constructor.instance.imageEditToolbar.transform.Find("Langs").GetComponent<Dropdown>();
-        // Listeners here are added on every Edit call without removing earlier ones.
+        // Cleared first, like the sound field, so a language switch reaches only this image.
+        langs.onValueChanged.RemoveAllListeners();
         langs.onValueChanged.AddListener(onLangChanged);
         
         uploadButton.SetActive(true);

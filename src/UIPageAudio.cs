@@ -63,8 +63,9 @@ public class UIPageAudio : UIElement
                         {
                             if (!canceled)
                             {
-                                // Slashes become backslashes before the file is loaded.
-                                FileDialogResult(filePath.Replace('/', '\\'));
+                                // Slashes become the system's separator before the file is loaded, so the
+                                // clip is named after the file alone.
+                                FileDialogResult(filePath.Replace('/', Path.DirectorySeparatorChar));
                                 Debug.Log("[Open File] Selected file: " + filePath);
                             }
                             else

@@ -316,7 +316,7 @@ public class UIPageVideoElement : MonoBehaviour
             }
             else
             {
-                float percentage = viewport.rect.height * 100 / nWidth;
+                float percentage = viewport.rect.height * 100 / nHeight;
                 width = Mathf.RoundToInt((nWidth / 100f) * percentage);
                 height = Mathf.RoundToInt((nHeight / 100f) * percentage);
             }
