@@ -127,21 +127,7 @@ public static class ElementScene
         text.colorField = Field("Color", text.transform);
         UnityEventTools.AddObjectPersistentListener(text.colorField.onEndEdit, text.onColorEditEnd, text.colorField);
 
-        var buttonMenu = Add<ButtonEditMenu>("ButtonEditMenu", c, false);
-        edit.buttonEditMenu = buttonMenu.gameObject;
-        Shows(Button("ButtonButton", menu.transform, "Кнопка"), buttonMenu.gameObject);
-        buttonMenu.pg = edit.pageMenu.GetComponent<Paginator>();
-        buttonMenu.dropDown = Dropdown("Link", buttonMenu.transform);
-        UnityEventTools.AddVoidPersistentListener(buttonMenu.dropDown.onValueChanged, buttonMenu.OnDDSelect);
-        buttonMenu.image = RawImage("Preview", buttonMenu.transform);
-        Button("ImageButton", buttonMenu.transform, "Изображение", buttonMenu.imageEditClick);
-        Shows(Button("CloseButton", buttonMenu.transform, "X"), buttonMenu.gameObject, false);
         edit.containerEditMenu = Add<EditContainerMenu>("ContainerEditMenu", c, false).gameObject;
-
-        var images = constructor.imageEditToolbar = Node("ImageEditToolbar", c, false);
-        Field("SoundInputField", images.transform);
-        Dropdown("Langs", images.transform, Langs);
-        Shows(Button("CloseButton", images.transform, "X"), images, false);
 
         void Band(string name, Vector2 min, Vector2 max, Vector2 position, Vector2 size)
         {
@@ -168,24 +154,6 @@ public static class ElementScene
     {
         edit.textBox = TextElement("Text", prefabs, fonts[0], "Текст").gameObject;
 
-        var image = Element<UIImage>("Image", prefabs, ElementType.Image, 400, 300);
-        var placeholder = RawImage("shop_noimage", image.transform);
-        placeholder.texture = new Texture2D(400, 300) { name = "shop_noimage" };
-        image.rescaleObject = TopLeft(placeholder.transform, 400, 300);
-        image.uploadButton = Button("UploadButton", image.transform, "Загрузить", image.uploadImage).gameObject;
-        Button("EditButton", image.transform, null, image.Edit);
-        edit.imageBox = image.gameObject;
-
-        var button = Element<UIButton>("Button", prefabs, ElementType.Button, 300, 80);
-        var icon = RawImage("Image", button.transform);
-        icon.texture = new Texture2D(30, 8) { name = "button" };
-        button.rescaleObject = TopLeft(icon.transform, 300, 80);
-        button.image = icon.gameObject.AddComponent<UIElement>();
-        button.image.type = ElementType.Image;
-        button.image.rescaleObject = button.rescaleObject;
-        button.text = TextElement("Text", button.transform, fonts[0], "Кнопка");
-        edit.buttonBox = button.gameObject;
-
         var box = Add<ScrollRect>("Container", prefabs);
         box.gameObject.AddComponent<Image>();
         TopLeft(box.transform, 400, 200);
@@ -203,10 +171,8 @@ public static class ElementScene
         var tools = c.Find("ComponentsTool");
         Create("TextBlock", "Text", edit.textBox);
         Create("Tables", "Table", edit.tableBox);
-        Create("Images", "Image", edit.imageBox);
         Create("TypicalForms", "Container", edit.containerBox);
         Create("TypicalForms", "Widget", edit.widgetBox);
-        Create("Navigation", "Button", edit.buttonBox);
         Create("Navigation", "Mark", edit.markBox.gameObject);
 
         void Create(string tool, string name, GameObject prefab)

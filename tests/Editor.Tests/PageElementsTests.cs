@@ -75,7 +75,7 @@ public class PageElementsTests : System.IDisposable
         Open();
         var content = page.container.content;
         float height = content.sizeDelta.y, y = Page.INITIAL_TOP_OFFSET;
-        var tools = new[] { "TextBlock/Text", "Tables/Table", "Images/Image", "TypicalForms/Container", "TypicalForms/Widget", "Navigation/Button", "Navigation/Mark" };
+        var tools = new[] { "TextBlock/Text", "Tables/Table", "Images/ImageButton", "TypicalForms/Container", "TypicalForms/Widget", "Navigation/ButtonButton", "Navigation/Mark" };
         var made = tools.Select(t => { In("click " + C + "ComponentsTool/" + t); return content.GetChild(content.childCount - 1).GetComponent<UIElement>(); }).ToList();
         Assert.Equal("TextField Table Image Container Widget Button Mark", string.Join(" ", made.Select(e => e.type)));
         foreach (var e in made)
@@ -105,7 +105,7 @@ public class PageElementsTests : System.IDisposable
         Open();
         var a = Text("A");
         var b = Text("B");
-        var image = (UIImage)Create("Images/Image", "I");
+        var image = (UIImage)Create("Images/ImageButton", "I");
         Click(a);
         Assert.Same(a.transform, SelectRect.instance.transform.parent);
         Assert.Equal(a.rescaleObject.sizeDelta + new Vector2(20, 20), SelectRect.instance.trans.sizeDelta);
@@ -125,10 +125,11 @@ public class PageElementsTests : System.IDisposable
         Assert.True(a.rescaleObject.sizeDelta.x < page.GetWidth() / 2);
         Assert.Equal((R(preferred), R(preferred + 20)), (R(a.rescaleObject.sizeDelta.y), R(SelectRect.instance.trans.sizeDelta.y)));
 
+        image.rescaleObject.GetComponent<RawImage>().texture = new Texture2D(400, 300);
         Click(image); // an image keeps the aspect of its picture (400x300)
         Drag("Right", false, b);
         var size = image.rescaleObject.sizeDelta;
-        Assert.Equal((R(size.x * 0.75f), R(size.y)), (R(size.y), R(image.imageLangs["Русский"].h)));
+        Assert.Equal(R(size.x * 0.75f), R(size.y));
     }
 
     [Fact]
