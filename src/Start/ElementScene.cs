@@ -189,14 +189,6 @@ public static class ElementScene
         return rt;
     }
 
-    static T Element<T>(string name, Transform parent, ElementType type, float w, float h) where T : UIElement
-    {
-        var element = Add<T>(name, parent);
-        element.type = type;
-        element.rescaleObject = TopLeft(element.transform, w, h);
-        return element;
-    }
-
     // A text element: its Text is a TextWithEvents, so <a href> links in it get link areas.
     static UIElement TextElement(string name, Transform parent, Font font, string caption)
     {

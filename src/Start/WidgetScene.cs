@@ -346,19 +346,6 @@ public static class WidgetScene
     }
 
     // An element prefab anchored at the page's top left, as Page.addElement places elements.
-    static T Element<T>(string name, Transform parent, ElementType type, float w, float h) where T : UIElement
-    {
-        var element = Add<T>(name, parent);
-        element.type = type;
-        var rt = element.rescaleObject = (RectTransform)element.transform;
-        rt.anchorMin = rt.anchorMax = rt.pivot = Vector2.up;
-        rt.sizeDelta = new Vector2(w, h);
-        return element;
-    }
-
-    static void Create(Transform tool, string name, EditContent edit, GameObject prefab) =>
-        UnityEventTools.AddObjectPersistentListener<GameObject>(Button(name, tool, name).onClick, edit.createElement, prefab);
-
     // The placeholder picture of a news item or a card until one is chosen (its name is saved).
     static RawImage Blank(RawImage icon)
     {
