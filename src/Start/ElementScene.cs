@@ -169,16 +169,11 @@ public static class ElementScene
         edit.tableBox = BuildTable(prefabs, fonts[0]).gameObject;
 
         var tools = c.Find("ComponentsTool");
-        Create("TextBlock", "Text", edit.textBox);
-        Create("Tables", "Table", edit.tableBox);
-        Create("TypicalForms", "Container", edit.containerBox);
-        Create("TypicalForms", "Widget", edit.widgetBox);
-        Create("Navigation", "Mark", edit.markBox.gameObject);
-
-        void Create(string tool, string name, GameObject prefab)
-        {
-            UnityEventTools.AddObjectPersistentListener(Button(name, tools.Find(tool), name).onClick, edit.createElement, prefab);
-        }
+        Create(tools.Find("TextBlock"), "Text", edit, edit.textBox);
+        Create(tools.Find("Tables"), "Table", edit, edit.tableBox);
+        Create(tools.Find("TypicalForms"), "Container", edit, edit.containerBox);
+        Create(tools.Find("TypicalForms"), "Widget", edit, edit.widgetBox);
+        Create(tools.Find("Navigation"), "Mark", edit, edit.markBox.gameObject);
     }
 
     static RectTransform TopLeft(Transform t, float w, float h)

@@ -42,8 +42,6 @@ public static class MediaScreen
         return tab;
     }
 
-    static RectTransform Rect(string name, Transform parent, bool active = true) => (RectTransform)Node(name, parent, active).transform;
-
     static void BuildFiles(MediaControlManager manager, Transform files, Transform prefabs)
     {
         var box = Add<MediaListBox>("MediaListBox", files);

@@ -353,7 +353,6 @@ public static class WidgetScene
         return icon;
     }
 
-    static RectTransform Rect(string name, Transform parent, bool active = true) => (RectTransform)Node(name, parent, active).transform;
 
     // Eight cells, one per lesson of a day.
     static RectTransform Slots(string name, Transform parent)
