@@ -3202,7 +3202,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                 rt = FeedItem.GetComponent<RectTransform>();
                 rt.anchoredPosition = new Vector2(x, y);
 
-                FeedItem.GetComponent<Feedback>().SaveText.text = Regex.Unescape(SaveText);
+                FeedItem.GetComponent<Feedback>().SaveText.transform.GetComponentInParent<InputField>().text = Regex.Unescape(SaveText);
                 res = FeedItem;
                 break;
             case "FeedComment":
@@ -3212,7 +3212,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                 rt = FeedItem.GetComponent<RectTransform>();
                 rt.anchoredPosition = new Vector2(x, y);
 
-                FeedItem.GetComponent<Feedback>().SaveText.text = Regex.Unescape(SaveText);
+                FeedItem.GetComponent<Feedback>().SaveText.transform.GetComponentInParent<InputField>().text = Regex.Unescape(SaveText);
                 // SaveToggle must be present, because its JSON text is parsed as a bool.
                 FeedItem.GetComponent<Feedback>().SaveToggleGroup[0].GetComponentInChildren<Toggle>().isOn = bool.Parse(j.GetField("SaveToggle").ToString());
 

@@ -565,10 +565,13 @@ public class TabComment : MonoBehaviour
         // index, not from the data. This relies on the id column being the first entry of _fields,
         // which follows the child order under _parentField. The list is hidden by then, so the
         // search includes inactive objects.
-        int.TryParse(_fields[0].Value.GetChild(numField).GetComponentInChildren<Text>(true).text, out id);
-        // A failed parse sets id to 0, not -1, so this check only returns if the parse left -1,
-        // and an unreadable id goes on with id 0.
-        if (id == -1) { return; }
+        // An empty row has no id: the detail view closes again and the list stays as it was.
+        if (!int.TryParse(_fields[0].Value.GetChild(numField).GetComponentInChildren<Text>(true).text, out id))
+        {
+            if (_inComment) { _inComment.SetActive(false); }
+            _parentField.parent.gameObject.SetActive(true);
+            return;
+        }
 
         foreach (Transform curretCPWFIFI in _fieldsInComment)
         {

@@ -24,14 +24,9 @@ public class UIPageAudio : UIElement
     {
         AudioSource audioSource = GetComponent<AudioSource>();
 
-        if (audioSource.clip)
-        {
-            // The slider shows playback position as a fraction from 0 to 1 of clip length.
-            slider.value = audioSource.time / audioSource.clip.length;
-        }
-
         // Playback that ended on its own, not by pause or an earlier stop, resets the slider and
-        // brings back the play button.
+        // brings back the play button. It is checked before the slider is written from time, which
+        // is 0 once the source has stopped.
         if (!audioSource.isPlaying && !isPause && slider.value != 0 && !isStop)
         {
             slider.value = 0;
@@ -40,6 +35,12 @@ public class UIPageAudio : UIElement
             audioSource.Stop();
             btnPlay.gameObject.SetActive(true);
             btnPause.gameObject.SetActive(false);
+        }
+
+        if (audioSource.clip)
+        {
+            // The slider shows playback position as a fraction from 0 to 1 of clip length.
+            slider.value = audioSource.time / audioSource.clip.length;
         }
     }
 

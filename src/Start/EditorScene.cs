@@ -38,7 +38,44 @@ public static class EditorScene
         ElementScene.Build(constructor, edit);
         MediaElementScene.Build(constructor, edit);
         WidgetScene.Build(constructor, edit);
+        LayOutVertical(edit);
         return constructor;
+    }
+
+    // The scene's first state: the vertical format with every interface element on, as EditContent.Vertical lays
+    // it out. The banner (329) and the widget row (82) above the page and the accessibility panel (189) and info
+    // screen (290) below it leave the page, its mask and the background 1030 high at 411 from the top.
+    static void LayOutVertical(EditContent edit)
+    {
+        var s = edit.mainPageSettings;
+        var mask = (RectTransform)edit.pageMask.transform;
+        mask.sizeDelta = new Vector2(1080, 1920);
+        mask.Find("Image/TemplatePageToggle").gameObject.SetActive(false);
+        var page = (RectTransform)edit.pageOne.transform;
+        page.anchoredPosition = new Vector2(-40, 0);
+        page.sizeDelta = new Vector2(1000, 0);
+        foreach (var rt in new[] { (RectTransform)mask.Find("Image"), page, s.background.rectTransform })
+            rt.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Top, 411, 1030);
+        s.background.rectTransform.sizeDelta = new Vector2(1080, 1030);
+        var container = (RectTransform)edit.pageOne.GetComponent<Page>().container.transform;
+        container.anchoredPosition = new Vector2(43, -86);
+        container.sizeDelta = new Vector2(952, 872);
+        s.bannerButton.rectTransform.sizeDelta = new Vector2(1080, 329);
+        Place(s.dateTimeTicker, 0, -329, 649, 82);
+        Place(s.currencyWeather, 649, -329, 431, 82);
+        Place(s.infoScreen, 0, 189, 1080, 290);
+        s.infoScreen.Find("Vertical").gameObject.SetActive(true);
+        s.infoScreen.Find("Horizontal").gameObject.SetActive(false);
+        s.logoButton.rectTransform.anchoredPosition = new Vector2(46, -71);
+        Place(s.logoCustomButton.rectTransform, 394, 0, 324, 290);
+        ((RectTransform)s.background.transform.Find("ButtonsSettings")).anchoredPosition = new Vector2(0, -154.5f);
+        ((RectTransform)s.background.transform.Find("ChooseButton")).anchoredPosition = new Vector2(0, -88);
+
+        void Place(RectTransform rt, float x, float y, float w, float h)
+        {
+            rt.anchoredPosition = new Vector2(x, y);
+            rt.sizeDelta = new Vector2(w, h);
+        }
     }
 
     // The page list, the components toolbar, the page prefab with its left menu, and the template chooser.
@@ -54,9 +91,10 @@ public static class EditorScene
         UnityEventTools.AddObjectPersistentListener<GameObject>(Button("DeleteButton", item.transform, "X").onClick, edit.deletePage, item.gameObject);
         paginator.pageItemPrefab = item.gameObject;
 
-        // One tool per e_ComponentsTool, in its order: the areas put their create buttons under them.
+        // One tool per e_ComponentsTool, in its order: the areas put their create buttons under them. Each is hidden
+        // until a page shows it.
         var tools = Node("ComponentsTool", c);
-        foreach (string tool in Enum.GetNames(typeof(e_ComponentsTool))) Node(tool, tools.transform);
+        foreach (string tool in Enum.GetNames(typeof(e_ComponentsTool))) Node(tool, tools.transform, false);
 
         var leftButton = Add<LeftMenuBotton>("LeftMenuButton", prefabs);
         leftButton.url = "";
@@ -71,6 +109,7 @@ public static class EditorScene
         edit.pageOne = page.gameObject;
         Set(page, "_componentsToolMenu", tools);
         var view = Add<ScrollRect>("Scroll View", page.transform);
+        view.tag = "ScrollView";
         view.gameObject.AddComponent<Image>();
         view.content = (RectTransform)Node("Content", view.transform).transform;
         view.gameObject.AddComponent<UIContainer>();

@@ -64,7 +64,10 @@ public static class ElementScene
         UnityEventTools.AddPersistentListener(Dropdown("Fonts", t, FontNames).onValueChanged, bar.onFontChanged);
         bar.sizes = Dropdown("Sizes", t, "10", "12", "14", "16", "18", "20", "24", "28", "32", "36", "48", "72");
         UnityEventTools.AddPersistentListener(bar.sizes.onValueChanged, (UnityAction<int>)bar.onTextSizeChanged);
-        UnityEventTools.AddPersistentListener(Field("InputField", bar.sizes.transform).onEndEdit, (UnityAction<string>)bar.onTextSizeChanged);
+        var size = Field("InputField", bar.sizes.transform);
+        UnityEventTools.AddPersistentListener(size.onEndEdit, (UnityAction<string>)bar.onTextSizeChanged);
+        // A size chosen in the list is written into the field, which applies it; a typed one applies at the end of the edit.
+        size.onValueChanged.AddListener(value => { if (!size.isFocused) bar.onTextSizeChanged(value); });
         bar.alignLeft = Toggle("AlignLeft", t, true, bar.onAlignLeft);
         bar.alignCenter = Toggle("AlignCenter", t, false, bar.onAlignCenter);
         bar.alignRight = Toggle("AlignRight", t, false, bar.onAlignRight);
@@ -171,9 +174,7 @@ public static class ElementScene
         var tools = c.Find("ComponentsTool");
         Create(tools.Find("TextBlock"), "Text", edit, edit.textBox);
         Create(tools.Find("Tables"), "Table", edit, edit.tableBox);
-        Create(tools.Find("TypicalForms"), "Container", edit, edit.containerBox);
         Create(tools.Find("TypicalForms"), "Widget", edit, edit.widgetBox);
-        Create(tools.Find("Navigation"), "Mark", edit, edit.markBox.gameObject);
     }
 
     static RectTransform TopLeft(Transform t, float w, float h)
@@ -209,6 +210,7 @@ public static class ElementScene
         var p = panel.transform;
         table.inputCols = (panel.colsInputField = Field("Cols", p)).textComponent;
         table.inputRows = (panel.rowsInputField = Field("Rows", p)).textComponent;
+        panel.colsInputField.contentType = panel.rowsInputField.contentType = InputField.ContentType.IntegerNumber;
         panel.InvisibleEdges = Toggle("InvisibleEdges", p);
         UnityEventTools.AddVoidPersistentListener(panel.InvisibleEdges.onValueChanged, panel.InvisibleEdge);
         Button("CreateButton", p, "OK", panel.CreateFromInputFields);

@@ -38,6 +38,8 @@ public static class MediaScreen
         var tab = text.gameObject.AddComponent<TabItem>();
         tab.refObjects = new List<GameObject> { body };
         tab.IsStart = start;
+        tab.colorSelected = Color.white;
+        tab.colorUnselected = Color.gray;
         Listen(button.onClick, tab.OnSelect);
         return tab;
     }

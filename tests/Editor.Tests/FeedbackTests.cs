@@ -57,6 +57,8 @@ public class FeedbackTests : IDisposable
         Assert.NotEqual(Find("Tabs/StatTab/Label").GetComponent<Text>().color, Find("Tabs/CommentsTab/Label").GetComponent<Text>().color);
         world.Input($"click {C}/List/Pager/Page1");
         Assert.Equal(Range(3, 2, 1), Ids());
+        OpenRow(5); // an empty row leaves the list as it is
+        Assert.Equal((true, false), (Find("Comments/List").gameObject.activeSelf, Find("Comments/Detail").gameObject.activeSelf));
         world.Input($"click {C}/Controls/SortDesc");
         Assert.Equal(Range(11, 12, 13), Ids());
         world.Input($"click {C}/List/Pager/First");

@@ -362,6 +362,26 @@ public class LayoutEditorTests : IDisposable
     }
 
     [Fact]
+    public void ASubPageAddedAfterLaterPagesStandsRightAfterItsPageAndSavesInPlace()
+    {
+        Open();
+        var templates = new[] { PageTemplate.GridWithLeftMenu, PageTemplate.Feedback, PageTemplate.Free };
+        foreach (var t in templates) edit.CreateNewPage(t);
+        string[] names = { "План", "Анкета", "Разное" };
+        for (int i = 0; i < 3; i++) menu.pageItems[i + 1].GetComponentInChildren<InputField>().text = names[i];
+        Press(1);
+        for (int i = 0; i < 3; i++) edit.pages[1].pageLeftMenu.menuButton.GetComponent<Button>().onClick.Invoke();
+        var shown = new[] { "ГЛАВНАЯ", "План", "... / пункт", "... / пункт", "Анкета", "Разное" };
+        Assert.Equal(shown, Labels);
+        Assert.Equal(menu.pageItems, menu.pageSidebar.transform.Cast<Transform>().Select(t => t.gameObject).Where(menu.pageItems.Contains));
+        Assert.Equal(new[] { "ГЛАВНАЯ", "План", "Анкета", "Разное" }, JObject.Parse(Save())["pages"].Select(p => (string)p["name"]));
+
+        Reopen();
+        Assert.Equal(shown, Labels);
+        Assert.Equal(templates, edit.pages.Skip(1).Select(p => p.template).ToArray());
+    }
+
+    [Fact]
     public void RevertBringsBackTheLayoutAsLoadedWhileSavesKeepSnapshots()
     {
         Open();

@@ -26,7 +26,7 @@ public class MediaElementsTests : IDisposable
         Assert.True(w.Until(() => EditContent.instance && EditContent.instance.pages.Count > 0 && EditContent.instance.pages[0]));
         w.Frames(3);
         edit = EditContent.instance;
-        if (page) edit.CreateNewPage(PageTemplate.Grid);
+        if (page) edit.ActivatePageItem(edit.CreateNewPage(PageTemplate.Grid));
     }
 
     // The program started again on the same server data, with page item 1 shown.
@@ -255,6 +255,10 @@ public class MediaElementsTests : IDisposable
         Assert.InRange(audio.slider.value, 0.2f, 0.3f);
         w.Input("select " + PathOf(audio.slider.transform) + " 0.75");
         Assert.Equal(1.5f, source.time, 2);
+        // Played to its end, the clip offers Play again.
+        Click(audio.btnPlay);
+        w.Frames(45);
+        Assert.Equal((false, true, false), (source.isPlaying, audio.btnPlay.gameObject.activeSelf, audio.btnPause.gameObject.activeSelf));
 
         Assert.Equal(source.clip.name, (string)Elements(Save())[0]["name"]);
         Assert.True(w.Until(() => File.Exists(Served(source.clip.name))));

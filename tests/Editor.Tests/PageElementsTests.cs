@@ -75,9 +75,9 @@ public class PageElementsTests : System.IDisposable
         Open();
         var content = page.container.content;
         float height = content.sizeDelta.y, y = Page.INITIAL_TOP_OFFSET;
-        var tools = new[] { "TextBlock/Text", "Tables/Table", "Images/ImageButton", "TypicalForms/Container", "TypicalForms/Widget", "Navigation/ButtonButton", "Navigation/Mark" };
+        var tools = new[] { "TextBlock/Text", "Tables/Table", "Images/ImageButton", "TypicalForms/Widget", "Navigation/ButtonButton" };
         var made = tools.Select(t => { In("click " + C + "ComponentsTool/" + t); return content.GetChild(content.childCount - 1).GetComponent<UIElement>(); }).ToList();
-        Assert.Equal("TextField Table Image Container Widget Button Mark", string.Join(" ", made.Select(e => e.type)));
+        Assert.Equal("TextField Table Image Widget Button", string.Join(" ", made.Select(e => e.type)));
         foreach (var e in made)
         {
             Assert.Equal((0, y, page.GetWidth()), (e.trans.anchoredPosition.x, e.trans.anchoredPosition.y, e.rescaleObject.sizeDelta.x));
@@ -393,7 +393,7 @@ public class PageElementsTests : System.IDisposable
         var wide = Sizes();
         In("click " + mask + "NarrowMarginToggle");
         Assert.Equal((wide.Item1 - 80, wide.Item2 - 40, wide.Item3 - 40), Sizes());
-        In("click " + mask + "TemplatePageToggle");
+        In("click " + C + "EditorMenu/HorizontalButton", "click " + mask + "TemplatePageToggle");
         Assert.Equal(1140, ((RectTransform)page.container.transform).sizeDelta.x);
         In("click " + mask + "TemplatePageToggle");
         Assert.Equal(1220, ((RectTransform)other.container.transform).sizeDelta.x);

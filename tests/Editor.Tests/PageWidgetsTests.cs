@@ -65,7 +65,7 @@ public class PageWidgetsTests : IDisposable
     public void NewsAddsItemsAtTopAndBottomWithPicturesInTwoColumns()
     {
         Open();
-        edit.CreateNewPage(PageTemplate.Grid);
+        edit.ActivatePageItem(edit.CreateNewPage(PageTemplate.Grid));
         w.Input("click " + C + "ComponentsTool/TypicalForms/NewsButton");
         var form = edit.pages[1].GetComponentInChildren<NewsForm>();
         float h = ((RectTransform)form.transform).sizeDelta.y;
@@ -94,7 +94,7 @@ public class PageWidgetsTests : IDisposable
     public void TeacherCardsKeepOrderGrowByRowsAndTakeFieldsAndPictures()
     {
         Open();
-        edit.CreateNewPage(PageTemplate.Grid);
+        edit.ActivatePageItem(edit.CreateNewPage(PageTemplate.Grid));
         w.Input("click " + C + "ComponentsTool/TypicalForms/TeachersButton");
         var form = edit.pages[1].GetComponentInChildren<TeacherForm>();
         string F = P(form.transform) + "/", Popup = C + "PersonPopup/";
@@ -156,11 +156,12 @@ public class PageWidgetsTests : IDisposable
         var saved = Save();
         Assert.Equal("FeedContactData FeedCategory FeedBtnPlus FeedCategory FeedName FeedComment FeedRating", string.Join(" ", saved.Select(e => e["type"])));
         Assert.Equal("Required Optional Категория2 10", saved[0]["Email"] + " " + saved[0]["Phone"] + " " + saved[3]["SaveText"] + " " + saved[6]["Scale"]);
+        // Shown again after a reopen, the captions are the saved ones.
         Open(true);
+        w.Input("click " + C + "PageMenu/Sidebar/PageItem(Clone)[1]");
         Assert.True(JToken.DeepEquals(saved, Save()));
 
         // The last category takes the plus along.
-        w.Input("click " + C + "PageMenu/Sidebar/PageItem(Clone)[1]");
         content = edit.pages[1].container.content;
         foreach (var category in Of("FeedCategory")) { w.Input("click " + P(category.transform) + "/DeleteButton"); w.Frames(1); }
         Assert.Empty(Of("FeedCategory").Concat(Of("FeedBtnPlus")));

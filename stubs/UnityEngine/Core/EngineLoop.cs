@@ -165,7 +165,7 @@ namespace UnityEngine
             var reader = new Thread(() =>
             {
                 try { string l; while ((l = commands.ReadLine()) != null) lines.Enqueue(l); }
-                catch (Exception e) { Debug.LogException(e); }
+                catch (Exception e) when (!(e is ThreadAbortException)) { Debug.LogException(e); }
                 ended.Set();
             }) { IsBackground = true, Name = "commands" };
             reader.Start();
