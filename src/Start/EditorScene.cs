@@ -44,19 +44,23 @@ public static class EditorScene
 
     // The scene's first state: the vertical format with every interface element on, as EditContent.Vertical lays
     // it out. The banner (329) and the widget row (82) above the page and the accessibility panel (189) and info
-    // screen (290) below it leave the page, its mask and the background 1030 high at 411 from the top.
+    // screen (290) below it leave the page, its mask image and the background 1030 high at 411 from the top.
     static void LayOutVertical(EditContent edit)
     {
         var s = edit.mainPageSettings;
+        s.inset = 411;
+        s.size = 1030;
         var mask = (RectTransform)edit.pageMask.transform;
         mask.sizeDelta = new Vector2(1080, 1920);
         mask.Find("Image/TemplatePageToggle").gameObject.SetActive(false);
         var page = (RectTransform)edit.pageOne.transform;
         page.anchoredPosition = new Vector2(-40, 0);
         page.sizeDelta = new Vector2(1000, 0);
-        foreach (var rt in new[] { (RectTransform)mask.Find("Image"), page, s.background.rectTransform })
-            rt.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Top, 411, 1030);
-        s.background.rectTransform.sizeDelta = new Vector2(1080, 1030);
+        var maskImage = (RectTransform)mask.Find("Image");
+        foreach (var rt in new[] { maskImage, page, s.background.rectTransform })
+            rt.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Top, s.inset, s.size);
+        // The wide margin: the mask image is 80 wider than the page (NarrowMarginToggle takes the 80 off).
+        maskImage.sizeDelta = s.background.rectTransform.sizeDelta = new Vector2(1080, 1030);
         var container = (RectTransform)edit.pageOne.GetComponent<Page>().container.transform;
         container.anchoredPosition = new Vector2(43, -86);
         container.sizeDelta = new Vector2(952, 872);
