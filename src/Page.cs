@@ -420,8 +420,9 @@ public class Page : MonoBehaviour
                 });
             GameObject subItem = paginator.pageItems[pageId];
             paginator.pageItems.RemoveAt(pageId);
-            paginator.pageItems.Insert(pageId = at, subItem);
-            subItem.transform.SetSiblingIndex(paginator.pageItems[at - 1].transform.GetSiblingIndex() + 1);
+            pageId = at;
+            paginator.pageItems.Insert(pageId, subItem);
+            subItem.transform.SetSiblingIndex(paginator.pageItems[pageId - 1].transform.GetSiblingIndex() + 1);
             paginator.Reposition();
 
             pageLeftMenu.showPage(id);
