@@ -406,9 +406,6 @@ public class Page : MonoBehaviour
         if (id > 0)
         {
             Paginator paginator = EditContent.instance.pageMenu.GetComponent<Paginator>();
-            // The new item stands right after its page's other items, in pageItems and in the
-            // sidebar, as saving and loading read a page's items in that order.
-            int at = paginator.pageItems.FindLastIndex(item => item.GetComponent<SwitchButton>().page == this) + 1;
 
             pageId = paginator.CreateNewPage(
                 this,
@@ -418,12 +415,6 @@ public class Page : MonoBehaviour
                     // own sub-page.
                     pageLeftMenu.showPage(id);
                 });
-            GameObject subItem = paginator.pageItems[pageId];
-            paginator.pageItems.RemoveAt(pageId);
-            pageId = at;
-            paginator.pageItems.Insert(pageId, subItem);
-            subItem.transform.SetSiblingIndex(paginator.pageItems[pageId - 1].transform.GetSiblingIndex() + 1);
-            paginator.Reposition();
 
             pageLeftMenu.showPage(id);
             paginator.pageItems[pageId].GetComponent<SwitchButton>().parentPage = this;

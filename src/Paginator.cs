@@ -18,15 +18,18 @@ public class Paginator : MonoBehaviour
 
     /// <summary>
     /// Returns the new item's index in pageItems. The item starts switched off, and the caller's
-    /// action runs on press.
+    /// action runs on press. It stands right after the page's other items, in pageItems and in
+    /// the sidebar, as saving and loading read a page's items in that order.
     /// </summary>
     public int CreateNewPage(Page page, UnityAction call)
     {
         addPageItem.GetComponent<SwitchButton>().diableSwitch();
+        int at = pageItems.FindLastIndex(item => item.GetComponent<SwitchButton>().page == page) + 1;
 
         GameObject pg = Instantiate(pageItemPrefab);
         pg.SetActive(true);
         pg.transform.SetParent(pageSidebar.transform, false);
+        pg.transform.SetSiblingIndex(pageItems[at - 1].transform.GetSiblingIndex() + 1);
         InputField inputField = pg.GetComponentInChildren<InputField>();
         
         Reposition();
@@ -52,9 +55,9 @@ public class Paginator : MonoBehaviour
             }
         }
 
-        pageItems.Add(pg);
+        pageItems.Insert(at, pg);
 
-        return pageItems.Count - 1;
+        return at;
     }
     
     /// <summary>
