@@ -268,11 +268,6 @@ public class TabComment : MonoBehaviour
                         tmpForNav.GetComponent<Button>().onClick.RemoveAllListeners();
                         tmpForNav.GetComponent<Button>().onClick.AddListener(delegate
                         {
-                            if (_inComment)
-                            {
-                                _inComment.SetActive(true);
-                            }
-                            _parentField.parent.gameObject.SetActive(false);
                             // numFeed is a child index on the page, not a data id. The detail view
                             // looks up the row by the id text currently shown in that slot, so it
                             // follows whatever page is displayed.
@@ -563,15 +558,15 @@ public class TabComment : MonoBehaviour
         int id = -1;
         // The row is identified by reading the id text back from the id column at the same child
         // index, not from the data. This relies on the id column being the first entry of _fields,
-        // which follows the child order under _parentField. The list is hidden by then, so the
-        // search includes inactive objects.
-        // An empty row has no id: the detail view closes again and the list stays as it was.
-        if (!int.TryParse(_fields[0].Value.GetChild(numField).GetComponentInChildren<Text>(true).text, out id))
+        // which follows the child order under _parentField. An empty row has no id and opens
+        // nothing: the list stays as it is.
+        if (!int.TryParse(_fields[0].Value.GetChild(numField).GetComponentInChildren<Text>().text, out id)) { return; }
+
+        if (_inComment)
         {
-            if (_inComment) { _inComment.SetActive(false); }
-            _parentField.parent.gameObject.SetActive(true);
-            return;
+            _inComment.SetActive(true);
         }
+        _parentField.parent.gameObject.SetActive(false);
 
         foreach (Transform curretCPWFIFI in _fieldsInComment)
         {
