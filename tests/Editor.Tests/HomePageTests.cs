@@ -24,10 +24,7 @@ public class HomePageTests : IDisposable
     // The editor opened as a licensed install has it; an earlier save is loaded from the server.
     void Open()
     {
-        w.Start().transform.Find("Constructor").gameObject.SetActive(true);
-        Assert.True(w.Until(() => EditContent.instance && EditContent.instance.pages.Count > 0 && EditContent.instance.pages[0]));
-        w.Frames(3);
-        edit = EditContent.instance;
+        edit = w.OpenEditor();
         home = edit.mainPageSettings;
     }
 
@@ -36,9 +33,7 @@ public class HomePageTests : IDisposable
 
     void Reopen()
     {
-        EngineLoop.Reset();
-        PlayerPrefs.SetString("address.prop", w.Address);
-        PlayerPrefs.SetString(MainMenu.KEY_STRING, World.Key);
+        w.Restart();
         Open();
     }
 

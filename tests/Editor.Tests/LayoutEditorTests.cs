@@ -20,10 +20,7 @@ public class LayoutEditorTests : IDisposable
     // Opens the editor as a licensed install has it (its root activated) and waits for the layout.
     EditContent Open()
     {
-        w.Start().transform.Find("Constructor").gameObject.SetActive(true);
-        Assert.True(w.Until(() => EditContent.instance && EditContent.instance.pages.Count > 0 && EditContent.instance.pages[0], 30));
-        w.Frames(3);
-        edit = EditContent.instance;
+        edit = w.OpenEditor(30);
         menu = edit.pageMenu.GetComponent<Paginator>();
         return edit;
     }
@@ -31,9 +28,7 @@ public class LayoutEditorTests : IDisposable
     // The program started again: a new scene against the same server data.
     EditContent Reopen()
     {
-        EngineLoop.Reset();
-        PlayerPrefs.SetString("address.prop", w.Address);
-        PlayerPrefs.SetString(MainMenu.KEY_STRING, World.Key);
+        w.Restart();
         return Open();
     }
 

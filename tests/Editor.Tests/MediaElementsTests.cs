@@ -22,19 +22,14 @@ public class MediaElementsTests : IDisposable
     // The editor opened as a licensed install has it, on a new Grid page (page item 1).
     void Open(bool page = true)
     {
-        w.Start().transform.Find("Constructor").gameObject.SetActive(true);
-        Assert.True(w.Until(() => EditContent.instance && EditContent.instance.pages.Count > 0 && EditContent.instance.pages[0]));
-        w.Frames(3);
-        edit = EditContent.instance;
+        edit = w.OpenEditor();
         if (page) edit.ActivatePageItem(edit.CreateNewPage(PageTemplate.Grid));
     }
 
     // The program started again on the same server data, with page item 1 shown.
     void Reopen()
     {
-        EngineLoop.Reset();
-        PlayerPrefs.SetString("address.prop", w.Address);
-        PlayerPrefs.SetString(MainMenu.KEY_STRING, World.Key);
+        w.Restart();
         Open(false);
         edit.ActivatePageItem(1);
     }

@@ -357,9 +357,7 @@ public class PageElementsTests : System.IDisposable
         In("click " + C + "EditorMenu/SaveButton");
         Assert.True(w.Until(() => edit.statusWindow.activeSelf));
 
-        EngineLoop.Reset(); // the program started again
-        PlayerPrefs.SetString("address.prop", w.Address);
-        PlayerPrefs.SetString(MainMenu.KEY_STRING, World.Key);
+        w.Restart();
         Start(2);
         var loaded = edit.pages[1].GetComponentInChildren<NTable>(true);
         Assert.Equal(saved, loaded.CellsJson().ToString());

@@ -22,16 +22,8 @@ public class PageWidgetsTests : IDisposable
     // The editor as a licensed install has it open; again: the program started anew on the same server data.
     void Open(bool again = false)
     {
-        if (again)
-        {
-            EngineLoop.Reset();
-            PlayerPrefs.SetString("address.prop", w.Address);
-            PlayerPrefs.SetString(MainMenu.KEY_STRING, World.Key);
-        }
-        w.Start().transform.Find("Constructor").gameObject.SetActive(true);
-        Assert.True(w.Until(() => EditContent.instance && EditContent.instance.pages.Count > 0 && EditContent.instance.pages[0], 30));
-        w.Frames(3);
-        edit = EditContent.instance;
+        if (again) w.Restart();
+        edit = w.OpenEditor(30);
     }
 
     // The editor's save; after a reopen page 0 is on show, so page 1's widgets are saved hidden.

@@ -46,6 +46,23 @@ public sealed class World : IDisposable
     /// <summary>Builds the main scene through the start's code.</summary>
     public GameObject Start() => MainScene.Build();
 
+    /// <summary>The program started again on the same server data: a fresh engine with the address and key an install keeps.</summary>
+    public void Restart()
+    {
+        EngineLoop.Reset();
+        PlayerPrefs.SetString("address.prop", Address);
+        PlayerPrefs.SetString(MainMenu.KEY_STRING, Key);
+    }
+
+    /// <summary>Builds the scene and opens the editor as a licensed install has it (its root activated), once the layout has its first page.</summary>
+    public EditContent OpenEditor(float seconds = 10)
+    {
+        Start().transform.Find("Constructor").gameObject.SetActive(true);
+        Assert.True(Until(() => EditContent.instance && EditContent.instance.pages.Count > 0 && EditContent.instance.pages[0], seconds));
+        Frames(3);
+        return EditContent.instance;
+    }
+
     /// <summary>Runs input/screen commands, as the program reads them from standard input.</summary>
     public void Input(params string[] commands)
     {
