@@ -221,7 +221,7 @@ public class TextEditToolbar : MonoBehaviour
         if(SelectRect.sChecker)
         if (SelectRect.sChecker.type == ElementType.TextField)
         {
-            SelectRect.sChecker.UpdateSize(inputField.text);
+            SelectRect.sChecker.onValueChanged(inputField.text);
         }
 
         inputField.textComponent.supportRichText = true;

@@ -209,6 +209,12 @@ public class PageElementsTests : System.IDisposable
         Field.selectionAnchorPosition = 0;
         In("type " + Bar + "Sizes/InputField 10");
         Assert.Equal(("<size=10>Привет</size> мир", 36), (text.text, text.fontSize));
+        w.Frames(2);
+        In("click " + C + "EditorMenu/SaveButton"); // the tag on a part is stored as it is shown
+        Assert.True(w.Until(() => edit.statusWindow.activeSelf));
+        var saved = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(w.ServerDir, "keys", World.Key, "layout.json")));
+        Assert.Equal("<size=10>Привет</size> мир", (string)saved["pages"][1]["layout"][0]["content"][0]["langs"]["Русский"]);
+        edit.UIMaskWindow.DisableMask();
 
         // A swatch colours the whole text; a picked colour goes first in the swatch history.
         Field.selectionFocusPosition = 0;
