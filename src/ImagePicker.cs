@@ -47,6 +47,8 @@ public class ImagePicker : MonoBehaviour
 
     public void LoadImage(byte[] bytes)
     {
+        Destroy(originalTexture);
+        Destroy(scaledTexture);
         originalTexture = new Texture2D(1, 1);
         originalTexture.LoadImage(bytes);
         // Transparent pixels become white, and re-encoding through JPG drops the alpha channel
@@ -113,11 +115,9 @@ public class ImagePicker : MonoBehaviour
         else if (originalTexture.width < width
                 || originalTexture.height < height)
         {
-            // Smaller than the crop area: upscale along the shorter side until it reaches the crop
-            // size, then center the result on a white canvas at least the viewport size.
-            factor = originalTexture.width < originalTexture.height ?
-                width / (float)originalTexture.width :
-                height / (float)originalTexture.height;
+            // Smaller than the crop area: upscale until both sides reach the crop size, then center
+            // the result on a white canvas at least the viewport size.
+            factor = Math.Max(width / (float)originalTexture.width, height / (float)originalTexture.height);
             int scaledWidth = (int)(originalTexture.width * factor);
             int scaledHeight = (int)(originalTexture.height * factor);
 
@@ -135,18 +135,21 @@ public class ImagePicker : MonoBehaviour
             }
             scaledTexture.SetPixels(xOffset, yOffset, scaledWidth, scaledHeight, temp.GetPixels());
             scaledTexture.Apply();
+            Destroy(temp);
         }
         else
         {
-            // Fits the viewport: copies the image unscaled at the bottom and fills white to the
-            // left and right to the viewport width.
+            // Fits the viewport: copies the image unscaled at the bottom of a white canvas the
+            // viewport width.
+            factor = 1;
+            minFactor = Math.Max((float)width / originalTexture.width, (float)height / originalTexture.height);
             int scaledWidth = originalTexture.width;
             int scaledHeight = originalTexture.height;
             scaledTexture = new Texture2D(baseWidth, scaledHeight > baseHeight ? scaledHeight : baseHeight);
             int xOffset = (baseWidth - scaledWidth) / 2;
             for (int i = 0; i < scaledTexture.height; i++)
             {
-                for (int j = 0; j < xOffset; j++)
+                for (int j = 0; j < baseWidth; j++)
                     scaledTexture.SetPixel(j, i, Color.white);
             }
             scaledTexture.SetPixels(xOffset, 0, scaledWidth, scaledHeight, originalTexture.GetPixels());
@@ -218,16 +221,17 @@ public class ImagePicker : MonoBehaviour
         int x = (int)Math.Round(texturePosition + xDistance);
         int y = (int)Math.Round(textureYPosition - yDistance);
 
-        // Only the far edges are checked. If the area falls outside the texture, the whole scaled
-        // texture is returned instead of a crop.
-        if (y + height <= scaledTexture.height && x + width <= scaledTexture.width)
+        // If the area falls outside the texture, a copy of the whole scaled texture is returned
+        // instead of a crop.
+        if (x >= 0 && y >= 0 && y + height <= scaledTexture.height && x + width <= scaledTexture.width)
         {
             resultTexture.SetPixels(scaledTexture.GetPixels(x, y, width, height));
         }
         else
         {
             Debug.Log("Texture rectangle is out of bounds");
-            resultTexture = scaledTexture;
+            Destroy(resultTexture);
+            resultTexture = Instantiate(scaledTexture);
         }
         if (circle)
         {

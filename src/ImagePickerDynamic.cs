@@ -77,6 +77,8 @@ public class ImagePickerDynamic : MonoBehaviour
 
     public void LoadImage(byte[] bytes)
     {
+        Destroy(originalTexture);
+        Destroy(scaledTexture);
         originalTexture = new Texture2D(1, 1);
         originalTexture.LoadImage(bytes);
         for (int i = 0; i < originalTexture.height; i++)
@@ -99,10 +101,10 @@ public class ImagePickerDynamic : MonoBehaviour
         if (originalTexture.width > baseWidth || originalTexture.height > baseHeight)
         {
             // The names are swapped: heightMinus is the width overflow. Scaling fits the axis that
-            // overflows more, so the whole image fits inside the viewport.
+            // overflows more for its viewport side, so the whole image fits inside the viewport.
             int heightMinus = (int)originalTexture.width - baseWidth;
             int widthMinus = (int)originalTexture.height - baseHeight;
-            bool heightScale = heightMinus > 0 && (widthMinus <= 0 || (widthMinus > 0 && heightMinus > widthMinus));
+            bool heightScale = heightMinus > 0 && (widthMinus <= 0 || (widthMinus > 0 && heightMinus * baseHeight > widthMinus * baseWidth));
 
             if (heightScale)
             {
@@ -198,14 +200,15 @@ public class ImagePickerDynamic : MonoBehaviour
         int x = (int)Math.Round(texturePosition + xDistance);
         int y = (int)Math.Round(textureYPosition - yDistance);
 
-        if (y + height <= scaledTexture.height && x + width <= scaledTexture.width)
+        if (x >= 0 && y >= 0 && y + height <= scaledTexture.height && x + width <= scaledTexture.width)
         {
             resultTexture.SetPixels(scaledTexture.GetPixels(x, y, width, height));
         }
         else
         {
             Debug.Log("Texture rectangle is out of bounds");
-            resultTexture = scaledTexture;
+            Destroy(resultTexture);
+            resultTexture = Instantiate(scaledTexture);
         }
         if (circle)
         {

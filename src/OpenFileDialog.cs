@@ -15,14 +15,14 @@ public class OpenFileDialog : MonoBehaviour, IPointerDownHandler {
         System.Windows.Forms.OpenFileDialog openFileDialog = new System.Windows.Forms.OpenFileDialog();
 
         if(openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
-            // Packs name and file URL into one string split at the first '@', so a file name
-            // containing '@' splits wrongly.
+            // Packs name and file URL into one string split where "@file:///" begins; a file name
+            // holds no '/', so an '@' in it stays in the name.
             FileDialogResult(System.IO.Path.GetFileName(openFileDialog.FileName) + "@file:///"  + openFileDialog.FileName);
         }
     }
  
     public void FileDialogResult(string fileUrl) {
-        var splitedIndex = fileUrl.IndexOf('@');
+        var splitedIndex = fileUrl.IndexOf("@file:///");
         var filename = fileUrl.Substring(0, splitedIndex);
         fileUrl = fileUrl.Remove(0, splitedIndex + 1);
         StartCoroutine(PreviewCoroutine(fileUrl, filename));
@@ -32,8 +32,11 @@ public class OpenFileDialog : MonoBehaviour, IPointerDownHandler {
         var www = new WWW(url);
         yield return www;
 
-        // A copy is made so its name can be set and it outlives the WWW object.
-        Texture2D texture = Instantiate(www.texture);
+        // A copy is made so its name can be set and it outlives the WWW object; the texture the
+        // WWW decoded is destroyed once copied.
+        Texture2D loaded = www.texture;
+        Texture2D texture = Instantiate(loaded);
+        Destroy(loaded);
         texture.name = filename;
         FileManager.addImage(texture);
         imageList.addItem(texture, filename);

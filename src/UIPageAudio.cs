@@ -133,9 +133,9 @@ public class UIPageAudio : UIElement
 
             SampleChannel s = new SampleChannel(reader, false);
             int dlength = (int)reader.Length;
-            // Clip length takes the decoded byte count over four, a 4-byte sample size, spread
-            // across the channel count.
-            audioSource.clip = AudioClip.Create(fileName, dlength / 4, reader.WaveFormat.Channels, reader.WaveFormat.SampleRate, false);
+            // Clip length in frames: the decoded byte count over the bytes of one frame, a sample
+            // for every channel.
+            audioSource.clip = AudioClip.Create(fileName, dlength / reader.WaveFormat.BlockAlign, reader.WaveFormat.Channels, reader.WaveFormat.SampleRate, false);
 
             // Buffer holds one second of interleaved samples for all channels.
             float[] data = new float[reader.WaveFormat.Channels * reader.WaveFormat.SampleRate];
@@ -144,6 +144,9 @@ public class UIPageAudio : UIElement
 
             while ((count = s.Read(data, 0, data.Length)) > 0)
             {
+                // A read may fill only part of the buffer (the last one does); only what it read is written.
+                if (count < data.Length)
+                    Array.Resize(ref data, count);
                 // SetData takes a per-channel frame offset, so the interleaved sample count is
                 // divided by channels.
                 audioSource.clip.SetData(data, offset / reader.WaveFormat.Channels);

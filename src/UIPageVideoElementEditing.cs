@@ -112,7 +112,8 @@ public class UIPageVideoElementEditing : MonoBehaviour {
             uiPageVideoElement.IsYoutubeVideo = true;
             uiPageVideoElement.VideoLink = in_YoutubeLink.text;
         }
-        else {
+        else if (dropdown_MyFiles.options.Count > 0) {
+            // Reached only with an uploaded file listed; with none, the element is left as it was.
             uiPageVideoElement.IsYoutubeVideo = false;
             // The file name is stored as the link. Open matches on this same text later.
             uiPageVideoElement.VideoLink = dropdown_MyFiles.options[dropdown_MyFiles.value].text;

@@ -58,13 +58,13 @@ public class UIPageVideoFeedbackEditing : MonoBehaviour {
 
     /// <summary>
     /// Keeps the typed length inside the slider's range. With a range of 10..500, "900" becomes 500
-    /// and the text is rewritten. Empty text resets to the minimum.
+    /// and the text is rewritten. Empty or non-numeric text (a lone "-") resets to the minimum.
     /// </summary>
     public void OnLengthInputChanged(string value)
     {
-        if (!string.IsNullOrEmpty(value))
+        float val;
+        if (float.TryParse(value, out val))
         {
-            var val = float.Parse(value);
             if (val < messageMaxLengthSlider.minValue)
             {
                 val = messageMaxLengthSlider.minValue;

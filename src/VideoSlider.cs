@@ -19,9 +19,10 @@ public class VideoSlider : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 	
 	// Update is called once per frame
 	void Update () {
-		// Setting value each frame fires onValueChanged; manuallyValueChange stops that from
-		// seeking.
-		slider.value = mediaPlayer.GetSeekBarValue();
+		// Follows playback each frame, except while the user holds the slider, so a drag is not
+		// reset to the playing position. The set fires onValueChanged, which seeks only then.
+		if (!manuallyValueChange)
+			slider.value = mediaPlayer.GetSeekBarValue();
 	}
 
 	public void OnPointerUp(PointerEventData e){

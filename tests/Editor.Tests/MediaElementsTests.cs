@@ -270,6 +270,10 @@ public class MediaElementsTests : IDisposable
         var video = Create<UIPageVideoElement>("Video/VideoButton");
         var window = edit.uiPageVideoElementEditing;
         var upload = MediaControlManager.Instance.panelUploadFile;
+        // With no files uploaded yet, OK closes the window and leaves the element as it is.
+        Click(video.btn_OpenEditWindow);
+        Click(window.btn_Save);
+        Assert.Equal((false, ""), (window.gameObject.activeSelf, video.VideoLink));
         foreach (var file in new[] { Picked("clip.mp4", new byte[64]), Picture("hall.png", 1600, 800) })
         {
             Click(video.btn_OpenEditWindow);
@@ -405,5 +409,44 @@ public class MediaElementsTests : IDisposable
         var row = list.GetComponentInChildren<ImageItem>();
         Assert.Equal(("logo.png", 64), (row.name.text, row.image.texture.width));
         Assert.Contains(row.image.texture, FileManager.images);
+
+        // A name with an at sign keeps it, and its picture loads.
+        path = Picture("logo@2x.png", 128, 64);
+        list.transform.parent.GetComponentInChildren<OpenFileDialog>().FileDialogResult("logo@2x.png@file:///" + path);
+        Assert.True(w.Until(() => list.transform.childCount == 2));
+        row = list.transform.GetChild(1).GetComponent<ImageItem>();
+        Assert.Equal(("logo@2x.png", 128), (row.name.text, row.image.texture.width));
+    }
+
+    // An image picker as a scene holds one: a 600 px viewport that scrolls the picture, a 400 px crop.
+    static T Picker<T>() where T : Component
+    {
+        var picker = SceneBuilder.Add<T>("Picker", SceneBuilder.Node("PickerCanvas").transform);
+        ((RectTransform)picker.transform).sizeDelta = new Vector2(600, 600);
+        picker.gameObject.AddComponent<ScrollRect>();
+        SceneBuilder.Set(picker, "width", 400);
+        SceneBuilder.Set(picker, "height", 400);
+        SceneBuilder.Set(picker, "selectableImage", SceneBuilder.RawImage("Image", picker.transform));
+        return picker;
+    }
+
+    [Fact]
+    public void ImagePickersZoomAPictureThatFitsTheViewportAndCropPastItsEdge()
+    {
+        byte[] picture = new Texture2D(500, 500).EncodeToPNG();
+        var picker = Picker<ImagePicker>();
+        picker.LoadImage(picture);
+        picker.ResizeImage(0.1f);
+        Assert.Equal(1.1f, picker.selectableImage.transform.localScale.x, 3);
+        picker.ResizeTexture();
+        Assert.Equal(550 + 2 * 100, picker.selectableImage.texture.width);
+
+        // Centred, the crop is the area under the frame; dragged so the frame passes the picture's bottom, the whole picture.
+        var dynamic = Picker<ImagePickerDynamic>();
+        dynamic.LoadImage(picture);
+        dynamic.selectableImage.rectTransform.anchoredPosition = new Vector2(300, -300);
+        Assert.Equal(400, dynamic.SaveArea().width);
+        dynamic.selectableImage.rectTransform.anchoredPosition = new Vector2(300, 0);
+        Assert.Equal(700, dynamic.SaveArea().width);
     }
 }
