@@ -183,6 +183,10 @@ public class CellBorder : MonoBehaviour, IPointerUpHandler, IPointerDownHandler,
                 startNearestCellPos = nearestRightCell.position;
                 startNearestCellSize = nearestRightCell.size;
             }
+            // The start is the fallback until Update records a valid frame of this drag.
+            lastPossibleCellSize = startCellSize;
+            lastPossibleNearestCellSize = startNearestCellSize;
+            lastPossibleNearestCellPos = startNearestCellPos;
         }
         else
         {
@@ -200,7 +204,7 @@ public class CellBorder : MonoBehaviour, IPointerUpHandler, IPointerDownHandler,
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        Cursor.SetCursor(mainTable.verticalDragCursor, Vector2.zero, CursorMode.Auto);
+        Cursor.SetCursor(borderType == BorderType.right ? cursorX : cursorY, Vector2.zero, CursorMode.Auto);
     }
 
     public void OnPointerExit(PointerEventData eventData)

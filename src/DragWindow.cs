@@ -15,9 +15,9 @@ public class DragWindow : MonoBehaviour, IDragHandler, IBeginDragHandler
 
     public void OnDrag(PointerEventData eventData)
     {
-        // Moves by the pointer's screen-pixel delta since the last event, so a scaled canvas makes
-        // the panel lag or lead the cursor.
-        dragObject.anchoredPosition += (Vector2)Input.mousePosition - prevPos;
+        // Moves by the pointer's screen-pixel delta since the last event, divided by the parent's
+        // scale (the canvas scale) so the panel stays under the cursor.
+        dragObject.anchoredPosition += ((Vector2)Input.mousePosition - prevPos) / dragObject.parent.lossyScale.x;
         prevPos = Input.mousePosition;
     }
 }

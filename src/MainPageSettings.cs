@@ -79,7 +79,8 @@ public class MainPageSettings : MonoBehaviour
                 // image's real dimensions.
                 Texture2D texture = new Texture2D(1, 1);
                 texture.name = StringUtils.NewName(filename);
-                texture.LoadImage(bytes);
+                // A file that does not decode leaves the banner as it was.
+                if (!texture.LoadImage(bytes)) return;
                 bannerButton.texture = texture;
                 bannerLoaded = true;
                 // Hiding the children hides the placeholder title. Once bannerLoaded is true, the
@@ -125,7 +126,8 @@ public class MainPageSettings : MonoBehaviour
 
                 Texture2D texture = new Texture2D(1, 1);
                 texture.name = StringUtils.NewName(filename);
-                texture.LoadImage(bytes);
+                // A file that does not decode leaves the logo as it was.
+                if (!texture.LoadImage(bytes)) return;
                 logoCustomButton.texture = texture;
                 logoCustomLoaded = true;
                 // Same as the banner path, but it targets the custom logo and sets

@@ -191,9 +191,9 @@ public class NSelection : MonoBehaviour
         texture.filterMode = FilterMode.Point;
         texture.wrapMode = TextureWrapMode.Clamp;
         texture.SetPixel(1, 1, Color.white);
-        for (int i = 1; i < texture.height; i++)
+        for (int i = 0; i < texture.height; i++)
         {
-            for (int j = 1; j < texture.width; j++)
+            for (int j = 0; j < texture.width; j++)
             {
                 texture.SetPixel(j, i, Color.white);
             }

@@ -92,9 +92,9 @@ public class Page : MonoBehaviour
                     {
                         typeof (Image)
                     }).GetComponent<Image>();
-                // Assigning parent keeps world position. The anchored position set below then
-                // places the image.
-                image.transform.parent = transform;
+                // Parented without keeping its world transform, so a zoomed canvas leaves its scale
+                // at one; the anchored position set below then places the image.
+                image.transform.SetParent(transform, false);
                 image.sprite = Resources.Load<Sprite>("PageImagePasport");
                 image.GetComponent<RectTransform>().sizeDelta = new Vector2(350, 440);
                 image.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -15);
@@ -1023,6 +1023,7 @@ public class Page : MonoBehaviour
 
                 mark.setParams(43, -292, 165, 158, pageItems[4]);
                 layoutObject.Add(serializeElement(mark, pageItems));
+                Destroy(mark.gameObject);
             }
 
             layoutObject.Add(transObject);

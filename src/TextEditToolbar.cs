@@ -184,10 +184,11 @@ public class TextEditToolbar : MonoBehaviour
         }
 
         // A partial selection gets a size tag; no selection or the whole text changes the
-        // component's font size instead. Input that is not a number is logged and ignored.
+        // component's font size instead. Input that is not a number gets no tag: its parse below
+        // is logged and ignored.
         if (selA != selB)
         {
-            if (selA != 0 || selB != inputField.text.Length)
+            if ((selA != 0 || selB != inputField.text.Length) && int.TryParse(value, out _))
             {
                 int length = inputField.text.Length;
 

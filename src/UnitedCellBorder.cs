@@ -167,6 +167,10 @@ public class UnitedCellBorder : MonoBehaviour, IPointerUpHandler, IPointerDownHa
                 startNearestCellPos = nearestRightCell.position;
                 startNearestCellSize = nearestRightCell.size;
             }
+            // The start is the fallback until Update records a valid frame of this drag.
+            lastPossibleCellSize = startCellSize;
+            lastPossibleNearestCellSize = startNearestCellSize;
+            lastPossibleNearestCellPos = startNearestCellPos;
         }
         else
         {

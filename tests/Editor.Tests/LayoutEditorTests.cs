@@ -267,6 +267,16 @@ public class LayoutEditorTests : IDisposable
     }
 
     [Fact]
+    public void ThePassportTemplatesPictureKeepsItsSizeOnAZoomedCanvas()
+    {
+        Open();
+        w.Input("scroll " + C + "EditContent 1");
+        w.Frames(1);
+        var image = (RectTransform)edit.pages[edit.CreateNewPage(PageTemplate.PasportZENROREL)].transform.Find("image");
+        Assert.Equal((Vector3.one, new Vector2(350, 440), new Vector2(0, -15)), (image.localScale, image.sizeDelta, image.anchoredPosition));
+    }
+
+    [Fact]
     public void NavigationPointsSurviveLoadAndSaveAndTheNavigationSceneIsNotThere()
     {
         NavigationDataHolder.HasChenged = false;

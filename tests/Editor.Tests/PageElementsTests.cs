@@ -350,6 +350,32 @@ public class PageElementsTests : System.IDisposable
     }
 
     [Fact]
+    public void AFirstBorderDragPastTheColumnsLeftEdgeKeepsTheColumnsAsTheyWere()
+    {
+        Open();
+        var table = Table(3, 2);
+        Cell Cell(int c, int r) { var cell = table.GetCell(c, r); cell.name = $"C{c}{r}"; return cell; }
+        (float, float, float) Columns() => (R(Cell(1, 1).size.x), R(Cell(2, 1).size.x), R(Cell(2, 1).position.x));
+        var before = Columns();
+        void DragOntoFirstColumn(Transform border)
+        {
+            Hover(Path(border));
+            Press(border, true);
+            Hover(Path(Cell(0, 0).inputField.transform));
+            Press(border, false);
+        }
+        DragOntoFirstColumn(Cell(1, 0).transform.Find("RightBorder"));
+        Assert.Equal(before, Columns());
+
+        // The same on the right border of a merged block in that column.
+        Click(Cell(1, 0).inputField);
+        table.selection.lastCell = Cell(1, 1);
+        Panel(table, "MergeButton");
+        DragOntoFirstColumn(table.selection.unitedCell.transform.Find("RightBorder"));
+        Assert.Equal(before, Columns());
+    }
+
+    [Fact]
     public void MergedBlockSavesAndLoadsBackAndAColumnUnderTheMinimumIsRefused()
     {
         Open();
