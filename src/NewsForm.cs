@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -25,10 +26,14 @@ public class NewsForm : MonoBehaviour {
     public void On1Column(bool isOn) {
         if(isOn) {
             var group = GetComponent<GridLayoutGroup>();
+            float rows = RowsHeight();
             group.constraintCount = 1;
             group.spacing = new Vector2(group.spacing.x, 10);
             // Cell width follows the form's own width, which Awake must have set first.
             group.cellSize = new Vector2((transform as RectTransform).sizeDelta.x, 260);
+            // The panel takes the entries' rows of this mode instead of those of the other one; a
+            // copy not yet placed on a page is left as it is.
+            if(transform.parent && RowsHeight() != rows) GetComponent<UIElement>().ResizeByY(RowsHeight() - rows);
 
             prefab.icon.rectTransform.sizeDelta = new Vector2(200, 200);
             prefab.icon.rectTransform.anchoredPosition = new Vector2(10, -49);
@@ -69,12 +74,14 @@ public class NewsForm : MonoBehaviour {
     public void On2Column(bool isOn) {
         if(isOn) {
             var group = GetComponent<GridLayoutGroup>();
+            float rows = RowsHeight();
             group.constraintCount = 2;
             group.spacing = new Vector2(group.spacing.x, 71);
             // Two cells share the width minus one gap; e.g. width 600 with spacing.x 20 gives 290
             // per cell.
             var size = ((transform as RectTransform).sizeDelta.x - group.spacing.x * (group.constraintCount - 1)) / group.constraintCount;
             group.cellSize = new Vector2(size, 191);
+            if(transform.parent && RowsHeight() != rows) GetComponent<UIElement>().ResizeByY(RowsHeight() - rows);
 
             prefab.icon.rectTransform.sizeDelta = new Vector2(242, 182);
             prefab.icon.rectTransform.anchoredPosition = new Vector2(3, -3);
@@ -117,10 +124,22 @@ public class NewsForm : MonoBehaviour {
         create().transform.SetAsLastSibling();
     }
 
+    /// <summary>
+    /// The height of the entries' rows in the current mode: a cell plus its spacing a row, e.g. 270
+    /// a row in one column, and 262 a row of two in two columns.
+    /// </summary>
+    float RowsHeight() {
+        var group = GetComponent<GridLayoutGroup>();
+        int entries = GetComponentsInChildren<NewsItem>(true).Count(i => i != prefab);
+        return (entries + group.constraintCount - 1) / group.constraintCount * (group.cellSize.y + group.spacing.y);
+    }
+
     public NewsItem create() {
-        // Grows the panel by 270, matching a one-column cell of 260 plus spacing 10, before the
-        // entry is added.
-        GetComponent<UIElement>().ResizeByY(270);
+        // Grows the panel by one row of the current mode when the entry starts a new row, before
+        // the entry is added.
+        var group = GetComponent<GridLayoutGroup>();
+        if(GetComponentsInChildren<NewsItem>(true).Count(i => i != prefab) % group.constraintCount == 0)
+            GetComponent<UIElement>().ResizeByY(group.cellSize.y + group.spacing.y);
         var item = Instantiate(prefab);
         item.gameObject.SetActive(true);
         // worldPositionStays false keeps the prefab's local layout under the grid.
@@ -188,11 +207,13 @@ public class NewsForm : MonoBehaviour {
                 newsItem.icon.rectTransform.sizeDelta = new Vector2(width, 200);
             }
 
-            // Fitted to the template of the current column mode, as in On1Column.
+            // Fitted to the template of the current column mode, as in On1Column and On2Column.
             var ratioW = newsItem.icon.rectTransform.sizeDelta.x / prefab.icon.rectTransform.sizeDelta.x;
             var ratioH2 = newsItem.icon.rectTransform.sizeDelta.y / prefab.icon.rectTransform.sizeDelta.y;
             if(ratioW > ratioH2){
                 newsItem.icon.rectTransform.sizeDelta = new Vector2(prefab.icon.rectTransform.sizeDelta.x, newsItem.icon.rectTransform.sizeDelta.y / ratioW);
+                if(GetComponent<GridLayoutGroup>().constraintCount == 2)
+                    newsItem.icon.rectTransform.anchoredPosition -= new Vector2(0, (prefab.icon.rectTransform.sizeDelta.y - newsItem.icon.rectTransform.sizeDelta.y) / 2);
             } else {
                 newsItem.icon.rectTransform.sizeDelta = new Vector2(newsItem.icon.rectTransform.sizeDelta.x / ratioH2, prefab.icon.rectTransform.sizeDelta.y);
                 newsItem.icon.rectTransform.anchoredPosition += new Vector2((prefab.icon.rectTransform.sizeDelta.x - newsItem.icon.rectTransform.sizeDelta.x) / 2, 0);

@@ -14,6 +14,14 @@ public class Person : MonoBehaviour
     public List<string> values = new List<string>();
     public Text personName;
     public RawImage icon;
+    // The icon's own box and place, before any picture is fitted into it.
+    Vector2 iconSize, iconPosition;
+
+    void Awake()
+    {
+        iconSize = icon.rectTransform.sizeDelta;
+        iconPosition = icon.rectTransform.anchoredPosition;
+    }
 
     public void Delete()
     {
@@ -68,6 +76,9 @@ public class Person : MonoBehaviour
                 
                 tex.LoadImage(bytes);
                 icon.texture = tex;
+                // Each picture is fitted into the card's own box, not the one an earlier one left.
+                icon.rectTransform.sizeDelta = iconSize;
+                icon.rectTransform.anchoredPosition = iconPosition;
 
                 // The width before resizing, used to centre a narrowed image.
                 float siz = icon.rectTransform.sizeDelta.x;

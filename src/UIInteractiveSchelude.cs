@@ -337,9 +337,9 @@ public class UIInteractiveSchelude : MonoBehaviour
         LoadDropdowns();
 
         string sBlank = "-";
-        // All four are "-", so the grid starts with the groups that GetGroups returns for "no
-        // choice".
-        LoadClasses(sBlank, sBlank, sBlank, sBlank);
+        // The three dropdowns are "-", so the grid starts with the groups that GetGroups returns
+        // for "no choice" within the chosen type, if one is chosen.
+        LoadClasses(sBlank, sBlank, sBlank, IsFiltersReset ? sBlank : ChosenFilter.m_sName);
 
         Page page = GetSigmaPage();
         if (page)

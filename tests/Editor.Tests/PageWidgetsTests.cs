@@ -46,10 +46,10 @@ public class PageWidgetsTests : IDisposable
     }
 
     // A picture as a user picks it; the test starts behind the file dialog, at its result handler.
-    void Picture(Component target, string file)
+    void Picture(Component target, string file, int width = 40, int height = 10)
     {
         string path = Path.Combine(w.Dir, file);
-        File.WriteAllBytes(path, new Texture2D(40, 10).EncodeToPNG());
+        File.WriteAllBytes(path, new Texture2D(width, height).EncodeToPNG());
         target.GetType().GetMethod("FileDialogResult", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { file, path });
     }
 
@@ -68,7 +68,8 @@ public class PageWidgetsTests : IDisposable
         Picture(top, "news.png");
         Assert.Equal((h + 540, new Vector2(200, 50)), (((RectTransform)form.transform).sizeDelta.y, top.icon.rectTransform.sizeDelta));
         w.Input("click " + F + "Controls/Column2Toggle");
-        Assert.Equal(242, top.icon.rectTransform.sizeDelta.x);
+        // Two entries share one row of two columns (191 high, 71 apart); the reopened form grows the same.
+        Assert.Equal((242f, h + 262), (top.icon.rectTransform.sizeDelta.x, ((RectTransform)form.transform).sizeDelta.y));
 
         var saved = Save();
         var news = saved[0]["content"];
@@ -102,7 +103,11 @@ public class PageWidgetsTests : IDisposable
         w.Input("click " + F + "Person(Clone)[1]/EditButton");
         Assert.Equal(new[] { "Петров", "Учитель1", "", "" }, edit.transform.parent.Find("PersonPopup").GetComponentsInChildren<InputField>().Select(f => f.text));
         w.Input("click " + Popup + "CloseButton", "click " + F + "Person(Clone)[2]/DeleteButton");
-        Picture(form.GetComponentsInChildren<Person>()[1], "teacher.png");
+        // A second picture is fitted into the card's own box, not the one the first left.
+        var icon = form.GetComponentsInChildren<Person>()[1].icon.rectTransform;
+        Picture(icon.GetComponentInParent<Person>(), "tall.png", 10, 40);
+        Picture(icon.GetComponentInParent<Person>(), "teacher.png");
+        Assert.Equal((new Vector2(200, 50), 0f), (icon.sizeDelta, icon.anchoredPosition.x));
 
         var saved = Save();
         Assert.Equal(new[] { "Иванова|noimage.png", "Петров|teacher.png", "Орлова|noimage.png" }, saved[0]["content"].Select(c => c["data"][0] + "|" + c["image"]));
@@ -202,6 +207,10 @@ public class PageWidgetsTests : IDisposable
         Assert.Equal(("ВЫБЕРИТЕ КЛАСС", ":5 А,5 Б,6 А"), (s.m_txtHeader.text, Classes()));
         Do(S + "Filters/Filter(Clone)[0]/Button");
         Assert.Equal(("Проф:5 А,6 А", "-,5,6"), (Classes(), string.Join(",", s.m_dropClassNumber.options.Select(o => o.text))));
+        // Shown again after another page, the schedule keeps the chosen type.
+        Do("click " + C + "PageMenu/Sidebar/PageItem(Clone)[0]", "click " + C + "PageMenu/Sidebar/PageItem(Clone)[1]");
+        Assert.True(s.isActiveAndEnabled);
+        Assert.Equal("Проф:5 А,6 А", Classes());
         Do(Select + "ClassNumber 1");
         Assert.Equal("Проф:5 А", Classes());
         Do(S + "ResetButton", Select + "Departments 2");
