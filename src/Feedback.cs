@@ -128,7 +128,7 @@ public class Feedback : UIElement
         {
             foreach (Transform trans in _currentPage.container.content.transform)
             {
-                if (trans.GetComponent<UIElement>().type == ElementType.FeedBtnPlus) { Destroy(trans.gameObject); Delete(); return; }
+                if (trans.GetComponent<UIElement>() && trans.GetComponent<UIElement>().type == ElementType.FeedBtnPlus) { Destroy(trans.gameObject); Delete(); return; }
             }
         }
 
@@ -147,7 +147,7 @@ public class Feedback : UIElement
                 {
                     foreach (Transform trans in _currentPage.container.content.transform)
                     {
-                        if (trans.GetComponent<UIElement>().type == ElementType.FeedBtnPlus)
+                        if (trans.GetComponent<UIElement>() && trans.GetComponent<UIElement>().type == ElementType.FeedBtnPlus)
                         {
                             (trans.gameObject.transform as RectTransform).anchoredPosition -= _offset;
                             break;
