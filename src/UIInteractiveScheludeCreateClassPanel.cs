@@ -39,14 +39,13 @@ public class UIInteractiveScheludeCreateClassPanel : MonoBehaviour
 
     void btnSaveClick()
     {
-        // An empty course aborts the save and leaves the panel open; other text must parse as an
-        // integer.
-        if(string.IsNullOrEmpty(m_inputClassNumber.text))
+        // A course that is empty or not an integer aborts the save and leaves the panel open.
+        if(!int.TryParse(m_inputClassNumber.text, out int course))
         {
             return;
         }
         CGroup newGroup = new CGroup();
-        newGroup.m_iCourse = int.Parse(m_inputClassNumber.text);
+        newGroup.m_iCourse = course;
         newGroup.m_sName = m_inputClassWord.text;
         newGroup.m_sCabinet = m_inputClassCabinet.text;
         newGroup.m_sTeacher = m_inputClassTeacher.text;

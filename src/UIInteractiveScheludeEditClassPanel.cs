@@ -38,13 +38,14 @@ public class UIInteractiveScheludeEditClassPanel : MonoBehaviour
 
     void btnSaveClick()
     {
-        if (string.IsNullOrEmpty(m_inputClassNumber.text))
+        // A course that is empty or not an integer aborts the save and leaves the panel open.
+        if (!int.TryParse(m_inputClassNumber.text, out int course))
         {
             return;
         }
         // Edits the existing group in place, so anything holding it sees the change before
         // GroupSave is raised.
-        m_Group.m_iCourse = int.Parse(m_inputClassNumber.text);
+        m_Group.m_iCourse = course;
         m_Group.m_sName = m_inputClassWord.text;
         m_Group.m_sCabinet = m_inputClassCabinet.text;
         m_Group.m_sTeacher = m_inputClassTeacher.text;

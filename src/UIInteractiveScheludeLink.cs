@@ -49,8 +49,8 @@ public class UIInteractiveScheludeLink : MonoBehaviour, IPointerClickHandler
         m_imgArrow.color = m_bIsSelected ? Color.white : Color.black;
         m_ScrollView.SetActive(m_bIsSelected);
 
-        // Flips the arrow when expanded; an all-zero quaternion is used for the collapsed state.
-        m_imgArrow.GetComponent<RectTransform>().localRotation = m_bIsSelected ? new Quaternion(0, 0, 180, 0) : new Quaternion(0, 0, 0, 0);
+        // Flips the arrow when expanded; the collapsed state has no rotation.
+        m_imgArrow.GetComponent<RectTransform>().localRotation = m_bIsSelected ? new Quaternion(0, 0, 180, 0) : Quaternion.identity;
     }
 
     public void OnPointerClick(PointerEventData ed)
