@@ -36,9 +36,8 @@ public class AnDcMode : MonoBehaviour
 		_dropdownDcMode.ClearOptions();
 		_dropdownDcMode.AddOptions(od);
 		_dropdownDcMode.value = _selectPage;
-		// The data list and calendar are kept from the first call only; later calls still chart
-		// the first list, even if they pass a different one.
-		if (_listAnaliticsData == null)
+		// Each call charts the list it passes; the calendar is kept from the first call only.
+		if (listAnaliticsData != null)
 			_listAnaliticsData = listAnaliticsData;
 		if (!_calendarCtrl)
 			_calendarCtrl = calendarCtrl;

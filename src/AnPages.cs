@@ -37,8 +37,8 @@ public class AnPages : MonoBehaviour
 		_dropdownPage.ClearOptions();
 		_dropdownPage.AddOptions(od);
 		_dropdownPage.value = _selectPage;
-		// The data list and calendar are kept from the first call only; later calls reuse them.
-		if (_listAnaliticsData == null)
+		// Each call charts the list it passes; the calendar is kept from the first call only.
+		if (listAnaliticsData != null)
 			_listAnaliticsData = listAnaliticsData;
 		if (!_calendarCtrl)
 			_calendarCtrl = calendarCtrl;

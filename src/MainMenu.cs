@@ -248,7 +248,7 @@ public class MainMenu : MonoBehaviour
 
             JSONObject modules = data.GetField("modules");
 
-            bool setPositions = modules.GetField("museumGID").b;
+            bool setPositions = modules && modules.HasField("museumGID") && modules.GetField("museumGID").b;
 
             if (modules)
             {

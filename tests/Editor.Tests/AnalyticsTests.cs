@@ -135,6 +135,23 @@ public class AnalyticsTests
     }
 
     [Fact]
+    public void PagesAndModesTabsChartDataLoadedAfterTheirFirstFill()
+    {
+        using (var w = Open(out var analitics))
+        {
+            Range(w, "02.03.2019", "08.03.2019");
+            w.Input($"click {A}Tabs/DcModeTab", $"select {A}DcMode/Mode 1", $"click {A}Tabs/PagesTab");
+            Assert.Equal("1:1 3:12 6:2 7:3", T("Pages/Visits"));
+            // Data loaded again, now without 8 March, as the load hands it to the open tab.
+            analitics._listAnaliticsData = analitics._listAnaliticsData.Where(x => x.DateStart.Date != M(8, 0, 0)).ToList();
+            analitics.Refresh(true);
+            Assert.Equal("1:1 3:12 6:2", T("Pages/Visits"));
+            w.Input($"click {A}Tabs/DcModeTab");
+            Assert.Equal("1:1", T("DcMode/Count"));
+        }
+    }
+
+    [Fact]
     public void SessionsTenAPageNewestFirstAndARowOpensItsSession()
     {
         using (var w = Open(out _))

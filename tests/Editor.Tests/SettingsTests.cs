@@ -166,6 +166,20 @@ public class SettingsTests
     }
 
     [Fact]
+    public void AnUnreachableServerShowsTheLoadAndTheSaveError()
+    {
+        using (var world = new World())
+        {
+            PlayerPrefs.SetString("address.prop", "http://127.0.0.1:" + World.FreePort()); // nothing listens there
+            var canvas = world.Start();
+            canvas.transform.Find("SettingsScreen").gameObject.SetActive(true);
+            Assert.True(world.Until(() => TextAt(canvas, "PanelError/Text").text == "Ошибка загрузки данных! Возможно проблемы с соединением."));
+            world.Input($"click {Screen}/SaveButton");
+            Assert.True(world.Until(() => TextAt(canvas, "PanelError/Text").text == "Ошибка сохранения данных! Возможно неполадки с соединением."));
+        }
+    }
+
+    [Fact]
     public void SettingsXmlRoundTripKeepsEveryValue()
     {
         var settings = new Settings { InactivityDurationForResetInMinutes = 1, InactivityDurationForResetInSeconds = 2, InactivityDurationForScrnSaverInMinutes = 3,

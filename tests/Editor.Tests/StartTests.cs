@@ -86,6 +86,11 @@ public class StartTests
             Assert.False(settings.tactilePanel.gameObject.activeSelf);
             Assert.False(mediumSettings.MGNToggle.interactable);
             Assert.True(mediumSettings.ZoomToggle.isOn);
+
+            WriteModules(world, "\"pageTemplates\":[\"Feedback\"],\"analitics\":true"); // no museumGID
+            menu.LoadModulesButton();
+            Assert.True(world.Until(() => menu.analiticsBtn.activeSelf));
+            Assert.Equal(new[] { PageTemplate.Feedback }, menu.constructor.choosePageTemplate.availableTemplates.ToArray());
         }
     }
 

@@ -127,9 +127,15 @@ namespace TorriZo.Acs.Settings
             byteArrayContent = new ByteArrayContent(Encoding.UTF8.GetBytes("1"));
             form.Add(byteArrayContent, "forceLoad"); //здесь передем 1 на загрузку формы
 
-            var response = await client.PostAsync(url + @"/server/loadsettings", form);
-            string content = await response.Content.ReadAsStringAsync();
-            if (response.StatusCode.ToString() != "OK")
+            HttpResponseMessage response = null;
+            string content = null;
+            try
+            {
+                response = await client.PostAsync(url + @"/server/loadsettings", form);
+                content = await response.Content.ReadAsStringAsync();
+            }
+            catch (HttpRequestException) { }
+            if (response?.StatusCode.ToString() != "OK")
             {
                 MediaControlManager.Instance.panelError.Show("Ошибка загрузки данных! Возможно проблемы с соединением.");
             }
@@ -219,9 +225,15 @@ namespace TorriZo.Acs.Settings
             byteArrayContent = new ByteArrayContent(Encoding.UTF8.GetBytes(serializer));
             form.Add(byteArrayContent, "settings");
 
-            var response = await client.PostAsync(DataTransfer.AdressServer + @"/server/savesettings", form);
-            string content = await response.Content.ReadAsStringAsync();
-            if (response.StatusCode.ToString() != "OK")
+            HttpResponseMessage response = null;
+            string content = null;
+            try
+            {
+                response = await client.PostAsync(DataTransfer.AdressServer + @"/server/savesettings", form);
+                content = await response.Content.ReadAsStringAsync();
+            }
+            catch (HttpRequestException) { }
+            if (response?.StatusCode.ToString() != "OK")
             {
                 MediaControlManager.Instance.panelError.Show("Ошибка сохранения данных! Возможно неполадки с соединением.");
             }
