@@ -120,8 +120,8 @@ public class AnBySession : MonoBehaviour
                 // Running number across pages: row u=4 on page 3 shows 25.
                 _table.Table[0, u].GetComponentInChildren<Text>().text = (pages + u + 1).ToString();
                 _table.Table[1, u].GetComponentInChildren<Text>().text = show.ElementAtOrDefault(u).DateStart.ToString("dd.MM.yyyy H:mm");
-                // Seconds are not zero-padded, and hours are dropped: 1:05:07 shows as "5:7".
-                _table.Table[2, u].GetComponentInChildren<Text>().text = show.ElementAtOrDefault(u).Duration.Minutes.ToString() + ":" + show.ElementAtOrDefault(u).Duration.Seconds.ToString();
+                // Seconds are not zero-padded, and hours count as minutes: 1:05:07 shows as "65:7".
+                _table.Table[2, u].GetComponentInChildren<Text>().text = ((int)show.ElementAtOrDefault(u).Duration.TotalMinutes).ToString() + ":" + show.ElementAtOrDefault(u).Duration.Seconds.ToString();
                 _table.Table[3, u].GetComponentInChildren<Text>().text = show.ElementAtOrDefault(u).PagesAndDuration.Count.ToString();
             }
         }

@@ -92,7 +92,7 @@ public class CtrlPageBtnNavigation : MonoBehaviour
         // Hides everything first, then shows only what this page count needs.
         foreach (Transform child in _parentPagesControll)
         {
-            if (child.gameObject.activeInHierarchy)
+            if (child.gameObject.activeSelf)
             {
                 child.gameObject.SetActive(false);
             }
@@ -188,7 +188,7 @@ public class CtrlPageBtnNavigation : MonoBehaviour
     {
         foreach (Transform child in transform)
         {
-            if (child.gameObject.activeInHierarchy)
+            if (child.gameObject.activeSelf)
             {
                 if (child.childCount > 0 && child.GetComponentInChildren<Text>())
                 {

@@ -39,13 +39,12 @@ public class MainMenu : MonoBehaviour
     {
         CheckKey();
 
-        RegistryKey rk = Registry.CurrentUser;
-
-        if (rk.OpenSubKey("Software").OpenSubKey("Microsoft").OpenSubKey("Windows").OpenSubKey("CurrentVersion").OpenSubKey("Internet Settings").GetValue("ProxyEnable").ToString() == "1")
+        using (RegistryKey rk = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings"))
+        if (rk.GetValue("ProxyEnable", 0).ToString() == "1")
         {
             if (!PlayerPrefs.HasKey("auth_proxy"))
                 {
-                PlayerPrefs.SetString("adress_proxy", "http://" + rk.OpenSubKey("Software").OpenSubKey("Microsoft").OpenSubKey("Windows").OpenSubKey("CurrentVersion").OpenSubKey("Internet Settings").GetValue("ProxyServer"));
+                PlayerPrefs.SetString("adress_proxy", "http://" + rk.GetValue("ProxyServer"));
                 Authorization.SetActive(true);
             }
 

@@ -50,7 +50,11 @@ public class PathLogs : MonoBehaviour
 
     private void DeserializePathLogs(string pathLogs)
     {
-        _dictPathLogs = JsonConvert.DeserializeObject<Dictionary<string, string>>(pathLogs);
+        try
+        {
+            _dictPathLogs = JsonConvert.DeserializeObject<Dictionary<string, string>>(pathLogs);
+        }
+        catch (JsonException) { }
         if (_dictPathLogs != null)
         {
             foreach (KeyValuePair<string, string> kvpVer_Note in _dictPathLogs)

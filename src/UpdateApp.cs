@@ -76,6 +76,10 @@ public class UpdateApp : MonoBehaviour
             MediaControlManager.Instance.panelError.Show(e.Message);
             throw;
         }
+        finally
+        {
+            key?.Close();
+        }
 
         try
         {
