@@ -249,19 +249,30 @@ public class EditPlaylistWindow : MonoBehaviour
             }
         }
         
-        // The fields are parsed only after they have all been found non-empty. int.Parse still
-        // throws on text that isn't a number, and the DateTime constructor throws on values out of
-        // range, such as month 13.
+        // The fields are parsed only after they have all been found non-empty. Text that isn't a
+        // number, or a value out of range such as month 13, is listed as an error, and the checks
+        // that need the dates are skipped.
         if (dateTextCorrect && timeTextCorrect && checkBoxesCorrect)
         {
-            startDT = new DateTime(int.Parse(in_StartYear.text), int.Parse(in_StartMonth.text),
-                                    int.Parse(in_StartDay.text), int.Parse(in_StartHours.text),
-                                    int.Parse(in_StartMinutes.text), 0);
+            try
+            {
+                startDT = new DateTime(int.Parse(in_StartYear.text), int.Parse(in_StartMonth.text),
+                                        int.Parse(in_StartDay.text), int.Parse(in_StartHours.text),
+                                        int.Parse(in_StartMinutes.text), 0);
 
-            endDT = new DateTime(int.Parse(in_EndYear.text), int.Parse(in_EndMonth.text),
-                                    int.Parse(in_EndDay.text), int.Parse(in_EndHours.text),
-                                    int.Parse(in_EndMinutes.text), 0);
+                endDT = new DateTime(int.Parse(in_EndYear.text), int.Parse(in_EndMonth.text),
+                                        int.Parse(in_EndDay.text), int.Parse(in_EndHours.text),
+                                        int.Parse(in_EndMinutes.text), 0);
+            }
+            catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentOutOfRangeException)
+            {
+                errorMessages.Add("Дата и время: неверные значения");
+                dateTextCorrect = false;
+            }
+        }
 
+        if (dateTextCorrect && timeTextCorrect && checkBoxesCorrect)
+        {
             int startHour = int.Parse(in_StartHours.text);
             int startMinute = int.Parse(in_StartMinutes.text);
             int endHour = int.Parse(in_EndHours.text);

@@ -191,8 +191,8 @@ public class MediaControlManager : Singleton<MediaControlManager>
         WWW www = new WWW(DataTransfer.AdressServer + "/server/savemedia", form);
         yield return www;
 
-        // Transport errors are reported to the user; a "false" or unexpected body is only logged
-        // and raises no NetDone, so no reload follows.
+        // Transport errors and a "false" answer are reported to the user, an unexpected body is only
+        // logged; neither of the last two raises NetDone, so no reload follows.
         if (www.error != null)
         {
             NetDone(new NetHandleData(true, NetHandleData.Type.MediaList, NetHandleData.Stage.Upload, "", null));
@@ -206,6 +206,7 @@ public class MediaControlManager : Singleton<MediaControlManager>
         else if (www.text == "false")
         {
             Debug.Log("Ошибка доставки");
+            panelError.Show("Возникла ошибка при отправке списка файлов на сервер! Последний загруженный файл может быть не сохранён.");
         }
         else
         {
@@ -242,6 +243,7 @@ public class MediaControlManager : Singleton<MediaControlManager>
         else if (www.text == "false")
         {
             Debug.Log("Ошибка доставки");
+            panelError.Show("Возникла ошибка при отправке списка файлов на сервер! Последний загруженный файл может быть не сохранён.");
         }
         else
         {
@@ -336,8 +338,22 @@ public class MediaControlManager : Singleton<MediaControlManager>
         // RemoveMediaFile applies the same replacement so deletes match the stored name.
         multipartContent.Add(fileContent, "file", Uri.EscapeDataString(name.Replace(" ", "_")));
 
-        HttpResponseMessage response = await client.PostAsync(uri, multipartContent);
-        string res = await response.Content.ReadAsStringAsync();
+        HttpResponseMessage response;
+        string res;
+        try
+        {
+            response = await client.PostAsync(uri, multipartContent);
+            res = await response.Content.ReadAsStringAsync();
+        }
+        catch (Exception e) when (e is HttpRequestException || e is System.Threading.Tasks.TaskCanceledException)
+        {
+            // No answer (server unreachable or timed out, connection dropped) ends the upload as a
+            // failed one.
+            Debug.Log("File not send: " + e.Message);
+            panelError.Show("Видео не загружено.");
+            NetDone(new NetHandleData(true, NetHandleData.Type.File, NetHandleData.Stage.Upload, "", null));
+            return;
+        }
         // HttpClient reports no progress on the way: the file is all sent once the answer is read.
         ProgressChanged(1);
 

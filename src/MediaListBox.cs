@@ -51,7 +51,10 @@ public class MediaListBox : MonoBehaviour
     {
         foreach (MediaListBoxItem item in Items)
         {
+            // Rows that Add has already subscribed (a list loaded before Start) keep one handler each.
+            item.Checked -= OnItemChecked;
             item.Checked += OnItemChecked;
+            item.Unchecked -= OnItemUnchecked;
             item.Unchecked += OnItemUnchecked;
         }
         RefreshItemColors();
@@ -95,6 +98,9 @@ public class MediaListBox : MonoBehaviour
             item.Checked -= OnItemChecked;
             item.Unchecked -= OnItemUnchecked;
             item.Select -= OnItemSelected;
+            // Destroy is deferred to the end of the frame, so the row leaves the list first and the
+            // colours below are counted without it.
+            item.transform.SetParent(null);
             Destroy(item.gameObject);
             rect.sizeDelta = new Vector2(rect.sizeDelta.x, rect.sizeDelta.y - itemHeight);
         }
@@ -104,14 +110,19 @@ public class MediaListBox : MonoBehaviour
     public void Clear()
     {
         int c = transform.childCount;
-        for(int i = 0; i < c; i++)
+        for(int i = c - 1; i >= 0; i--)
         {
-            // Destroy is deferred to the end of the frame, so the child count read above stays
-            // valid during the loop.
-            Destroy(transform.GetChild(i).gameObject);
+            // Destroy is deferred to the end of the frame, so a list in use lets each row go at
+            // once and rows added in the same frame get their colours from their own places. A
+            // list being disabled or destroyed leaves its children as they are; its rows are gone
+            // by its next load.
+            Transform row = transform.GetChild(i);
+            Destroy(row.gameObject);
+            if (isActiveAndEnabled) row.SetParent(null);
         }
         rect.sizeDelta = new Vector2(rect.sizeDelta.x, 0);
         selectedItems.Clear();
+        selectedItem = null;
     }
 
     public void OnItemChecked(MediaListBoxItem item)

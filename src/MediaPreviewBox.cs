@@ -43,6 +43,8 @@ public class MediaPreviewBox : MonoBehaviour
     private void OnEnable()
     {
         lbl_fileName.text = "";
+        // A load cut off by hiding the pane leaves no loading label to block the rows' clicks.
+        lbl_loading.enabled = false;
         rawImage.enabled = true;
         // Zero size hides any stale preview until Resize sets a real size.
         rawImage.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 0);
@@ -159,6 +161,8 @@ public class MediaPreviewBox : MonoBehaviour
         if (www.error == null)
         {
             Texture2D texture = www.texture;
+            // The texture of the image shown before is released, as each load makes a new one.
+            Destroy(rawImage.texture);
             rawImage.texture = texture;
             Resize(texture.width, texture.height);
         }

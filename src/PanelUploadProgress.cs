@@ -56,7 +56,7 @@ public class PanelUploadProgress : MonoBehaviour
     {
         value *= 100;
         float leftWidth = value * panelProgress.rect.width / 100;
-        rightBar.sizeDelta = new Vector2(panelProgress.sizeDelta.x - leftWidth,rightBar.sizeDelta.y);
+        rightBar.sizeDelta = new Vector2(panelProgress.rect.width - leftWidth,rightBar.sizeDelta.y);
         string message = $"{fileName} - {(int)value}%";
         fileName1.text = message;
         fileName2.text = message;

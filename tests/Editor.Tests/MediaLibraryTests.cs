@@ -82,17 +82,16 @@ public class MediaLibraryTests
     [Fact]
     public void RowsAreCheckedOneByOneOrAllAndASelectedRowIsPreviewed()
     {
-        using (var s = new Screen("wide.png", "clip.mp4"))
+        using (var s = new Screen("wide.png", "clip.mp4", "b.png"))
         {
             File.WriteAllBytes(Path.Combine(s.Files, "wide.png"), Picture(1600, 900));
-            s.Open(2);
-            s.Click(s.Rows[0].chkSelected);
-            s.Click(s.Rows[1].chkSelected);
+            s.Open(3);
+            foreach (var row in s.Rows) s.Click(row.chkSelected);
             Assert.True(s.List.chk_SelectAll.isOn);
             s.Click(s.List.chk_SelectAll);
             Assert.Empty(s.List.selectedItems);
             s.Click(s.List.chk_SelectAll);
-            Assert.Equal(2, s.List.selectedItems.Count);
+            Assert.Equal(3, s.List.selectedItems.Count);
 
             var preview = MediaPreviewBox.instance;
             s.Click(s.Rows[0]);
@@ -100,6 +99,11 @@ public class MediaLibraryTests
             Assert.Equal(1600, preview.rawImage.texture.width);
             Assert.Equal(new Vector2(798, 448), preview.rawImage.rectTransform.sizeDelta);
             Assert.Same(s.Rows[0], s.List.selectedItem);
+            // The next image takes the pane's place and the one it replaces is released.
+            var wide = preview.rawImage.texture;
+            s.Click(s.Rows[2]);
+            Assert.True(s.World.Until(() => preview.rawImage.texture != wide && !preview.lbl_loading.enabled));
+            Assert.True(wide == null);
 
             s.Click(s.Rows[1]);
             var player = preview.mediaPlayer;
@@ -112,6 +116,15 @@ public class MediaLibraryTests
             s.Click(preview.btnVolume);
             s.World.Input("select " + PathOf(preview.sliderVolume.transform) + " 0.25");
             Assert.Equal(0.25f, typeof(MediaPlayerCtrl).GetField("volume", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player));
+
+            // Leaving the tab while an image loads leaves the new rows selectable on return.
+            var old = s.Rows[2];
+            s.Click(old);
+            s.Click("MediaScreen/Header/PlaylistsTab");
+            s.Click("MediaScreen/Header/FilesTab");
+            Assert.True(s.World.Until(() => old == null && s.Rows.Count == 3));
+            s.Click(s.Rows[0]);
+            Assert.Same(s.Rows[0], s.List.selectedItem);
         }
     }
 
@@ -150,6 +163,17 @@ public class MediaLibraryTests
             Assert.Equal("Файл с этим именем и расширением уже есть на сервере.", s.M.panelError.text.text);
             Assert.True(panel.gameObject.activeSelf);
             Assert.False(progress.gameObject.activeSelf);
+
+            // With the server gone the upload ends in an error.
+            var loaded = s.M.mediaFiles;
+            Assert.True(s.World.Until(() => s.M.mediaFiles != loaded)); // the list the panel loads on opening
+            s.World.Server.Stop();
+            File.WriteAllBytes(local = Path.Combine(s.World.Dir, "other.mp4"), new byte[] { 4 });
+            panel.filePath = local;
+            s.Click(panel.btn_upload);
+            Assert.True(s.World.Until(() => progress.panelError.gameObject.activeSelf));
+            Assert.True(progress.btn_ok.interactable);
+            Assert.Equal("Видео не загружено.", s.M.panelError.text.text);
         }
     }
 
@@ -173,14 +197,16 @@ public class MediaLibraryTests
     }
 
     [Fact]
-    public void CheckedFilesAreDeletedAndAReloadForgetsTheOldChecks()
+    public void CheckedFilesAreDeletedAndAReloadForgetsTheOldChecksAndSelection()
     {
         using (var s = new Screen("a.png", "b.png", "c.png"))
         {
             s.Open(3);
             s.Click(s.Rows[0].chkSelected);
+            s.Click(s.Rows[0]);
             s.M.StartLoadMediaList(); // a reload, as after an upload, builds new rows
             Assert.True(s.World.Until(() => s.List.transform.childCount == 3 && s.Rows.All(r => !r.chkSelected.isOn)));
+            Assert.True(ReferenceEquals(s.List.selectedItem, null));
             s.Click(s.Rows[1].chkSelected);
             s.Click("MediaScreen/Files/DeleteButton");
             Assert.True(s.World.Until(() => s.Rows.Count == 2));
@@ -189,6 +215,23 @@ public class MediaLibraryTests
             Assert.True(File.Exists(Path.Combine(s.Files, "a.png")));
         }
     }
+
+    [Fact]
+    public void RowsLoadedBeforeTheListStartsAreCheckedOnce()
+    {
+        using (var s = new Screen("a.png", "b.png"))
+        {
+            s.Start();
+            s.M.StartLoadMediaList(); // as the editor's video button does
+            Assert.True(s.World.Until(() => s.M.mediaFiles.Count == 2));
+            s.Canvas.transform.Find("MediaScreen").gameObject.SetActive(true);
+            s.List.OnMediaListLoaded(s.M.mediaFiles); // that load ending in the frame the screen opens, before the list's Start
+            s.World.Frames(1);
+            s.Click(s.Rows[1].chkSelected);
+            Assert.Equal(new[] { s.Rows[1] }, s.List.selectedItems);
+        }
+    }
+
     static Playlist Playlist(string name, bool isDefault, int day, int from, int to) =>
         new Playlist(name, new List<string> { "a.png" }, new List<int> { day }, new DateTime(2025, 1, 1, from, 0, 0), new DateTime(2025, 12, 31, to, 0, 0), from, 0, to, 0) { IsDefault = isDefault };
 
@@ -276,6 +319,8 @@ public class MediaLibraryTests
                 Edit(s, "Новый", w => { w.in_Name.text = ""; w.in_EndMinutes.text = ""; w.in_StartDay.text = ""; }));
             Assert.Equal(new[] { "Плейлист с таким именем уже есть." }, Edit(s, "Новый", w => { w.in_Name.text = "Утро"; w.listBox_Files.Add("a.png"); w.chkBox_Sunday.isOn = true; }));
             Assert.Equal("Плейлист с таким именем уже есть.", s.M.editPlaylistWindow.lbl_NameError.text);
+            Assert.Equal(new[] { "Дата и время: неверные значения" }, Edit(s, "Новый", w => { w.listBox_Files.Add("a.png"); w.chkBox_Sunday.isOn = true; w.in_StartMonth.text = "13"; }));
+            Assert.Equal(new[] { "Дата и время: неверные значения" }, Edit(s, "Новый", w => { w.listBox_Files.Add("a.png"); w.chkBox_Sunday.isOn = true; w.in_EndHours.text = "9ч"; }));
 
             Action<EditPlaylistWindow> monday11to13 = w =>
             {
