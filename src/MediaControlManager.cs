@@ -338,8 +338,8 @@ public class MediaControlManager : Singleton<MediaControlManager>
         // RemoveMediaFile applies the same replacement so deletes match the stored name.
         multipartContent.Add(fileContent, "file", Uri.EscapeDataString(name.Replace(" ", "_")));
 
-        HttpResponseMessage response;
-        string res;
+        HttpResponseMessage response = null;
+        string res = null;
         try
         {
             response = await client.PostAsync(uri, multipartContent);
@@ -347,12 +347,9 @@ public class MediaControlManager : Singleton<MediaControlManager>
         }
         catch (Exception e) when (e is HttpRequestException || e is System.Threading.Tasks.TaskCanceledException)
         {
-            // No answer (server unreachable or timed out, connection dropped) ends the upload as a
-            // failed one.
+            // No answer (server unreachable or timed out, connection dropped): the upload ends as a
+            // failed one below.
             Debug.Log("File not send: " + e.Message);
-            panelError.Show("Видео не загружено.");
-            NetDone(new NetHandleData(true, NetHandleData.Type.File, NetHandleData.Stage.Upload, "", null));
-            return;
         }
         // HttpClient reports no progress on the way: the file is all sent once the answer is read.
         ProgressChanged(1);
@@ -360,10 +357,10 @@ public class MediaControlManager : Singleton<MediaControlManager>
         Debug.Log(res);
 
         // Compares the enum name, so only status 200 counts as success; any other code, including
-        // other 2xx, is shown as a failed upload.
-        if (response.StatusCode.ToString() != "OK")
+        // other 2xx, or no answer is shown as a failed upload.
+        if (response?.StatusCode.ToString() != "OK")
         {
-            Debug.Log("File not send: " + response.ReasonPhrase);
+            Debug.Log("File not send: " + response?.ReasonPhrase);
             panelError.Show("Видео не загружено.");
             NetDone(new NetHandleData(true, NetHandleData.Type.File, NetHandleData.Stage.Upload, "", null));
         }
