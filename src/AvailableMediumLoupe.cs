@@ -79,11 +79,11 @@ public class AvailableMediumLoupe : MonoBehaviour
 
 	public JSONObject SaveJson()
 	{
-		JSONObject jSONObject = new JSONObject(JSONObject.Type.OBJECT);
-		jSONObject.AddField("loupeWidth", loupeWidth);
-		jSONObject.AddField("loupeHeight", loupeHeight);
-		jSONObject.AddField("loupeFactor", loupeFactor);
-		return jSONObject;
+		JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
+		json.AddField("loupeWidth", loupeWidth);
+		json.AddField("loupeHeight", loupeHeight);
+		json.AddField("loupeFactor", loupeFactor);
+		return json;
 	}
 
 	public void LoadJson(JSONObject json)

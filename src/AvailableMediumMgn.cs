@@ -55,10 +55,10 @@ public class AvailableMediumMgn : MonoBehaviour
 
 	public JSONObject SaveJson()
 	{
-		JSONObject jSONObject = new JSONObject(JSONObject.Type.OBJECT);
-		jSONObject.AddField("scrollbarWidth", scrollbarWidth);
-		jSONObject.AddField("contentHeightPercent", contentHeightPercent);
-		return jSONObject;
+		JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
+		json.AddField("scrollbarWidth", scrollbarWidth);
+		json.AddField("contentHeightPercent", contentHeightPercent);
+		return json;
 	}
 
 	public void LoadJson(JSONObject json)
