@@ -31,7 +31,7 @@ public class AvailableMediumColorSchemes : MonoBehaviour
 		{
 			return;
 		}
-		System.Collections.Generic.IEnumerator<Toggle> enumerator = colorSchemesGroup.ActiveToggles().GetEnumerator();
+		IEnumerator<Toggle> enumerator = colorSchemesGroup.ActiveToggles().GetEnumerator();
 		if (enumerator.MoveNext())
 		{
 			Toggle current = enumerator.Current;
@@ -44,7 +44,7 @@ public class AvailableMediumColorSchemes : MonoBehaviour
 
 	public void ApplyBGColor()
 	{
-		System.Collections.Generic.IEnumerator<Toggle> enumerator = colorSchemesGroup.ActiveToggles().GetEnumerator();
+		IEnumerator<Toggle> enumerator = colorSchemesGroup.ActiveToggles().GetEnumerator();
 		if (enumerator.MoveNext())
 		{
 			Toggle current = enumerator.Current;
@@ -54,7 +54,7 @@ public class AvailableMediumColorSchemes : MonoBehaviour
 
 	public void ApplyFGColor()
 	{
-		System.Collections.Generic.IEnumerator<Toggle> enumerator = colorSchemesGroup.ActiveToggles().GetEnumerator();
+		IEnumerator<Toggle> enumerator = colorSchemesGroup.ActiveToggles().GetEnumerator();
 		if (enumerator.MoveNext())
 		{
 			Toggle current = enumerator.Current;
@@ -64,7 +64,7 @@ public class AvailableMediumColorSchemes : MonoBehaviour
 
 	public void OnDeleteColorScheme()
 	{
-		System.Collections.Generic.IEnumerator<Toggle> enumerator = colorSchemesGroup.ActiveToggles().GetEnumerator();
+		IEnumerator<Toggle> enumerator = colorSchemesGroup.ActiveToggles().GetEnumerator();
 		if (enumerator.MoveNext())
 		{
 			Toggle current = enumerator.Current;
@@ -83,20 +83,20 @@ public class AvailableMediumColorSchemes : MonoBehaviour
 
 	public Transform AddColorScheme()
 	{
-		Transform transform = Object.Instantiate(ToggleNew, colorSchemesGroup.transform);
-		transform.gameObject.SetActive(true);
+		Transform scheme = Object.Instantiate(ToggleNew, colorSchemesGroup.transform);
+		scheme.gameObject.SetActive(true);
 		DeleteButton.interactable = colorSchemesGroup.transform.childCount - 1 > 1;
 		AddButton.interactable = colorSchemesGroup.transform.childCount - 1 < 6;
-		return transform;
+		return scheme;
 	}
 
 	public void UpdateUI()
 	{
 		// Walks backwards because DestroyImmediate removes children at once. Inactive children,
 		// such as the template, are kept.
-		for (int num = colorSchemesGroup.transform.childCount - 1; num >= 0; num--)
+		for (int i = colorSchemesGroup.transform.childCount - 1; i >= 0; i--)
 		{
-			Transform child = colorSchemesGroup.transform.GetChild(num);
+			Transform child = colorSchemesGroup.transform.GetChild(i);
 			if (child.gameObject.activeSelf)
 			{
 				Object.DestroyImmediate(child.gameObject);
@@ -105,9 +105,9 @@ public class AvailableMediumColorSchemes : MonoBehaviour
 		// fgColors must be at least as long as bgColors, or indexing throws.
 		for (int i = 0; i < bgColors.Count; i++)
 		{
-			Transform transform = AddColorScheme();
-			transform.transform.Find("Background").GetComponent<Image>().color = bgColors[i];
-			transform.transform.Find("Text").GetComponent<Text>().color = fgColors[i];
+			Transform scheme = AddColorScheme();
+			scheme.Find("Background").GetComponent<Image>().color = bgColors[i];
+			scheme.Find("Text").GetComponent<Text>().color = fgColors[i];
 		}
 	}
 
@@ -117,8 +117,7 @@ public class AvailableMediumColorSchemes : MonoBehaviour
 		fgColors.Clear();
 		// GetComponentsInChildren skips inactive objects by default, so the hidden template is not
 		// saved.
-		Toggle[] componentsInChildren = colorSchemesGroup.GetComponentsInChildren<Toggle>();
-		foreach (Toggle toggle in componentsInChildren)
+		foreach (Toggle toggle in colorSchemesGroup.GetComponentsInChildren<Toggle>())
 		{
 			bgColors.Add(toggle.transform.Find("Background").GetComponent<Image>().color);
 			fgColors.Add(toggle.transform.Find("Text").GetComponent<Text>().color);
