@@ -6,12 +6,12 @@ public class AvailableMediumResizer : MonoBehaviour, IPointerEnterHandler, IEven
 	public void OnDrag(PointerEventData eventData)
 	{
 		// Dividing by the canvas scale converts screen-pixel drag into local units.
-		Vector2 vector = eventData.delta / EditContent.instance.trans.lossyScale.x;
+		Vector2 delta = eventData.delta / EditContent.instance.trans.lossyScale.x;
 		RectTransform rectTransform = base.transform.parent as RectTransform;
 		if (!base.transform.parent.GetComponent<AvailableMedium>().freePosition)
 		{
 			// The handle sits on the left edge, so dragging right shrinks the width.
-			base.transform.parent.GetComponent<AvailableMedium>().SetWidth(rectTransform.sizeDelta.x - vector.x);
+			base.transform.parent.GetComponent<AvailableMedium>().SetWidth(rectTransform.sizeDelta.x - delta.x);
 		}
 	}
 
