@@ -284,14 +284,14 @@ public class AvailableMedium : MonoBehaviour, IDragHandler
         List<Color> bg_colors = availableMediumSettings.ColorSchemes.bgColors;
         List<Color> fg_colors = availableMediumSettings.ColorSchemes.fgColors;
 
-        foreach (Color i in bg_colors)
+        foreach (Color color in bg_colors)
         {
-            jbg_colors.Add("#" + ColorUtility.ToHtmlStringRGB(i));
+            jbg_colors.Add("#" + ColorUtility.ToHtmlStringRGB(color));
         }
 
-        foreach (Color i in fg_colors)
+        foreach (Color color in fg_colors)
         {
-            jfg_colors.Add("#" + ColorUtility.ToHtmlStringRGB(i));
+            jfg_colors.Add("#" + ColorUtility.ToHtmlStringRGB(color));
         }
 
         json.AddField("MGN", availableMediumSettings.MGN.SaveJson());
@@ -303,12 +303,12 @@ public class AvailableMedium : MonoBehaviour, IDragHandler
 
         // The saved width is the positive form of the current sizeDelta.x, which can differ from
         // the width field.
-        float width = (transform as RectTransform).sizeDelta.x * (-1);
+        float savedWidth = (transform as RectTransform).sizeDelta.x * (-1);
 
-        Debug.Log("Save width " + width);
+        Debug.Log("Save width " + savedWidth);
 
         // Width and iconScale are written as strings; LoadJson parses them back with float.Parse.
-        json.AddField("width", width.ToString());
+        json.AddField("width", savedWidth.ToString());
         json.AddField("iconScale", iconScale.ToString());
 
         json.AddField("oldOrientation", oldOrientation.ToString());
