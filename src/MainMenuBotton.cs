@@ -19,7 +19,7 @@ public class MainMenuBotton : UIButton
 
     public void Start()
     {
-        originalColor = new Vector4(0, 0, 0, 1);
+        originalColor = Color.black;
         backgroundButton = Color.white;
         SwitchBackgroundColor();
         buttonName.color = originalColor;
@@ -48,8 +48,7 @@ public class MainMenuBotton : UIButton
         }
         else
         {
-            Color c = originalColor;
-            buttonName.color = c;
+            buttonName.color = originalColor;
         }
     }
 
@@ -71,19 +70,19 @@ public class MainMenuBotton : UIButton
         {
             if (gameObject.GetComponent<RawImage>().color.r >= 0.5f)
             {
-                originalColor = new Vector4(0, 0, 0, 1);
+                originalColor = Color.black;
             }
             else if (gameObject.GetComponent<RawImage>().color.g >= 0.5f)
             {
-                originalColor = new Vector4(0, 0, 0, 1);
+                originalColor = Color.black;
             }
             else if (gameObject.GetComponent<RawImage>().color.b >= 0.5f)
             {
-                originalColor = new Vector4(0, 0, 0, 1);
+                originalColor = Color.black;
             }
             else
             {
-                originalColor = new Vector4(1, 1, 1, 1);
+                originalColor = Color.white;
             }
         }
     }
