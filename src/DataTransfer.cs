@@ -158,7 +158,7 @@ class DataTransfer
 
         // The callback always receives the numeric and named status together, for example "200 OK"
         // or "404 NotFound", whether or not the upload succeeded.
-        callback.Invoke((Convert.ToInt32(response.StatusCode).ToString() + " " + response.StatusCode).ToString());
+        callback.Invoke(Convert.ToInt32(response.StatusCode).ToString() + " " + response.StatusCode);
     }
 
     /// <summary>
@@ -932,7 +932,7 @@ class DataTransfer
         Debug.Log(content_);
         if (content_ != null)
         {
-            callback.Invoke((content_).ToString());
+            callback.Invoke(content_);
         }
     }
     /// <summary>
@@ -971,7 +971,7 @@ class DataTransfer
         Debug.Log(content_);
         if (content_ != null)
         {
-            callback.Invoke((content_).ToString());
+            callback.Invoke(content_);
         }
         else
         {
