@@ -200,7 +200,7 @@ namespace TorriZo.Acs.Settings
             {
                 PlayerPrefs.DeleteKey("address.prop");
             }
-            string serializer = Settings.XmlSerialized;
+            string settingsXml = Settings.XmlSerialized;
             var client = new HttpClient();
 
             // Если выставлены настройки прокси, получаем эти настройки
@@ -222,7 +222,7 @@ namespace TorriZo.Acs.Settings
             var byteArrayContent = new ByteArrayContent(Encoding.UTF8.GetBytes(key));
             form.Add(byteArrayContent, "key");
 
-            byteArrayContent = new ByteArrayContent(Encoding.UTF8.GetBytes(serializer));
+            byteArrayContent = new ByteArrayContent(Encoding.UTF8.GetBytes(settingsXml));
             form.Add(byteArrayContent, "settings");
 
             HttpResponseMessage response = null;
