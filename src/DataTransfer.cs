@@ -63,7 +63,7 @@ class DataTransfer
     public static async void loadSettings(string id, Action<string> callback)
     {
         Debug.Log(URL + "/server/loadsettings");
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
         // The proxy is used only when "adress_proxy" exists. Credentials are attached only when
         // both the login and password keys are present. A stored value that is not an absolute URI
         // makes the Uri constructor throw before any request is sent.
@@ -80,7 +80,7 @@ class DataTransfer
 
             // The proxied client replaces the plain client created above. PreAuthenticate sends
             // the proxy credentials with the first request instead of waiting for a challenge.
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
@@ -91,7 +91,7 @@ class DataTransfer
         nvs.Add(new KeyValuePair<string, string>("forceLoad", "1"));
 
         var req = new FormUrlEncodedContent(nvs);
-        HttpResponseMessage post = await sharedClient.PostAsync(URL + "/server/loadsettings", req);
+        HttpResponseMessage post = await client.PostAsync(URL + "/server/loadsettings", req);
         string content = await post.Content.ReadAsStringAsync();
         Debug.Log(content);
         // The callback is skipped for an empty body, so the caller hears nothing back when the
@@ -110,7 +110,7 @@ class DataTransfer
     public static async void sendLayout(string id, string layout, Dictionary<string, byte[]> images, Action<string> callback)
     {
         Debug.Log(URL + "/server/save");
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -123,7 +123,7 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
@@ -150,7 +150,7 @@ class DataTransfer
             form.Add(content, "media", System.Uri.EscapeDataString(kvp.Key));
         }
 
-        HttpResponseMessage response = await sharedClient.PostAsync(URL + "/server/save", form);
+        HttpResponseMessage response = await client.PostAsync(URL + "/server/save", form);
         string responseBody = await response.Content.ReadAsStringAsync();
         Debug.Log(responseBody);
 
@@ -168,7 +168,7 @@ class DataTransfer
     public static async void loadLayout(string id, Action<string> callback)
     {
         Debug.Log(URL + "/server/load");
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -181,7 +181,7 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
@@ -199,7 +199,7 @@ class DataTransfer
             form.Add(content, "forceLoad");
         }
 
-        HttpResponseMessage post = await sharedClient.PostAsync(URL + "/server/load", form);
+        HttpResponseMessage post = await client.PostAsync(URL + "/server/load", form);
         string content_ = await post.Content.ReadAsStringAsync();
 
         Debug.Log(content_);
@@ -218,7 +218,7 @@ class DataTransfer
     public static async void ServerRequest(string id, string adress, MultipartFormDataContent dataContent, Action<string> callback)
     {
         Debug.Log(URL + adress);
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
             WebProxy proxy = new WebProxy();
@@ -230,14 +230,14 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
             });
         }
 
-        HttpResponseMessage post = await sharedClient.PostAsync(URL + adress, dataContent);
+        HttpResponseMessage post = await client.PostAsync(URL + adress, dataContent);
         string content = await post.Content.ReadAsStringAsync();
         Debug.Log(content);
 
@@ -247,7 +247,7 @@ class DataTransfer
     public static async void loadHistoryLayout(string id, Action<List<JSONObject>> callback)
     {
         Debug.Log(URL + "/server/loadHistory");
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
             WebProxy proxy = new WebProxy();
@@ -259,7 +259,7 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
@@ -277,7 +277,7 @@ class DataTransfer
             form.Add(content, "forceLoad");
         }
 
-        HttpResponseMessage post = await sharedClient.PostAsync(URL + "/server/loadHistory", form);
+        HttpResponseMessage post = await client.PostAsync(URL + "/server/loadHistory", form);
         string content_ = await post.Content.ReadAsStringAsync();
 
         Debug.Log(content_);
@@ -297,7 +297,7 @@ class DataTransfer
         Debug.Log("Load Image");
         Debug.Log(URL + urn);
 
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -310,14 +310,14 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
             });
         }
 
-        HttpResponseMessage responceImage = await sharedClient.GetAsync(URL + urn);
+        HttpResponseMessage responceImage = await client.GetAsync(URL + urn);
         byte[] imgUinity = await responceImage.Content.ReadAsByteArrayAsync();
         Debug.Log(imgUinity);
 
@@ -341,7 +341,7 @@ class DataTransfer
             filePath = $"{URL}/public/files/{EditContent.instance.KEY}/{pdfView.PdfEngName}";
         filePath = filePath.Replace(" ", "_");
         Debug.Log(filePath);
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -354,14 +354,14 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
             });
         }
 
-        HttpResponseMessage response = await sharedClient.GetAsync(filePath);
+        HttpResponseMessage response = await client.GetAsync(filePath);
         byte[] responseBody = await response.Content.ReadAsByteArrayAsync();
         Debug.Log(responseBody);
         // Comparing the enum's name to "OK" accepts only status 200. Any other success code, such
@@ -416,7 +416,7 @@ class DataTransfer
         string filePath = $"{URL}/public/files/{EditContent.instance.KEY}/{pdfLink.PdfName}";
         filePath = filePath.Replace(" ", "_");
         Debug.Log(filePath);
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -429,14 +429,14 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
             });
         }
 
-        HttpResponseMessage response = await sharedClient.GetAsync(filePath);
+        HttpResponseMessage response = await client.GetAsync(filePath);
         byte[] responseBody = await response.Content.ReadAsByteArrayAsync();
         Debug.Log(responseBody);
         if (response.StatusCode.ToString() != "OK")
@@ -477,7 +477,7 @@ class DataTransfer
     public static async void savePdf(string name, byte[] pdfBytes)
     {
         Debug.Log(URL + "/server/savepdf");
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -490,7 +490,7 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
@@ -512,7 +512,7 @@ class DataTransfer
         form.Add(content_, "file", System.Uri.EscapeDataString(fileName));
 
         Debug.Log(URL + "/server/savepdf");
-        HttpResponseMessage response = await sharedClient.PostAsync(URL + "/server/savepdf", form);
+        HttpResponseMessage response = await client.PostAsync(URL + "/server/savepdf", form);
         string content = await response.Content.ReadAsStringAsync();
         Debug.Log("Response Text");
         Debug.Log("T " + content);
@@ -534,7 +534,7 @@ class DataTransfer
     {
         Debug.Log(URL + "/server/save3d");
 
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -547,7 +547,7 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
@@ -565,7 +565,7 @@ class DataTransfer
         var content_ = new ByteArrayContent(objBytes);
         form.Add(content_, "file", System.Uri.EscapeDataString(fileName));
 
-        HttpResponseMessage response = await sharedClient.PostAsync(URL + "/server/save3d", form);
+        HttpResponseMessage response = await client.PostAsync(URL + "/server/save3d", form);
         // The response body is not read here; only the status is logged.
         if (response.StatusCode.ToString() != "OK")
         {
@@ -586,7 +586,7 @@ class DataTransfer
     {
         string filePath = string.Format("{0}/public/files/{1}/{2}.obj", URL, EditContent.instance.KEY, modelView.Id);
         filePath = filePath.Replace(" ", "%20");
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -599,14 +599,14 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
             });
         }
 
-        HttpResponseMessage response = await sharedClient.GetAsync(filePath);
+        HttpResponseMessage response = await client.GetAsync(filePath);
         byte[] responseBody = await response.Content.ReadAsByteArrayAsync();
         // The content is buffered, so reading it a second time as a string returns the same bytes
         // that were decoded for the byte array.
@@ -654,7 +654,7 @@ class DataTransfer
         fileName = fileName.Replace(' ', '_');
         Debug.Log(URL + "/server/savemedia");
 
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -667,7 +667,7 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
@@ -683,7 +683,7 @@ class DataTransfer
         var content_ = new ByteArrayContent(objBytes);
         form.Add(content_, "file", System.Uri.EscapeDataString(fileName));
 
-        HttpResponseMessage response = await sharedClient.PostAsync(URL + "/server/savemedia", form);
+        HttpResponseMessage response = await client.PostAsync(URL + "/server/savemedia", form);
         string responseBodyS = await response.Content.ReadAsStringAsync();
         if (response.StatusCode.ToString() != "OK")
         {
@@ -721,7 +721,7 @@ class DataTransfer
     {
         fileName = fileName.Replace(' ', '_');
         string filePath = string.Format("{0}/public/files/{1}/{2}", URL, EditContent.instance.KEY, fileName);
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
             WebProxy proxy = new WebProxy();
@@ -733,14 +733,14 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
             });
         }
 
-        HttpResponseMessage response = await sharedClient.GetAsync(filePath);
+        HttpResponseMessage response = await client.GetAsync(filePath);
         byte[] responseBody = await response.Content.ReadAsByteArrayAsync();
         string responseBodyS = await response.Content.ReadAsStringAsync();
 
@@ -771,7 +771,7 @@ class DataTransfer
     /// </summary>
     public static async void LoadFeedbackData(string id, Action<string> callback)
     {
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -784,7 +784,7 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
@@ -798,7 +798,7 @@ class DataTransfer
             form.Add(content, "key");
         }
 
-        HttpResponseMessage post = await sharedClient.PostAsync(URL + "/server/loadfeedbacks", form);
+        HttpResponseMessage post = await client.PostAsync(URL + "/server/loadfeedbacks", form);
         string content_ = await post.Content.ReadAsStringAsync();
 
         Debug.Log(content_);
@@ -810,7 +810,7 @@ class DataTransfer
     /// </summary>
     public static async void SendFeedbackStatus(string key, string id, bool accept, Action<bool, string> callback)
     {
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -823,7 +823,7 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
@@ -842,7 +842,7 @@ class DataTransfer
         }
 
         // The accept flag selects the endpoint: "acceptfeedback" or "declinefeedback".
-        HttpResponseMessage post = await sharedClient.PostAsync(URL + "/server/" + (accept ? "acceptfeedback" : "declinefeedback"), form);
+        HttpResponseMessage post = await client.PostAsync(URL + "/server/" + (accept ? "acceptfeedback" : "declinefeedback"), form);
         string content_ = await post.Content.ReadAsStringAsync();
 
         Debug.Log(content_);
@@ -857,7 +857,7 @@ class DataTransfer
     /// </summary>
     public static async void Savefeedbacksettings(string key, string data, Action<string> callback)
     {
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -870,7 +870,7 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
@@ -887,7 +887,7 @@ class DataTransfer
             form.Add(content, "data");
         }
 
-        HttpResponseMessage response = await sharedClient.PostAsync(URL + "/server/savefeedbacksettings", form);
+        HttpResponseMessage response = await client.PostAsync(URL + "/server/savefeedbacksettings", form);
         string content_ = await response.Content.ReadAsStringAsync();
         Debug.Log(content_);
         if (content_ != null)
@@ -900,7 +900,7 @@ class DataTransfer
     /// </summary>
     public static async void Loadfeedbacksettings(string key, Action<string> callback)
     {
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -913,7 +913,7 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
@@ -926,7 +926,7 @@ class DataTransfer
             form.Add(content, "key");
         }
 
-        HttpResponseMessage post = await sharedClient.PostAsync(URL + "/server/loadfeedbacksettings", form);
+        HttpResponseMessage post = await client.PostAsync(URL + "/server/loadfeedbacksettings", form);
         string content_ = await post.Content.ReadAsStringAsync();
 
         Debug.Log(content_);
@@ -940,7 +940,7 @@ class DataTransfer
     /// </summary>
     public static async void LoadAnaliticData(string key, Action<string> callback)
     {
-        HttpClient sharedClient = new HttpClient();
+        HttpClient client = new HttpClient();
 
         if (PlayerPrefs.HasKey("adress_proxy"))
         {
@@ -953,7 +953,7 @@ class DataTransfer
                 proxy.Credentials = new NetworkCredential(PlayerPrefs.GetString("login_proxy"), PlayerPrefs.GetString("password_proxy"));
             }
 
-            sharedClient = new HttpClient(new HttpClientHandler()
+            client = new HttpClient(new HttpClientHandler()
             {
                 Proxy = proxy,
                 UseProxy = true, PreAuthenticate = true, UseDefaultCredentials = false
@@ -966,7 +966,7 @@ class DataTransfer
             form.Add(content, "key");
         }
 
-        HttpResponseMessage response = await sharedClient.PostAsync(URL + "/server/loadstatistic", form);
+        HttpResponseMessage response = await client.PostAsync(URL + "/server/loadstatistic", form);
         string content_ = await response.Content.ReadAsStringAsync();
         Debug.Log(content_);
         if (content_ != null)
