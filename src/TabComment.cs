@@ -568,10 +568,9 @@ public class TabComment : MonoBehaviour
         }
         _parentField.parent.gameObject.SetActive(false);
 
-        foreach (Transform curretCPWFIFI in _fieldsInComment)
+        foreach (Transform detailField in _fieldsInComment)
         {
-            FieldType typeField = FieldType.contact;
-            typeField = (FieldType)Enum.Parse(typeof(FieldType), curretCPWFIFI.gameObject.name);
+            FieldType typeField = (FieldType)Enum.Parse(typeof(FieldType), detailField.gameObject.name);
 
             // The contact child is a heading: it is skipped, and the fields after it are filled.
             if (typeField == FieldType.contact)
@@ -590,15 +589,15 @@ public class TabComment : MonoBehaviour
 
             if (typeField == FieldType.id)
             {
-                curretCPWFIFI.GetComponentInChildren<Text>().text = "№" + id;
+                detailField.GetComponentInChildren<Text>().text = "№" + id;
             }
             else if (typeField == FieldType.email)
             {
-                curretCPWFIFI.GetComponent<InputField>().text = FormatTextField(dictValue, typeField, false);
+                detailField.GetComponent<InputField>().text = FormatTextField(dictValue, typeField, false);
             }
             else
             {
-                curretCPWFIFI.GetComponentInChildren<Text>().text = FormatTextField(dictValue, typeField, true);
+                detailField.GetComponentInChildren<Text>().text = FormatTextField(dictValue, typeField, true);
             }
         }
 
