@@ -76,18 +76,18 @@ public class TabComment : MonoBehaviour
     {
         // The first child of _fieldsInComment must be the id field that FillingFieldInComment
         // filled. Otherwise the wrong text is sent as the id.
-        string tmp = _fieldsInComment.GetChild(0).GetComponentInChildren<Text>().text;
+        string idText = _fieldsInComment.GetChild(0).GetComponentInChildren<Text>().text;
 
-        if (!string.IsNullOrEmpty(tmp))
+        if (!string.IsNullOrEmpty(idText))
         {
             // The id label in the detail view is written as "№" + id, so the first character is
             // dropped to get the bare id string sent to the server.
-            tmp = tmp.Substring(1, tmp.Length - 1);
+            idText = idText.Substring(1, idText.Length - 1);
         }
 
         // ChangeStatus is the callback. It receives the decision and the id string and updates the
         // local row, so the table only changes after the server call reports back.
-        DataTransfer.SendFeedbackStatus(MediaControlManager.Instance.Key, tmp, accept, ChangeStatus);
+        DataTransfer.SendFeedbackStatus(MediaControlManager.Instance.Key, idText, accept, ChangeStatus);
     }
 
     private void ChangeStatus(bool accept, string sId)
@@ -354,32 +354,31 @@ public class TabComment : MonoBehaviour
 
         ClearFields();
 
-        IEnumerable<Row> sortedDictionary;
-        int numElement = 0;
-        numElement = (curretPage * 10) - 10;
+        IEnumerable<Row> pageRows;
+        int numElement = (curretPage * 10) - 10;
         // The unfiltered query is built first and then replaced when a filter is active. The
         // queries are lazy, so only the chosen one runs.
-        sortedDictionary = (sortByDesc ? _table.Rows.OrderByDescending(t => t.id).Skip(numElement).Take(10) : _table.Rows.OrderBy(t => t.id).Skip(numElement).Take(10));
+        pageRows = (sortByDesc ? _table.Rows.OrderByDescending(t => t.id).Skip(numElement).Take(10) : _table.Rows.OrderBy(t => t.id).Skip(numElement).Take(10));
         if (_numDropStat == 1)
         {
-            sortedDictionary = (sortByDesc ? _table.Rows.Where(t => t.status == StatusComment.moderate.ToString()).OrderByDescending(t => t.id).Skip(numElement).Take(10) : _table.Rows.Where(t => t.status == StatusComment.moderate.ToString()).OrderBy(t => t.id).Skip(numElement).Take(10));
+            pageRows = (sortByDesc ? _table.Rows.Where(t => t.status == StatusComment.moderate.ToString()).OrderByDescending(t => t.id).Skip(numElement).Take(10) : _table.Rows.Where(t => t.status == StatusComment.moderate.ToString()).OrderBy(t => t.id).Skip(numElement).Take(10));
         }
         else if (_numDropStat == 2)
         {
-            sortedDictionary = (sortByDesc ? _table.Rows.Where(t => t.status == StatusComment.accept.ToString()).OrderByDescending(t => t.id).Skip(numElement).Take(10) : _table.Rows.Where(t => t.status == StatusComment.accept.ToString()).OrderBy(t => t.id).Skip(numElement).Take(10));
+            pageRows = (sortByDesc ? _table.Rows.Where(t => t.status == StatusComment.accept.ToString()).OrderByDescending(t => t.id).Skip(numElement).Take(10) : _table.Rows.Where(t => t.status == StatusComment.accept.ToString()).OrderBy(t => t.id).Skip(numElement).Take(10));
         }
         else if (_numDropStat == 3)
         {
-            sortedDictionary = (sortByDesc ? _table.Rows.Where(t => t.status == StatusComment.decline.ToString()).OrderByDescending(t => t.id).Skip(numElement).Take(10) : _table.Rows.Where(t => t.status == StatusComment.decline.ToString()).OrderBy(t => t.id).Skip(numElement).Take(10));
+            pageRows = (sortByDesc ? _table.Rows.Where(t => t.status == StatusComment.decline.ToString()).OrderByDescending(t => t.id).Skip(numElement).Take(10) : _table.Rows.Where(t => t.status == StatusComment.decline.ToString()).OrderBy(t => t.id).Skip(numElement).Take(10));
         }
 
         foreach (KeyValuePair<FieldType, Transform> currentField in _fields)
         {
             // Slots past the result count stay blank from ClearFields. Count() and
             // ElementAtOrDefault re-run the query on every call.
-            for (int i = 0; i < sortedDictionary.Count(); i++)
+            for (int i = 0; i < pageRows.Count(); i++)
             {
-                FillingField(i, sortedDictionary.ElementAtOrDefault(i).id, currentField);
+                FillingField(i, pageRows.ElementAtOrDefault(i).id, currentField);
             }
         }
     }
