@@ -170,11 +170,11 @@ public class TabComment : MonoBehaviour
     private void RenderFields()
     {
         GameObject field;
-        IOrderedEnumerable<Row> tmpDicFeed = _table.Rows.OrderByDescending(t => t.id);
+        IOrderedEnumerable<Row> sortedRows = _table.Rows.OrderByDescending(t => t.id);
         GameObject tmpForNav = null;
 
         // With 23 rows this makes 10 rows of cells. With 4 rows it makes only 4.
-        for (int i = 0; i < (tmpDicFeed.Count() > 10 ? 10 : tmpDicFeed.Count()); i++)
+        for (int i = 0; i < (sortedRows.Count() > 10 ? 10 : sortedRows.Count()); i++)
         {
             foreach (KeyValuePair<FieldType, Transform> kvp in _fields)
             {
@@ -183,51 +183,51 @@ public class TabComment : MonoBehaviour
                     case FieldType.id:
                         // The light or dark prefab is picked by id parity, not by row position.
                         // This is why ClearFields later resets status colours by child index.
-                        field = CreateField(kvp.Value, tmpDicFeed.ElementAtOrDefault(i).id);
-                        field.GetComponentInChildren<Text>().text = tmpDicFeed.ElementAtOrDefault(i).id.ToString();
+                        field = CreateField(kvp.Value, sortedRows.ElementAtOrDefault(i).id);
+                        field.GetComponentInChildren<Text>().text = sortedRows.ElementAtOrDefault(i).id.ToString();
                         break;
                     case FieldType.name:
-                        field = CreateField(kvp.Value, tmpDicFeed.ElementAtOrDefault(i).id);
-                        field.GetComponentInChildren<Text>().text = FormatTextField(tmpDicFeed.ElementAtOrDefault(i).name, kvp.Key, true);
+                        field = CreateField(kvp.Value, sortedRows.ElementAtOrDefault(i).id);
+                        field.GetComponentInChildren<Text>().text = FormatTextField(sortedRows.ElementAtOrDefault(i).name, kvp.Key, true);
                         break;
                     case FieldType.date:
-                        field = CreateField(kvp.Value, tmpDicFeed.ElementAtOrDefault(i).id);
-                        field.GetComponentInChildren<Text>().text = FormatTextField(tmpDicFeed.ElementAtOrDefault(i).datetime, kvp.Key, true);
+                        field = CreateField(kvp.Value, sortedRows.ElementAtOrDefault(i).id);
+                        field.GetComponentInChildren<Text>().text = FormatTextField(sortedRows.ElementAtOrDefault(i).datetime, kvp.Key, true);
                         break;
                     case FieldType.comment:
-                        field = CreateField(kvp.Value, tmpDicFeed.ElementAtOrDefault(i).id);
+                        field = CreateField(kvp.Value, sortedRows.ElementAtOrDefault(i).id);
                         // Only the first comment entry and the first rating entry appear in the
                         // list. The detail view shows them all.
-                        field.GetComponentInChildren<Text>().text = FormatTextField(tmpDicFeed.ElementAtOrDefault(i).comment.FirstOrDefault().Value, kvp.Key, true);
+                        field.GetComponentInChildren<Text>().text = FormatTextField(sortedRows.ElementAtOrDefault(i).comment.FirstOrDefault().Value, kvp.Key, true);
                         break;
                     case FieldType.rating:
-                        field = CreateField(kvp.Value, tmpDicFeed.ElementAtOrDefault(i).id);
-                        field.GetComponentInChildren<Text>().text = FormatTextField(tmpDicFeed.ElementAtOrDefault(i).rating.FirstOrDefault().Value.ToString(), kvp.Key, true);
+                        field = CreateField(kvp.Value, sortedRows.ElementAtOrDefault(i).id);
+                        field.GetComponentInChildren<Text>().text = FormatTextField(sortedRows.ElementAtOrDefault(i).rating.FirstOrDefault().Value.ToString(), kvp.Key, true);
                         break;
                     case FieldType.contact:
-                        field = CreateField(kvp.Value, tmpDicFeed.ElementAtOrDefault(i).id);
-                        if (string.IsNullOrEmpty(tmpDicFeed.ElementAtOrDefault(i).phone))
+                        field = CreateField(kvp.Value, sortedRows.ElementAtOrDefault(i).id);
+                        if (string.IsNullOrEmpty(sortedRows.ElementAtOrDefault(i).phone))
                         {
-                            field.GetComponentInChildren<Text>().text = FormatTextField(tmpDicFeed.ElementAtOrDefault(i).email, FieldType.email, true);
+                            field.GetComponentInChildren<Text>().text = FormatTextField(sortedRows.ElementAtOrDefault(i).email, FieldType.email, true);
                         }
                         else
                         {
-                            field.GetComponentInChildren<Text>().text = FormatTextField(tmpDicFeed.ElementAtOrDefault(i).phone, FieldType.phone, true);
+                            field.GetComponentInChildren<Text>().text = FormatTextField(sortedRows.ElementAtOrDefault(i).phone, FieldType.phone, true);
                         }
                         break;
                     case FieldType.status:
-                        field = CreateField(kvp.Value, tmpDicFeed.ElementAtOrDefault(i).id);
+                        field = CreateField(kvp.Value, sortedRows.ElementAtOrDefault(i).id);
 
-                        if (tmpDicFeed.ElementAtOrDefault(i).status == StatusComment.accept.ToString())
+                        if (sortedRows.ElementAtOrDefault(i).status == StatusComment.accept.ToString())
                         {
                             field.GetComponent<Image>().color = _colorAcceptStat;
                         }
-                        else if (tmpDicFeed.ElementAtOrDefault(i).status == StatusComment.decline.ToString())
+                        else if (sortedRows.ElementAtOrDefault(i).status == StatusComment.decline.ToString())
                         {
                             field.GetComponent<Image>().color = _colorDeclineStat;
                         }
 
-                        field.GetComponentInChildren<Text>().text = FormatTextField(tmpDicFeed.ElementAtOrDefault(i).status, kvp.Key, true);
+                        field.GetComponentInChildren<Text>().text = FormatTextField(sortedRows.ElementAtOrDefault(i).status, kvp.Key, true);
 
                         // The row index is copied so each click handler keeps its own value, not
                         // the loop variable.
@@ -281,9 +281,9 @@ public class TabComment : MonoBehaviour
 
         // The pager only appears when the data has more than one page. EnablePagesControll also
         // resets the current page to 1.
-        if (tmpDicFeed.Count() > 10)
+        if (sortedRows.Count() > 10)
         {
-            _countPage = CountPages(tmpDicFeed.Count());
+            _countPage = CountPages(sortedRows.Count());
             EnablePagesControll(_countPage);
         }
     }
