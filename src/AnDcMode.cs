@@ -60,11 +60,11 @@ public class AnDcMode : MonoBehaviour
 		// Fractional values mark the special ranges, so a real 3- or 12-day range can never match
 		// them. The loop then runs i = 1..24, 1..3 or 1..12, and (int) gives the x-axis length.
 		var days = (float)to.Subtract(from).Days;
-		bool isMonth = false;
+		bool isHourly = false;
 		if (days == 0)
 		{
 			days = 24.4f;
-			isMonth = true;
+			isHourly = true;
 		}
 		else if (days == 91 || days == 92 || days == 90)
 			days = 3.4f;
@@ -89,7 +89,7 @@ public class AnDcMode : MonoBehaviour
 			if (i > days)
 				break;
 			int count = 0;
-			if (isMonth)
+			if (isHourly)
 			{
 				// This counts occurrences, so one record that lists the mode twice adds 2.
 				count = elementsTime.Where(x => x.DateStart.Hour == from.AddHours(i).Hour).Sum(z =>  z.DcMode.Count(t => t == dc));
