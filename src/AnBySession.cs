@@ -69,10 +69,8 @@ public class AnBySession : MonoBehaviour
     // расчитываем кол-во указанных элементов в выборке
     private void CalculateCount(List<UserAnaliticsData> listAnalitics, CalendarController calendarCtrl)
     {
-        // Both range ends are cast from nullable, so a range must be chosen before this tab is
-        // filled.
-        DateTime start = (DateTime)calendarCtrl.DateRange.FromDate;
-        DateTime finish = (DateTime)calendarCtrl.DateRange.ToDate;
+        DateTime start = calendarCtrl.DateRange.FromDate;
+        DateTime finish = calendarCtrl.DateRange.ToDate;
 
         // Only calendar dates are compared, so sessions on the last day count whatever their time.
         var beginSample = listAnalitics.Where(x => x.DateStart.Date >= start.Date && x.DateStart.Date <= finish.Date);

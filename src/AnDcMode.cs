@@ -54,8 +54,8 @@ public class AnDcMode : MonoBehaviour
 
 	private void CalculatePageChart(string dc)
 	{
-		var from = (DateTime) _calendarCtrl.DateRange.FromDate;
-		var to = (DateTime) _calendarCtrl.DateRange.ToDate;
+		var from = _calendarCtrl.DateRange.FromDate;
+		var to = _calendarCtrl.DateRange.ToDate;
 		var elementsTime = _listAnaliticsData.Where(x => x.DateStart.Date >= from.Date && x.DateStart.Date <= to.Date);
 		// Fractional values mark the special ranges, so a real 3- or 12-day range can never match
 		// them. The loop then runs i = 1..24, 1..3 or 1..12, and (int) gives the x-axis length.

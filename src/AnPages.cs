@@ -55,8 +55,8 @@ public class AnPages : MonoBehaviour
 
 	private void CalculatePageChart(string page)
 	{
-		var from = (DateTime) _calendarCtrl.DateRange.FromDate;
-		var to = (DateTime) _calendarCtrl.DateRange.ToDate;
+		var from = _calendarCtrl.DateRange.FromDate;
+		var to = _calendarCtrl.DateRange.ToDate;
 		// Both ends of the range are inclusive, compared by date only.
 		var elementsTime = _listAnaliticsData.Where(x => x.DateStart.Date >= from.Date && x.DateStart.Date <= to.Date);
 		// The fractional sentinels keep quarters and years apart from real 3- or 12-day spans. The
