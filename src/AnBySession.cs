@@ -99,11 +99,11 @@ public class AnBySession : MonoBehaviour
     {
         _selectedPage = page;
         ClearTable();
-        int pages = 0;
+        int firstIndex = 0;
         if (page > 0)
         {
             // Page 1 starts at index 0, page 3 at index 20.
-            pages = 10 * page - 10;
+            firstIndex = 10 * page - 10;
         }
 
         for (int u = 0; u < 10; u++)
@@ -111,12 +111,12 @@ public class AnBySession : MonoBehaviour
             if (_sortedSampleList == null)
                 return;
 
-            IEnumerable<UserAnaliticsData> show = _sortedSampleList.Skip(pages).Take(10);
+            IEnumerable<UserAnaliticsData> show = _sortedSampleList.Skip(firstIndex).Take(10);
 
             if (show.ElementAtOrDefault(u) != null)
             {
                 // Running number across pages: row u=4 on page 3 shows 25.
-                _table.Table[0, u].GetComponentInChildren<Text>().text = (pages + u + 1).ToString();
+                _table.Table[0, u].GetComponentInChildren<Text>().text = (firstIndex + u + 1).ToString();
                 _table.Table[1, u].GetComponentInChildren<Text>().text = show.ElementAtOrDefault(u).DateStart.ToString("dd.MM.yyyy H:mm");
                 // Seconds are not zero-padded, and hours count as minutes: 1:05:07 shows as "65:7".
                 _table.Table[2, u].GetComponentInChildren<Text>().text = ((int)show.ElementAtOrDefault(u).Duration.TotalMinutes).ToString() + ":" + show.ElementAtOrDefault(u).Duration.Seconds.ToString();
@@ -166,24 +166,24 @@ public class AnBySession : MonoBehaviour
         // Each page start is the session start plus the sum of durations of earlier pages: pages
         // of 30s and 45s after 10:00:00 start at 10:00:30 and 10:01:15.
         TimeSpan sumTime = TimeSpan.Zero;
-        for (int i1 = 0; i1 < count; i1++)
+        for (int row = 0; row < count; row++)
         {
-            Text number = _tableInElement.Table[0, i1].GetComponentInChildren<Text>();
-            number.text = (i1 + 1).ToString();
+            Text number = _tableInElement.Table[0, row].GetComponentInChildren<Text>();
+            number.text = (row + 1).ToString();
             number.alignment = TextAnchor.MiddleCenter;
 
-            Text name = _tableInElement.Table[1, i1].GetComponentInChildren<Text>();
-            name.text = el.PagesAndDuration[i1].Key;
+            Text name = _tableInElement.Table[1, row].GetComponentInChildren<Text>();
+            name.text = el.PagesAndDuration[row].Key;
             name.alignment = TextAnchor.MiddleCenter;
 
-            Text time = _tableInElement.Table[2, i1].GetComponentInChildren<Text>();
-            time.text = el.PagesAndDuration[i1].Value.ToString().Substring(0, 8);
+            Text time = _tableInElement.Table[2, row].GetComponentInChildren<Text>();
+            time.text = el.PagesAndDuration[row].Value.ToString().Substring(0, 8);
             time.alignment = TextAnchor.MiddleCenter;
 
-            Text begin = _tableInElement.Table[3, i1].GetComponentInChildren<Text>();
+            Text begin = _tableInElement.Table[3, row].GetComponentInChildren<Text>();
             begin.text = (el.DateStart.TimeOfDay + sumTime).ToString().Substring(0, 8);
             // Added after the row is written so each row shows when that page began.
-            sumTime += el.PagesAndDuration[i1].Value;
+            sumTime += el.PagesAndDuration[row].Value;
             begin.alignment = TextAnchor.MiddleCenter;
         }
     }
