@@ -67,9 +67,9 @@ public class Analitics : MonoBehaviour
             ContainsPages = new List<string>();
         }
         // перебираем страницы из массива данных и добавляем если нет в листе
-        foreach (UserAnaliticsData data1 in _listAnaliticsData)
+        foreach (UserAnaliticsData record in _listAnaliticsData)
         {
-            foreach (var p in data1.PagesAndDuration)
+            foreach (var p in record.PagesAndDuration)
             {
                 // List.Contains makes this quadratic in distinct pages, which is fine for a small
                 // page set.
