@@ -274,7 +274,7 @@ public class AnSummary : MonoBehaviour
     {
         // Child 0 acts as the row template, and row i is then moved to index i, so the template
         // can itself be overwritten as a row.
-        var obj = parent.GetChild(0).gameObject;
+        var template = parent.GetChild(0).gameObject;
 
         for (int i = 0; i < dict.Count(); i++)
         {
@@ -291,7 +291,7 @@ public class AnSummary : MonoBehaviour
             }
             if (newObj == null)
             {
-                newObj = Instantiate(obj, parent);
+                newObj = Instantiate(template, parent);
             }
             newObj.transform.SetSiblingIndex(i);
             newObj.name = key;
