@@ -38,9 +38,9 @@ public class TabStat : MonoBehaviour
         var acceptedRows = _tabComment.Table.Rows.Where(t => t.status == StatusComment.accept.ToString());
         var criteryDict = new Dictionary<string, List<int>>();
         List<int> listCriterys;
-        foreach (var critery in acceptedRows)
+        foreach (var row in acceptedRows)
         {
-            foreach (var item in critery.rating)
+            foreach (var item in row.rating)
             {
                 if (criteryDict.ContainsKey(item.Key))
                 {
@@ -67,7 +67,7 @@ public class TabStat : MonoBehaviour
         _created = true;
     }
 
-    private void CreatePanel(KeyValuePair<string, List<int>> criteryDict, int index)
+    private void CreatePanel(KeyValuePair<string, List<int>> critery, int index)
     {
         GameObject goCritery;
         if (index >= _criteryParent.childCount)
@@ -83,12 +83,12 @@ public class TabStat : MonoBehaviour
         }
 
         var textCritery = goCritery.GetComponent<Text>();
-        textCritery.text = criteryDict.Key;
+        textCritery.text = critery.Key;
 
         var imagePersent = goCritery.transform.GetChild(0).GetChild(0);
         var textPersent = imagePersent.GetComponentInChildren<Text>();
 
-        int all = criteryDict.Value.Count;
+        int all = critery.Value.Count;
 
         textPersent.text = all.ToString();
 
@@ -97,7 +97,7 @@ public class TabStat : MonoBehaviour
 
         // Average throws on an empty list, but every list here holds at least one value because it
         // is created only when a rating is added.
-        double average = criteryDict.Value.Average();
+        double average = critery.Value.Average();
         textAverage.text = $"{average:f1}";
 
         List<float> countRatings = new List<float>();
@@ -106,7 +106,7 @@ public class TabStat : MonoBehaviour
         // bar.
         for (int i = 1; i <= 5; i++)
         {
-            var count = criteryDict.Value.Count(t => t == i);
+            var count = critery.Value.Count(t => t == i);
             countRatings.Add(count);
         }
 
@@ -123,7 +123,7 @@ public class TabStat : MonoBehaviour
             textBar.text = $"{countRatings[i]:f0}";
 
             // For example, 3 of 12 ratings gives 25, so the bar is 400 * 25 / 100 = 100 wide.
-            var onePercent = countRatings[i] / criteryDict.Value.Count * 100f;
+            var onePercent = countRatings[i] / critery.Value.Count * 100f;
 
             // A zero bar hides both its count and percent text and collapses to zero width.
             if (onePercent == 0)
