@@ -100,13 +100,13 @@ public class ImagePickerDynamic : MonoBehaviour
         }
         if (originalTexture.width > baseWidth || originalTexture.height > baseHeight)
         {
-            // The names are swapped: heightMinus is the width overflow. Scaling fits the axis that
-            // overflows more for its viewport side, so the whole image fits inside the viewport.
-            int heightMinus = (int)originalTexture.width - baseWidth;
-            int widthMinus = (int)originalTexture.height - baseHeight;
-            bool heightScale = heightMinus > 0 && (widthMinus <= 0 || (widthMinus > 0 && heightMinus * baseHeight > widthMinus * baseWidth));
+            // Scaling fits the axis that overflows more for its viewport side, so the whole image
+            // fits inside the viewport.
+            int widthOverflow = originalTexture.width - baseWidth;
+            int heightOverflow = originalTexture.height - baseHeight;
+            bool fitWidth = widthOverflow > 0 && (heightOverflow <= 0 || (heightOverflow > 0 && widthOverflow * baseHeight > heightOverflow * baseWidth));
 
-            if (heightScale)
+            if (fitWidth)
             {
                 factor = baseWidth / (float)originalTexture.width;
             }
@@ -114,8 +114,8 @@ public class ImagePickerDynamic : MonoBehaviour
             {
                 factor = baseHeight / (float)originalTexture.height;
             }
-            int scaledWidth = heightScale ? baseWidth : (int)(originalTexture.width * factor);
-            int scaledHeight = heightScale ? (int)(originalTexture.height * factor) : baseHeight;
+            int scaledWidth = fitWidth ? baseWidth : (int)(originalTexture.width * factor);
+            int scaledHeight = fitWidth ? (int)(originalTexture.height * factor) : baseHeight;
 
             scaledTexture = TextureScaler.ScaleTexture(originalTexture, scaledWidth, scaledHeight);
         }
@@ -124,12 +124,12 @@ public class ImagePickerDynamic : MonoBehaviour
         {
             // The smaller image is upscaled on the axis with the larger shortfall to the crop
             // size.
-            int heightMinus = width - originalTexture.width;
-            int widthMinus = height - originalTexture.height;
+            int widthShortfall = width - originalTexture.width;
+            int heightShortfall = height - originalTexture.height;
 
-            bool heightScale = heightMinus > 0 && (widthMinus <= 0 || (widthMinus > 0 && heightMinus > widthMinus));
+            bool fitWidth = widthShortfall > 0 && (heightShortfall <= 0 || (heightShortfall > 0 && widthShortfall > heightShortfall));
 
-            if (heightScale)
+            if (fitWidth)
             {
                 factor = (float)width / (float)originalTexture.width;
             }
@@ -137,8 +137,8 @@ public class ImagePickerDynamic : MonoBehaviour
             {
                 factor = (float)height / (float)originalTexture.height;
             }
-            int scaledWidth = heightScale ? width : (int)(originalTexture.width * factor);
-            int scaledHeight = heightScale ? (int)(originalTexture.height * factor) : height;
+            int scaledWidth = fitWidth ? width : (int)(originalTexture.width * factor);
+            int scaledHeight = fitWidth ? (int)(originalTexture.height * factor) : height;
 
             scaledTexture = TextureScaler.ScaleTexture(originalTexture, scaledWidth, scaledHeight);
         }
