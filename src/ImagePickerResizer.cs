@@ -24,7 +24,7 @@ public class ImagePickerResizer : MonoBehaviour, IDragHandler, IEndDragHandler, 
             }
             else
             {
-                ImagePickerDynamic imagePickerDynamic = GetComponentInParent<ImagePickerDynamic>(); ;
+                ImagePickerDynamic imagePickerDynamic = GetComponentInParent<ImagePickerDynamic>();
 
                 imagePickerDynamic.ResizeImage(resizeValue);
             }
@@ -42,7 +42,7 @@ public class ImagePickerResizer : MonoBehaviour, IDragHandler, IEndDragHandler, 
             }
             else
             {
-                ImagePickerDynamic imagePickerDynamic = GetComponentInParent<ImagePickerDynamic>(); ;
+                ImagePickerDynamic imagePickerDynamic = GetComponentInParent<ImagePickerDynamic>();
 
                 imagePickerDynamic.ResizeImage(-resizeValue);
             }
@@ -63,7 +63,7 @@ public class ImagePickerResizer : MonoBehaviour, IDragHandler, IEndDragHandler, 
         }
         else
         {
-            ImagePickerDynamic imagePickerDynamic = GetComponentInParent<ImagePickerDynamic>(); ;
+            ImagePickerDynamic imagePickerDynamic = GetComponentInParent<ImagePickerDynamic>();
 
             imagePickerDynamic.ResizeTexture();
         }
