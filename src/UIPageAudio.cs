@@ -131,18 +131,18 @@ public class UIPageAudio : UIElement
 
             Mp3FileReader reader = new Mp3FileReader(stream);
 
-            SampleChannel s = new SampleChannel(reader, false);
-            int dlength = (int)reader.Length;
+            SampleChannel sampleChannel = new SampleChannel(reader, false);
+            int decodedLength = (int)reader.Length;
             // Clip length in frames: the decoded byte count over the bytes of one frame, a sample
             // for every channel.
-            audioSource.clip = AudioClip.Create(fileName, dlength / reader.WaveFormat.BlockAlign, reader.WaveFormat.Channels, reader.WaveFormat.SampleRate, false);
+            audioSource.clip = AudioClip.Create(fileName, decodedLength / reader.WaveFormat.BlockAlign, reader.WaveFormat.Channels, reader.WaveFormat.SampleRate, false);
 
             // Buffer holds one second of interleaved samples for all channels.
             float[] data = new float[reader.WaveFormat.Channels * reader.WaveFormat.SampleRate];
             int offset = 0;
             int count;
 
-            while ((count = s.Read(data, 0, data.Length)) > 0)
+            while ((count = sampleChannel.Read(data, 0, data.Length)) > 0)
             {
                 // A read may fill only part of the buffer (the last one does); only what it read is written.
                 if (count < data.Length)
