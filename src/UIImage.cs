@@ -78,9 +78,9 @@ public class UIImage : UIElement
                     }
                     // Height delta = texture height times width scale minus current height, e.g.
                     // width 540 for a 1080x720 texture gives 360 minus current height.
-                    float neW1 = rescaleObject.sizeDelta.x / loadedTexture.width;
-                    float newH1 = loadedTexture.height * neW1 - rescaleObject.sizeDelta.y;
-                    ResizeByY(newH1);
+                    float widthScale = rescaleObject.sizeDelta.x / loadedTexture.width;
+                    float heightDelta = loadedTexture.height * widthScale - rescaleObject.sizeDelta.y;
+                    ResizeByY(heightDelta);
                 }
                 rescaleObject.gameObject.SetActive(true);
                 selectable = true;
