@@ -1,7 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
-using UnityEngine;using YouTube_Downloader;
+using UnityEngine;
+using YouTube_Downloader;
 using UnityEngine.UI;
 
 /// <summary>
