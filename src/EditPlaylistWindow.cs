@@ -212,12 +212,12 @@ public class EditPlaylistWindow : MonoBehaviour
 
         bool checkBoxesCorrect = true;
 
-        int checkedBoxesalt = 0;
+        int checkedBoxes = 0;
         foreach(Toggle toggle in toggles)
         {
-            if (toggle.isOn) checkedBoxesalt++;
+            if (toggle.isOn) checkedBoxes++;
         }
-        if (checkedBoxesalt == 0)
+        if (checkedBoxes == 0)
         {
             errorMessages.Add("Выберите по крайней мере 1 день из списка.");
             checkBoxesCorrect = false;
