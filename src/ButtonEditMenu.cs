@@ -72,7 +72,7 @@ public class ButtonEditMenu : MonoBehaviour {
     {
         if (SelectRect.sChecker.type == ElementType.Button)
         {
-            SelectRect.select(((SelectRect.sChecker as UIButton)).image);
+            SelectRect.select((SelectRect.sChecker as UIButton).image);
             Debug.Log("clicked");
             gameObject.SetActive(false);
         }
