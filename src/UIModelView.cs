@@ -37,7 +37,7 @@ public class UIModelView : MonoBehaviour
 		obj.transform.parent = modelBox.modelParent;
 		obj.transform.localPosition = Vector3.zero;
 		obj.transform.GetChild(0).localScale = new Vector3(1f, 1f, 1f);
-		obj.transform.GetChild(0).gameObject.layer = 8;
+		obj.transform.GetChild(0).gameObject.layer = ModelsContainer.MODEL_LAYER;
 		rawImage.texture = modelBox.renderTexture;
 		setModelRotation();
         setModelScale();
@@ -53,7 +53,7 @@ public class UIModelView : MonoBehaviour
 		obj.transform.parent = modelBox.modelParent;
 		obj.transform.localPosition = Vector3.zero;
 		obj.transform.GetChild(0).localScale = new Vector3(1f, 1f, 1f);
-		obj.transform.GetChild(0).gameObject.layer = 8;
+		obj.transform.GetChild(0).gameObject.layer = ModelsContainer.MODEL_LAYER;
 		rawImage.texture = modelBox.renderTexture;
 	}
 
