@@ -215,10 +215,10 @@ public class ImagePicker : MonoBehaviour
         // sign flip.
         float xDistance = size.x / 2 - ImagePosition.x;
         float yDistance = size.y / 2 + ImagePosition.y;
-        float texturePosition = scaledTexture.width / 2f - width / 2f;
+        float textureXPosition = scaledTexture.width / 2f - width / 2f;
         float textureYPosition = scaledTexture.height / 2f - height / 2f;
 
-        int x = (int)Math.Round(texturePosition + xDistance);
+        int x = (int)Math.Round(textureXPosition + xDistance);
         int y = (int)Math.Round(textureYPosition - yDistance);
 
         // If the area falls outside the texture, a copy of the whole scaled texture is returned

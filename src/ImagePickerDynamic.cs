@@ -194,10 +194,10 @@ public class ImagePickerDynamic : MonoBehaviour
         Vector2 size = ((RectTransform)transform).sizeDelta;
         float xDistance = size.x / 2 - ImagePosition.x;
         float yDistance = size.y / 2 + ImagePosition.y;
-        float texturePosition = scaledTexture.width / 2f - width / 2f;
+        float textureXPosition = scaledTexture.width / 2f - width / 2f;
         float textureYPosition = scaledTexture.height / 2f - height / 2f;
 
-        int x = (int)Math.Round(texturePosition + xDistance);
+        int x = (int)Math.Round(textureXPosition + xDistance);
         int y = (int)Math.Round(textureYPosition - yDistance);
 
         if (x >= 0 && y >= 0 && y + height <= scaledTexture.height && x + width <= scaledTexture.width)
