@@ -180,9 +180,9 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
 
         for (int i = 0; i < m_gridDepartments.childCount; i++)
         {
-            if (((Transform)m_gridDepartments.GetChild(i)).GetComponent<UIInteractiveScheludeListItem>().IsSelected)
+            if (m_gridDepartments.GetChild(i).GetComponent<UIInteractiveScheludeListItem>().IsSelected)
             {
-                _item_selected = ((Transform)m_gridDepartments.GetChild(i)).GetComponent<UIInteractiveScheludeListItem>();
+                _item_selected = m_gridDepartments.GetChild(i).GetComponent<UIInteractiveScheludeListItem>();
                 break;
             }
         }
@@ -235,9 +235,9 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
 
         for (int i = 0; i < m_gridDepartments.childCount; i++)
         {
-            if (((Transform)m_gridDepartments.GetChild(i)).GetComponent<UIInteractiveScheludeListItem>().IsSelected)
+            if (m_gridDepartments.GetChild(i).GetComponent<UIInteractiveScheludeListItem>().IsSelected)
             {
-                _item_selected = ((Transform)m_gridDepartments.GetChild(i)).GetComponent<UIInteractiveScheludeListItem>();
+                _item_selected = m_gridDepartments.GetChild(i).GetComponent<UIInteractiveScheludeListItem>();
                 break;
             }
         }
@@ -298,7 +298,7 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
 
         for (int i = 0; i < m_gridClasses.childCount; i++)
         {
-            m_InteractiveSchelude.m_listGroups.Add(((Transform)m_gridClasses.GetChild(i)).GetComponent<UIInteractiveScheludeClassEditor>().m_Group);
+            m_InteractiveSchelude.m_listGroups.Add(m_gridClasses.GetChild(i).GetComponent<UIInteractiveScheludeClassEditor>().m_Group);
         }
     }
     private void btn_Cancel2Click()
@@ -312,8 +312,8 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
     {
         for (int i = 0; i < m_gridClasses.childCount; i++)
         {
-            if(((Transform)m_gridClasses.GetChild(i)).GetComponent<UIInteractiveScheludeClassEditor>().IsSelected)
-                ((Transform)m_gridClasses.GetChild(i)).GetComponent<UIInteractiveScheludeClassEditor>().SetGroup(group);
+            if(m_gridClasses.GetChild(i).GetComponent<UIInteractiveScheludeClassEditor>().IsSelected)
+                m_gridClasses.GetChild(i).GetComponent<UIInteractiveScheludeClassEditor>().SetGroup(group);
         }
     }
     /// <summary>
@@ -324,8 +324,8 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
         CGroup _selectedgroup = null;
         for (int i = 0; i < m_gridClasses.childCount; i++)
         {
-            if (((Transform)m_gridClasses.GetChild(i)).GetComponent<UIInteractiveScheludeClassEditor>().IsSelected)
-                _selectedgroup = ((Transform)m_gridClasses.GetChild(i)).GetComponent<UIInteractiveScheludeClassEditor>().m_Group;
+            if (m_gridClasses.GetChild(i).GetComponent<UIInteractiveScheludeClassEditor>().IsSelected)
+                _selectedgroup = m_gridClasses.GetChild(i).GetComponent<UIInteractiveScheludeClassEditor>().m_Group;
         }
         if (_selectedgroup == null)
         {
@@ -345,8 +345,8 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
     {
         for (int i = 0; i < m_gridClasses.childCount; i++)
         {
-            if (((Transform)m_gridClasses.GetChild(i)).GetComponent<UIInteractiveScheludeClassEditor>().IsSelected)
-                GameObject.Destroy(((Transform)m_gridClasses.GetChild(i)).gameObject);
+            if (m_gridClasses.GetChild(i).GetComponent<UIInteractiveScheludeClassEditor>().IsSelected)
+                GameObject.Destroy(m_gridClasses.GetChild(i).gameObject);
         }
     }
     /// <summary>
@@ -358,8 +358,8 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
         CGroup _selectedgroup = null;
         for (int i = 0; i < m_gridClasses.childCount; i++)
         {
-            if (((Transform)m_gridClasses.GetChild(i)).GetComponent<UIInteractiveScheludeClassEditor>().IsSelected)
-                _selectedgroup = ((Transform)m_gridClasses.GetChild(i)).GetComponent<UIInteractiveScheludeClassEditor>().m_Group;
+            if (m_gridClasses.GetChild(i).GetComponent<UIInteractiveScheludeClassEditor>().IsSelected)
+                _selectedgroup = m_gridClasses.GetChild(i).GetComponent<UIInteractiveScheludeClassEditor>().m_Group;
         }
         if (_selectedgroup == null)
         {
@@ -398,9 +398,9 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
     {
         for (int i = 0; i < m_gridTypes.childCount; i++)
         {
-            if (((Transform)m_gridTypes.GetChild(i)).GetComponent<UIInteractiveScheludeTypeEditor>().IsSelected)
+            if (m_gridTypes.GetChild(i).GetComponent<UIInteractiveScheludeTypeEditor>().IsSelected)
             {
-                string _typeold = ((Transform)m_gridTypes.GetChild(i)).GetComponent<UIInteractiveScheludeTypeEditor>().Filter.m_sName;
+                string _typeold = m_gridTypes.GetChild(i).GetComponent<UIInteractiveScheludeTypeEditor>().Filter.m_sName;
                 foreach (CGroup iter in m_InteractiveSchelude.m_listGroups)
                 {
                     int _idx = iter.m_listFilters.IndexOf(_typeold);
@@ -412,7 +412,7 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
                     if (iter.m_sName == _typeold)
                         iter.m_sName = filter.m_sName;
                 }
-                ((Transform)m_gridTypes.GetChild(i)).GetComponent<UIInteractiveScheludeTypeEditor>().Filter = filter;
+                m_gridTypes.GetChild(i).GetComponent<UIInteractiveScheludeTypeEditor>().Filter = filter;
             }
         }
     }
@@ -430,15 +430,15 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
 
         for (int i = 0; i < m_gridTypes.childCount; i++)
         {
-            m_InteractiveSchelude.m_listFilters.Add(((Transform)m_gridTypes.GetChild(i)).GetComponent<UIInteractiveScheludeTypeEditor>().Filter);
+            m_InteractiveSchelude.m_listFilters.Add(m_gridTypes.GetChild(i).GetComponent<UIInteractiveScheludeTypeEditor>().Filter);
         }
     }
     private void btn_DeleteTypeClick()
     {
         for (int i = 0; i < m_gridTypes.childCount; i++)
         {
-            if (((Transform)m_gridTypes.GetChild(i)).GetComponent<UIInteractiveScheludeTypeEditor>().IsSelected)
-                GameObject.Destroy(((Transform)m_gridTypes.GetChild(i)).gameObject);
+            if (m_gridTypes.GetChild(i).GetComponent<UIInteractiveScheludeTypeEditor>().IsSelected)
+                GameObject.Destroy(m_gridTypes.GetChild(i).gameObject);
         }
     }
     /// <summary>
@@ -457,9 +457,9 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
     {
         for (int i = 0; i < m_gridTypes.childCount; i++)
         {
-            if (((Transform)m_gridTypes.GetChild(i)).GetComponent<UIInteractiveScheludeTypeEditor>().IsSelected)
+            if (m_gridTypes.GetChild(i).GetComponent<UIInteractiveScheludeTypeEditor>().IsSelected)
             {
-                string _string = ((Transform)m_gridTypes.GetChild(i)).GetComponent<UIInteractiveScheludeTypeEditor>().Filter.m_sName;
+                string _string = m_gridTypes.GetChild(i).GetComponent<UIInteractiveScheludeTypeEditor>().Filter.m_sName;
                 m_EditFilterPanel.gameObject.SetActive(true);
                 m_EditFilterPanel.m_input.text = _string;
                 break;
@@ -512,7 +512,7 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
 
         for (int i = 0; i < m_gridLessonTimes.childCount; i++)
         {
-            m_InteractiveSchelude.m_listLessonTimes.Add(((Transform)m_gridLessonTimes.GetChild(i)).GetComponent<UIInteractiveScheludeTimesEditor>().LessonTimes);
+            m_InteractiveSchelude.m_listLessonTimes.Add(m_gridLessonTimes.GetChild(i).GetComponent<UIInteractiveScheludeTimesEditor>().LessonTimes);
         }
 
     }

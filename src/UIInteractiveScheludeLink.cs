@@ -64,9 +64,9 @@ public class UIInteractiveScheludeLink : MonoBehaviour, IPointerClickHandler
 
         for (int i = 0; i < m_GridItems.childCount; i++)
         {
-            if (((Transform)m_GridItems.GetChild(i)).GetComponent<UIInteractiveScheludeLinkItem>().IsSelected)
+            if (m_GridItems.GetChild(i).GetComponent<UIInteractiveScheludeLinkItem>().IsSelected)
             {
-                _items.Add(((Transform)m_GridItems.GetChild(i)).GetComponent<UIInteractiveScheludeLinkItem>().Group);
+                _items.Add(m_GridItems.GetChild(i).GetComponent<UIInteractiveScheludeLinkItem>().Group);
             }
         }
 
@@ -81,9 +81,9 @@ public class UIInteractiveScheludeLink : MonoBehaviour, IPointerClickHandler
 
         for (int i = 0; i < m_GridItems.childCount; i++)
         {
-            if (((Transform)m_GridItems.GetChild(i)).GetComponent<UIInteractiveScheludeLinkItem>().IsSelected)
+            if (m_GridItems.GetChild(i).GetComponent<UIInteractiveScheludeLinkItem>().IsSelected)
             {
-                _items.Add(((Transform)m_GridItems.GetChild(i)).GetComponent<UIInteractiveScheludeLinkItem>().Group.ToString());
+                _items.Add(m_GridItems.GetChild(i).GetComponent<UIInteractiveScheludeLinkItem>().Group.ToString());
             }
         }
 

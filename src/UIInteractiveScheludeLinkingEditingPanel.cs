@@ -51,10 +51,10 @@ public class UIInteractiveScheludeLinkingEditingPanel : MonoBehaviour
         for (int i = 0; i < m_GridFilters.childCount; i++)
         {
             //Group
-            foreach (CGroup iter in ((Transform)m_GridFilters.GetChild(i)).GetComponent<UIInteractiveScheludeLink>().GetSelectedItems())
+            foreach (CGroup iter in m_GridFilters.GetChild(i).GetComponent<UIInteractiveScheludeLink>().GetSelectedItems())
             {
                 // Links are stored by type name; a type rename is carried to them by the editor.
-                iter.m_listFilters.Add(((Transform)m_GridFilters.GetChild(i)).GetComponent<UIInteractiveScheludeLink>().Filter.m_sName);
+                iter.m_listFilters.Add(m_GridFilters.GetChild(i).GetComponent<UIInteractiveScheludeLink>().Filter.m_sName);
             }
         }
     }

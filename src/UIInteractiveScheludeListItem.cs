@@ -31,7 +31,7 @@ public class UIInteractiveScheludeListItem : MonoBehaviour, IPointerClickHandler
         // Every sibling must have a UIInteractiveScheludeListItem component.
         for (int i = 0; i < transform.parent.childCount; i++)
         {
-            ((Transform)transform.parent.GetChild(i)).GetComponent<UIInteractiveScheludeListItem>().IsSelected = false;
+            transform.parent.GetChild(i).GetComponent<UIInteractiveScheludeListItem>().IsSelected = false;
         }
         IsSelected = true;
     }
