@@ -493,91 +493,91 @@ public class UIInteractiveSchelude : MonoBehaviour
             // throws an error.
             for (int i = 0; i < group.m_Schelude.m_listMondayLessons.Count; i++)
             {
-                GameObject timeGO = Instantiate(m_prefLesson);
-                timeGO.transform.SetParent(m_gridDay1.GetChild(i));
-                timeGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-                timeGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-                timeGO.GetComponent<RectTransform>().localScale = Vector3.one;
+                GameObject lessonGO = Instantiate(m_prefLesson);
+                lessonGO.transform.SetParent(m_gridDay1.GetChild(i));
+                lessonGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+                lessonGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+                lessonGO.GetComponent<RectTransform>().localScale = Vector3.one;
 
-                UIInteractiveScheludeLesson uiTime = timeGO.GetComponent<UIInteractiveScheludeLesson>();
-                if (uiTime != null)
+                UIInteractiveScheludeLesson uiLesson = lessonGO.GetComponent<UIInteractiveScheludeLesson>();
+                if (uiLesson != null)
                 {
-                    uiTime.SetLesson(group.m_Schelude.m_listMondayLessons[i]);
+                    uiLesson.SetLesson(group.m_Schelude.m_listMondayLessons[i]);
                 }
             }
 
             for (int i = 0; i < group.m_Schelude.m_listTuesdayLessons.Count; i++)
             {
-                GameObject timeGO = Instantiate(m_prefLesson);
-                timeGO.transform.SetParent(m_gridDay2.GetChild(i));
-                timeGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-                timeGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-                timeGO.GetComponent<RectTransform>().localScale = Vector3.one;
+                GameObject lessonGO = Instantiate(m_prefLesson);
+                lessonGO.transform.SetParent(m_gridDay2.GetChild(i));
+                lessonGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+                lessonGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+                lessonGO.GetComponent<RectTransform>().localScale = Vector3.one;
 
-                UIInteractiveScheludeLesson uiTime = timeGO.GetComponent<UIInteractiveScheludeLesson>();
-                if (uiTime != null)
+                UIInteractiveScheludeLesson uiLesson = lessonGO.GetComponent<UIInteractiveScheludeLesson>();
+                if (uiLesson != null)
                 {
-                    uiTime.SetLesson(group.m_Schelude.m_listTuesdayLessons[i]);
+                    uiLesson.SetLesson(group.m_Schelude.m_listTuesdayLessons[i]);
                 }
             }
 
             for (int i = 0; i < group.m_Schelude.m_listWednesdayLessons.Count; i++)
             {
-                GameObject timeGO = Instantiate(m_prefLesson);
-                timeGO.transform.SetParent(m_gridDay3.GetChild(i));
-                timeGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-                timeGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-                timeGO.GetComponent<RectTransform>().localScale = Vector3.one;
+                GameObject lessonGO = Instantiate(m_prefLesson);
+                lessonGO.transform.SetParent(m_gridDay3.GetChild(i));
+                lessonGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+                lessonGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+                lessonGO.GetComponent<RectTransform>().localScale = Vector3.one;
 
-                UIInteractiveScheludeLesson uiTime = timeGO.GetComponent<UIInteractiveScheludeLesson>();
-                if (uiTime != null)
+                UIInteractiveScheludeLesson uiLesson = lessonGO.GetComponent<UIInteractiveScheludeLesson>();
+                if (uiLesson != null)
                 {
-                    uiTime.SetLesson(group.m_Schelude.m_listWednesdayLessons[i]);
+                    uiLesson.SetLesson(group.m_Schelude.m_listWednesdayLessons[i]);
                 }
             }
 
             for (int i = 0; i < group.m_Schelude.m_listThursdayLessons.Count; i++)
             {
-                GameObject timeGO = Instantiate(m_prefLesson);
-                timeGO.transform.SetParent(m_gridDay4.GetChild(i));
-                timeGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-                timeGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-                timeGO.GetComponent<RectTransform>().localScale = Vector3.one;
+                GameObject lessonGO = Instantiate(m_prefLesson);
+                lessonGO.transform.SetParent(m_gridDay4.GetChild(i));
+                lessonGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+                lessonGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+                lessonGO.GetComponent<RectTransform>().localScale = Vector3.one;
 
-                UIInteractiveScheludeLesson uiTime = timeGO.GetComponent<UIInteractiveScheludeLesson>();
-                if (uiTime != null)
+                UIInteractiveScheludeLesson uiLesson = lessonGO.GetComponent<UIInteractiveScheludeLesson>();
+                if (uiLesson != null)
                 {
-                    uiTime.SetLesson(group.m_Schelude.m_listThursdayLessons[i]);
+                    uiLesson.SetLesson(group.m_Schelude.m_listThursdayLessons[i]);
                 }
             }
 
             for (int i = 0; i < group.m_Schelude.m_listFridayLessons.Count; i++)
             {
-                GameObject timeGO = Instantiate(m_prefLesson);
-                timeGO.transform.SetParent(m_gridDay5.GetChild(i));
-                timeGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-                timeGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-                timeGO.GetComponent<RectTransform>().localScale = Vector3.one;
+                GameObject lessonGO = Instantiate(m_prefLesson);
+                lessonGO.transform.SetParent(m_gridDay5.GetChild(i));
+                lessonGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+                lessonGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+                lessonGO.GetComponent<RectTransform>().localScale = Vector3.one;
 
-                UIInteractiveScheludeLesson uiTime = timeGO.GetComponent<UIInteractiveScheludeLesson>();
-                if (uiTime != null)
+                UIInteractiveScheludeLesson uiLesson = lessonGO.GetComponent<UIInteractiveScheludeLesson>();
+                if (uiLesson != null)
                 {
-                    uiTime.SetLesson(group.m_Schelude.m_listFridayLessons[i]);
+                    uiLesson.SetLesson(group.m_Schelude.m_listFridayLessons[i]);
                 }
             }
 
             for (int i = 0; i < group.m_Schelude.m_listSaturdayLessons.Count; i++)
             {
-                GameObject timeGO = Instantiate(m_prefLesson);
-                timeGO.transform.SetParent(m_gridDay6.GetChild(i));
-                timeGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-                timeGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-                timeGO.GetComponent<RectTransform>().localScale = Vector3.one;
+                GameObject lessonGO = Instantiate(m_prefLesson);
+                lessonGO.transform.SetParent(m_gridDay6.GetChild(i));
+                lessonGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+                lessonGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+                lessonGO.GetComponent<RectTransform>().localScale = Vector3.one;
 
-                UIInteractiveScheludeLesson uiTime = timeGO.GetComponent<UIInteractiveScheludeLesson>();
-                if (uiTime != null)
+                UIInteractiveScheludeLesson uiLesson = lessonGO.GetComponent<UIInteractiveScheludeLesson>();
+                if (uiLesson != null)
                 {
-                    uiTime.SetLesson(group.m_Schelude.m_listSaturdayLessons[i]);
+                    uiLesson.SetLesson(group.m_Schelude.m_listSaturdayLessons[i]);
                 }
             }
             // Return here so the odd-week block below runs only when the week is not even.
@@ -591,91 +591,91 @@ public class UIInteractiveSchelude : MonoBehaviour
 
         for (int i = 0; i < group.m_Schelude.m_listMondayLessonsUneven.Count; i++)
         {
-            GameObject timeGO = Instantiate(m_prefLesson);
-            timeGO.transform.SetParent(m_gridDay1.GetChild(i));
-            timeGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-            timeGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-            timeGO.GetComponent<RectTransform>().localScale = Vector3.one;
+            GameObject lessonGO = Instantiate(m_prefLesson);
+            lessonGO.transform.SetParent(m_gridDay1.GetChild(i));
+            lessonGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            lessonGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            lessonGO.GetComponent<RectTransform>().localScale = Vector3.one;
 
-            UIInteractiveScheludeLesson uiTime = timeGO.GetComponent<UIInteractiveScheludeLesson>();
-            if (uiTime != null)
+            UIInteractiveScheludeLesson uiLesson = lessonGO.GetComponent<UIInteractiveScheludeLesson>();
+            if (uiLesson != null)
             {
-                uiTime.SetLesson(group.m_Schelude.m_listMondayLessonsUneven[i]);
+                uiLesson.SetLesson(group.m_Schelude.m_listMondayLessonsUneven[i]);
             }
         }
 
         for (int i = 0; i < group.m_Schelude.m_listTuesdayLessonsUneven.Count; i++)
         {
-            GameObject timeGO = Instantiate(m_prefLesson);
-            timeGO.transform.SetParent(m_gridDay2.GetChild(i));
-            timeGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-            timeGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-            timeGO.GetComponent<RectTransform>().localScale = Vector3.one;
+            GameObject lessonGO = Instantiate(m_prefLesson);
+            lessonGO.transform.SetParent(m_gridDay2.GetChild(i));
+            lessonGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            lessonGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            lessonGO.GetComponent<RectTransform>().localScale = Vector3.one;
 
-            UIInteractiveScheludeLesson uiTime = timeGO.GetComponent<UIInteractiveScheludeLesson>();
-            if (uiTime != null)
+            UIInteractiveScheludeLesson uiLesson = lessonGO.GetComponent<UIInteractiveScheludeLesson>();
+            if (uiLesson != null)
             {
-                uiTime.SetLesson(group.m_Schelude.m_listTuesdayLessonsUneven[i]);
+                uiLesson.SetLesson(group.m_Schelude.m_listTuesdayLessonsUneven[i]);
             }
         }
 
         for (int i = 0; i < group.m_Schelude.m_listWednesdayLessonsUneven.Count; i++)
         {
-            GameObject timeGO = Instantiate(m_prefLesson);
-            timeGO.transform.SetParent(m_gridDay3.GetChild(i));
-            timeGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-            timeGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-            timeGO.GetComponent<RectTransform>().localScale = Vector3.one;
+            GameObject lessonGO = Instantiate(m_prefLesson);
+            lessonGO.transform.SetParent(m_gridDay3.GetChild(i));
+            lessonGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            lessonGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            lessonGO.GetComponent<RectTransform>().localScale = Vector3.one;
 
-            UIInteractiveScheludeLesson uiTime = timeGO.GetComponent<UIInteractiveScheludeLesson>();
-            if (uiTime != null)
+            UIInteractiveScheludeLesson uiLesson = lessonGO.GetComponent<UIInteractiveScheludeLesson>();
+            if (uiLesson != null)
             {
-                uiTime.SetLesson(group.m_Schelude.m_listWednesdayLessonsUneven[i]);
+                uiLesson.SetLesson(group.m_Schelude.m_listWednesdayLessonsUneven[i]);
             }
         }
 
         for (int i = 0; i < group.m_Schelude.m_listThursdayLessonsUneven.Count; i++)
         {
-            GameObject timeGO = Instantiate(m_prefLesson);
-            timeGO.transform.SetParent(m_gridDay4.GetChild(i));
-            timeGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-            timeGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-            timeGO.GetComponent<RectTransform>().localScale = Vector3.one;
+            GameObject lessonGO = Instantiate(m_prefLesson);
+            lessonGO.transform.SetParent(m_gridDay4.GetChild(i));
+            lessonGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            lessonGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            lessonGO.GetComponent<RectTransform>().localScale = Vector3.one;
 
-            UIInteractiveScheludeLesson uiTime = timeGO.GetComponent<UIInteractiveScheludeLesson>();
-            if (uiTime != null)
+            UIInteractiveScheludeLesson uiLesson = lessonGO.GetComponent<UIInteractiveScheludeLesson>();
+            if (uiLesson != null)
             {
-                uiTime.SetLesson(group.m_Schelude.m_listThursdayLessonsUneven[i]);
+                uiLesson.SetLesson(group.m_Schelude.m_listThursdayLessonsUneven[i]);
             }
         }
 
         for (int i = 0; i < group.m_Schelude.m_listFridayLessonsUneven.Count; i++)
         {
-            GameObject timeGO = Instantiate(m_prefLesson);
-            timeGO.transform.SetParent(m_gridDay5.GetChild(i));
-            timeGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-            timeGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-            timeGO.GetComponent<RectTransform>().localScale = Vector3.one;
+            GameObject lessonGO = Instantiate(m_prefLesson);
+            lessonGO.transform.SetParent(m_gridDay5.GetChild(i));
+            lessonGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            lessonGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            lessonGO.GetComponent<RectTransform>().localScale = Vector3.one;
 
-            UIInteractiveScheludeLesson uiTime = timeGO.GetComponent<UIInteractiveScheludeLesson>();
-            if (uiTime != null)
+            UIInteractiveScheludeLesson uiLesson = lessonGO.GetComponent<UIInteractiveScheludeLesson>();
+            if (uiLesson != null)
             {
-                uiTime.SetLesson(group.m_Schelude.m_listFridayLessonsUneven[i]);
+                uiLesson.SetLesson(group.m_Schelude.m_listFridayLessonsUneven[i]);
             }
         }
 
         for (int i = 0; i < group.m_Schelude.m_listSaturdayLessonsUneven.Count; i++)
         {
-            GameObject timeGO = Instantiate(m_prefLesson);
-            timeGO.transform.SetParent(m_gridDay6.GetChild(i));
-            timeGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-            timeGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-            timeGO.GetComponent<RectTransform>().localScale = Vector3.one;
+            GameObject lessonGO = Instantiate(m_prefLesson);
+            lessonGO.transform.SetParent(m_gridDay6.GetChild(i));
+            lessonGO.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            lessonGO.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            lessonGO.GetComponent<RectTransform>().localScale = Vector3.one;
 
-            UIInteractiveScheludeLesson uiTime = timeGO.GetComponent<UIInteractiveScheludeLesson>();
-            if (uiTime != null)
+            UIInteractiveScheludeLesson uiLesson = lessonGO.GetComponent<UIInteractiveScheludeLesson>();
+            if (uiLesson != null)
             {
-                uiTime.SetLesson(group.m_Schelude.m_listSaturdayLessonsUneven[i]);
+                uiLesson.SetLesson(group.m_Schelude.m_listSaturdayLessonsUneven[i]);
             }
         }
     }
