@@ -17,12 +17,12 @@ public class TeacherForm : MonoBehaviour
 
     public Person createPerson()
     {
-        Person go = Instantiate(personPrefab);
-        go.gameObject.SetActive(true);
-        go.transform.SetParent(transform, false);
+        Person person = Instantiate(personPrefab);
+        person.gameObject.SetActive(true);
+        person.transform.SetParent(transform, false);
         // Inserts the new card just ahead of the "Add" child.
         int addIndex = transform.Find("Add").GetSiblingIndex();
-        go.transform.SetSiblingIndex(addIndex);
+        person.transform.SetSiblingIndex(addIndex);
 
         personCount++;
 
@@ -35,7 +35,7 @@ public class TeacherForm : MonoBehaviour
             GetComponent<UIElement>().ResizeByY(grid.cellSize.y + grid.spacing.y);
         }
 
-        return go;
+        return person;
     }
 
     /// <summary>
@@ -53,14 +53,14 @@ public class TeacherForm : MonoBehaviour
             {
                 PersonData.Add(StringUtils.inUtfSequence(value));
             }
-            JSONObject Person = new JSONObject(JSONObject.Type.OBJECT);
-            Person.AddField("image",person.icon.texture.name);
-            Person.AddField("w",person.icon.rectTransform.sizeDelta.x);
-            Person.AddField("h",person.icon.rectTransform.sizeDelta.y);
-            Person.AddField("x", person.icon.rectTransform.anchoredPosition.x);
-            Person.AddField("y", person.icon.rectTransform.anchoredPosition.y);
-            Person.AddField("data", PersonData);
-            Teachers.Add(Person);
+            JSONObject personJson = new JSONObject(JSONObject.Type.OBJECT);
+            personJson.AddField("image",person.icon.texture.name);
+            personJson.AddField("w",person.icon.rectTransform.sizeDelta.x);
+            personJson.AddField("h",person.icon.rectTransform.sizeDelta.y);
+            personJson.AddField("x", person.icon.rectTransform.anchoredPosition.x);
+            personJson.AddField("y", person.icon.rectTransform.anchoredPosition.y);
+            personJson.AddField("data", PersonData);
+            Teachers.Add(personJson);
         }
         return Teachers;
     }
