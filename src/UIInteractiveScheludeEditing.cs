@@ -459,9 +459,9 @@ public class UIInteractiveScheludeEditing : MonoBehaviour
         {
             if (m_gridTypes.GetChild(i).GetComponent<UIInteractiveScheludeTypeEditor>().IsSelected)
             {
-                string _string = m_gridTypes.GetChild(i).GetComponent<UIInteractiveScheludeTypeEditor>().Filter.m_sName;
+                string _typename = m_gridTypes.GetChild(i).GetComponent<UIInteractiveScheludeTypeEditor>().Filter.m_sName;
                 m_EditFilterPanel.gameObject.SetActive(true);
-                m_EditFilterPanel.m_input.text = _string;
+                m_EditFilterPanel.m_input.text = _typename;
                 break;
             }
         }
