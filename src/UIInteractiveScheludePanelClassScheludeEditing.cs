@@ -62,11 +62,11 @@ public class UIInteractiveScheludePanelClassScheludeEditing : MonoBehaviour
         m_toggleWeekEvenOffset.onValueChanged.AddListener(OnToggleWeekEvenOffsetValueChanged);
     }
 
-    void OnToggleWeekEvenOffsetValueChanged(bool arg0)
+    void OnToggleWeekEvenOffsetValueChanged(bool isOn)
     {
         // Shows the parity the schedule reports for the toggle's current state, before Save; the
         // schedule's stored offset only changes in btnSaveClick.
-        m_txtCurrentWeekEven.text = m_InteractiveSchelude.GetIsEvenWeek(arg0) ? "сегодня четная неделя" : "сегодня нечетная неделя";
+        m_txtCurrentWeekEven.text = m_InteractiveSchelude.GetIsEvenWeek(isOn) ? "сегодня четная неделя" : "сегодня нечетная неделя";
     }
 
     private bool isEvenWeekOpen = true;
