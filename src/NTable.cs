@@ -71,11 +71,7 @@ public class NTable : MonoBehaviour
     {
         get
         {
-            int result;
-            Vector2 counts;
-            counts = GetCounts();
-            result = (int)counts.x;
-            return result;
+            return (int)GetCounts().x;
         }
     }
 
@@ -86,11 +82,7 @@ public class NTable : MonoBehaviour
     {
         get
         {
-            int result;
-            Vector2 counts;
-            counts = GetCounts();
-            result = (int)counts.y;
-            return result;
+            return (int)GetCounts().y;
         }
     }
 
