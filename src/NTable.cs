@@ -756,7 +756,7 @@ public class NTable : MonoBehaviour
             {
                 var fontname = data.GetField("font").str;
                 foreach (Font obfont in
-                    ((GameObject)EditContent.instance.textEditToolbar)
+                    EditContent.instance.textEditToolbar
                     .GetComponent<TextEditToolbar>().fonts)
                 {
                     if (obfont.name == fontname)
@@ -848,7 +848,7 @@ public class NTable : MonoBehaviour
                 {
                     var fontname = data.GetField("font").str;
                     foreach (Font obfont in
-                        ((GameObject)EditContent.instance.textEditToolbar)
+                        EditContent.instance.textEditToolbar
                         .GetComponent<TextEditToolbar>().fonts)
                     {
                         if (obfont.name == fontname)
