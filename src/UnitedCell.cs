@@ -29,14 +29,14 @@ public class UnitedCell : MonoBehaviour
 
     public Vector2 size
     {
-        get => (GetComponent<RectTransform>() as RectTransform).sizeDelta;
-        set => (GetComponent<RectTransform>() as RectTransform).sizeDelta = value;
+        get => GetComponent<RectTransform>().sizeDelta;
+        set => GetComponent<RectTransform>().sizeDelta = value;
     }
 
     public Vector2 position
     {
-        get => (GetComponent<RectTransform>() as RectTransform).anchoredPosition;
-        set => (GetComponent<RectTransform>() as RectTransform).anchoredPosition = value;
+        get => GetComponent<RectTransform>().anchoredPosition;
+        set => GetComponent<RectTransform>().anchoredPosition = value;
     }
 
     /// <summary>
