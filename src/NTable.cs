@@ -641,11 +641,11 @@ public class NTable : MonoBehaviour
 
 
 
-                    Text inputField = cell.inputField.textComponent;
-                    valueControlField.AddField("size", inputField.fontSize);
-                    valueControlField.AddField("color", "#" + ColorUtility.ToHtmlStringRGB(inputField.color));
-                    valueControlField.AddField("font", inputField.font.name);
-                    valueControlField.AddField("align", inputField.alignment.ToString());
+                    Text cellText = cell.inputField.textComponent;
+                    valueControlField.AddField("size", cellText.fontSize);
+                    valueControlField.AddField("color", "#" + ColorUtility.ToHtmlStringRGB(cellText.color));
+                    valueControlField.AddField("font", cellText.font.name);
+                    valueControlField.AddField("align", cellText.alignment.ToString());
 
                     // nameof makes the keys "langs" and "cellValue", which LoadCellsJson and
                     // LoadUniCellsJson read back.
@@ -670,11 +670,11 @@ public class NTable : MonoBehaviour
                     Color color = unicell.BackgroundPanel.color;
                     valueControlField.AddField("BackgroundColor", "#" + ColorUtility.ToHtmlStringRGB(color));
 
-                    Text inputField = unicell.inputField.textComponent;
-                    valueControlField.AddField("size", inputField.fontSize);
-                    valueControlField.AddField("color", "#" + ColorUtility.ToHtmlStringRGB(inputField.color));
-                    valueControlField.AddField("font", inputField.font.name);
-                    valueControlField.AddField("align", inputField.alignment.ToString());
+                    Text cellText = unicell.inputField.textComponent;
+                    valueControlField.AddField("size", cellText.fontSize);
+                    valueControlField.AddField("color", "#" + ColorUtility.ToHtmlStringRGB(cellText.color));
+                    valueControlField.AddField("font", cellText.font.name);
+                    valueControlField.AddField("align", cellText.alignment.ToString());
 
                     valueControlField.AddField(nameof(langs), controlParams);
                     valueControlField.AddField(nameof(unicell.cellValue),
