@@ -459,8 +459,8 @@ public class NTable : MonoBehaviour
     // Метод, возвращающий размер таблицы
     public Vector2 GetSize()
     {
-        RectTransform _t = gameObject.GetComponent<RectTransform>();
-        return new Vector2(_t.rect.width, _t.rect.height);
+        RectTransform rectTransform = gameObject.GetComponent<RectTransform>();
+        return new Vector2(rectTransform.rect.width, rectTransform.rect.height);
     }
 
     // Метод, возвращающий весь столбец в виде списка ячеек
