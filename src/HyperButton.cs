@@ -103,7 +103,7 @@ public class HyperButton : Button, ICanvasRaycastFilter
 			}
 
 			var count = 0;
-			var orthogonal = false;
+			var inside = false;
             // Falls back to the layout generator's vertices when the main ones are null.
             var targetVertex = targetText.cachedTextGenerator.verts ?? targetText.cachedTextGeneratorForLayout.verts;
 			if (targetVertex.Count == 0) {
@@ -124,7 +124,7 @@ public class HyperButton : Button, ICanvasRaycastFilter
 						{
 							if (clickPos.x <= targetVertex[j + 1].position.x + (j < i.linkStartAt[1] * 4 - 8 ? targetText.fontSize * 2 : 0))
 							{
-								orthogonal = false;
+								inside = false;
 								var jj = j + 3;
 								// Even-odd crossing test on a polygon from this quad and, when
 								// enough vertices remain, the next one (offsets 4 and 7). It is
@@ -143,12 +143,12 @@ public class HyperButton : Button, ICanvasRaycastFilter
 									{
 										if (A.x + (clickPos.y - A.y) / (B.y - A.y) * (B.x - A.x) < clickPos.x)
 										{
-											orthogonal = !orthogonal;
+											inside = !inside;
 										}
 									}
 									jj = j + OtherIndex;
 								}
-								if (orthogonal)
+								if (inside)
 								{
 									// count is the link's index in the list, skipped links
 									// included, so it matches i in DoStateTransition.
