@@ -110,19 +110,19 @@ public class HyperButton : Button, ICanvasRaycastFilter
 				return false;
 			}
 
-			foreach (Link i in targetText.linksList[name])
+			foreach (Link link in targetText.linksList[name])
 			{
-				if (i.enabled && i != null)
+				if (link.enabled && link != null)
 				{
 					// Each character is a quad of 4 vertices, so linkStartAt [0] and [1] index
 					// characters and j steps by 4, capped at the vertex count.
-					for (int j = i.linkStartAt[0] * 4; j < (targetVertex.Count > i.linkStartAt[1] * 4 ? i.linkStartAt[1] * 4 : targetVertex.Count); j += 4)
+					for (int j = link.linkStartAt[0] * 4; j < (targetVertex.Count > link.linkStartAt[1] * 4 ? link.linkStartAt[1] * 4 : targetVertex.Count); j += 4)
 					{
 						// Widen the x range by 2×fontSize, except for the link's last two
 						// characters.
-						if (clickPos.x >= targetVertex[j].position.x - (j < i.linkStartAt[1] * 4 - 8 ? targetText.fontSize * 2 : 0))
+						if (clickPos.x >= targetVertex[j].position.x - (j < link.linkStartAt[1] * 4 - 8 ? targetText.fontSize * 2 : 0))
 						{
-							if (clickPos.x <= targetVertex[j + 1].position.x + (j < i.linkStartAt[1] * 4 - 8 ? targetText.fontSize * 2 : 0))
+							if (clickPos.x <= targetVertex[j + 1].position.x + (j < link.linkStartAt[1] * 4 - 8 ? targetText.fontSize * 2 : 0))
 							{
 								inside = false;
 								var jj = j + 3;
