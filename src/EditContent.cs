@@ -560,7 +560,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             JSONObject jo = new JSONObject(JSONObject.Type.OBJECT);
             buttons.Add(jo);
 
-            if ((bool)mainButton.iconImage)
+            if (mainButton.iconImage)
             {
                 jo.AddField("icon", mainButton.iconImage.sprite.texture.name);
             }
@@ -845,7 +845,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                     GameObject item;
                     // A button without an icon image falls back to the first icon in the add
                     // window.
-                    if ((bool)tButton.iconImage)
+                    if (tButton.iconImage)
                     {
                         item = createMainMenuButton(tButton.iconImage, tButton.buttonName.text, tButton.engText);
                     }
@@ -859,7 +859,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                     iButton.url = tButton.url;
                     iButton.urlEng = tButton.urlEng;
 
-                    if ((bool)tButton.iconImage)
+                    if (tButton.iconImage)
                     {
                         iButton.iconImage = tButton.iconImage;
                         iButton.icon.texture = tButton.iconImage.sprite.texture;
@@ -889,7 +889,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                     MainMenuBotton tButton = value.GetComponent<MainMenuBotton>();
 
                     GameObject item;
-                    if ((bool)tButton.iconImage)
+                    if (tButton.iconImage)
                     {
                         item = createMainMenuButton(tButton.iconImage, tButton.buttonName.text, tButton.engText);
                     }
@@ -903,7 +903,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                     iButton.url = tButton.url;
                     iButton.urlEng = tButton.urlEng;
 
-                    if ((bool)tButton.iconImage)
+                    if (tButton.iconImage)
                     {
                         iButton.iconImage = tButton.iconImage;
                         iButton.icon.texture = tButton.iconImage.sprite.texture;
@@ -2093,7 +2093,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             buttons.Add(jo);
 
 
-            if ((bool)mainButton.iconImage)
+            if (mainButton.iconImage)
             {
                 jo.AddField("icon", mainButton.iconImage.sprite.texture.name);
             }
@@ -2427,7 +2427,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             JSONObject jo = new JSONObject(JSONObject.Type.OBJECT);
             buttons.Add(jo);
 
-            if ((bool)mainButton.iconImage)
+            if (mainButton.iconImage)
             {
                 jo.AddField("icon", mainButton.iconImage.sprite.texture.name);
             }
@@ -2962,7 +2962,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                 foreach(JSONObject child in subContent.list)
                 {
                     GameObject item = renderElement(child, page.container.content.transform, indexies);
-                    if ((bool)item && child.GetField("type").str != "InteractiveSchelude")
+                    if (item && child.GetField("type").str != "InteractiveSchelude")
                     {
                         page.container.GetComponent<UIContainer>().addElement(item.GetComponent<UIElement>());
                     }
@@ -3622,7 +3622,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
         //Фон
         JSONObject bannerN = menu.GetField("banner");
-        if ((object)bannerN != null)
+        if (bannerN != null)
         {
             JSONObject banner = bannerN;
             mainPageSettings.bannerLoaded = banner.GetField("loaded").b;
@@ -3640,7 +3640,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         }
 
         JSONObject logoCustomN = menu.GetField("logoCustom");
-        if ((object)logoCustomN != null) {
+        if (logoCustomN != null) {
             JSONObject logoCustom = logoCustomN;
             mainPageSettings.logoCustomLoaded = logoCustom.GetField("loaded").b;
             if (mainPageSettings.logoCustomLoaded) {
@@ -3656,7 +3656,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
         JSONObject sliderN = menu.GetField("slider");
 
-        if ((object)sliderN != null)
+        if (sliderN != null)
         {
 
             UI.Pagination.PagedRect slider;
@@ -3709,7 +3709,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
         //Background
         JSONObject backgroundData = menu.GetField("background");
-        if ((object)backgroundData != null)
+        if (backgroundData != null)
         {
             
             FileManager.addToRender(backgroundData.GetField("name").str, mainPageSettings.background);
@@ -3718,13 +3718,13 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         // The background counts as loaded whether or not the data has one.
         mainPageSettings.backgroundLoaded = true;
 
-        if ((object)backgroundData != null && backgroundData.GetField("url"))
+        if (backgroundData != null && backgroundData.GetField("url"))
         {
             Constructor.instance.transform.Find("ChooseButtonBackgroundWindow").GetComponent<ChooseLogoDynamic>().noImage.transform.Find("SiteAsBg").Find("SiteAsBgInputField").GetComponent<InputField>().text = Regex.Unescape(backgroundData.GetField("url").str);
         }
 
         JSONObject logoData = menu.GetField("logo");
-        if ((object)logoData != null)
+        if (logoData != null)
         {
             
             mainPageSettings.logoLoaded = logoData.GetField("loaded").b;
@@ -3744,7 +3744,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         Dictionary<UIButton, int> indexies = new Dictionary<UIButton, int>();
 
         JSONObject mainButtons = menu.GetField("mainButtons");//main buttons
-        if ((object)mainButtons != null)
+        if (mainButtons != null)
         {
 
 
@@ -3933,7 +3933,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                     foreach (JSONObject it in i.GetField("layout")[0].GetField("content").list)
                     {
                         GameObject item = renderElement(it, container.container.transform, indexies);
-                        if ((bool)item)
+                        if (item)
                         {
                             container.addElement(item.GetComponent<UIElement>());
                         }
@@ -3967,12 +3967,12 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             }
         }
 
-        if ((object)backgroundData != null && backgroundData.HasField("narrowMargin"))
+        if (backgroundData != null && backgroundData.HasField("narrowMargin"))
         {
             pageMask.transform.Find("Image").Find("NarrowMarginToggle").GetComponent<Toggle>().isOn = backgroundData.GetField("narrowMargin").b;
         }
 
-        if ((object)backgroundData != null && backgroundData.HasField("templatePage"))
+        if (backgroundData != null && backgroundData.HasField("templatePage"))
         {
             pageMask.transform.Find("Image").Find("TemplatePageToggle").GetComponent<Toggle>().isOn = backgroundData.GetField("templatePage").b;
         }
@@ -4321,7 +4321,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
         // Any page other than the main one gets the shadow mask and default tools. The Feedback
         // template allows only text blocks and feedback.
-        if (switchButton.page != ((Page)pages[0]).GetComponent<Page>())
+        if (switchButton.page != pages[0].GetComponent<Page>())
         {
             showShadow();
             switchButton.page.show();
