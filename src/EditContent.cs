@@ -330,7 +330,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         DataTransfer.loadHistoryLayout(KEY, ViewHistory);
     }
 
-    public void ViewHistory(List<JSONObject> obj)
+    public void ViewHistory(List<JSONObject> entries)
     {
         // Delete old views
         foreach (Transform child in viewHistoryContent.transform)
@@ -339,13 +339,13 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         }
 
         // Create Views
-        float height = (42 * obj.Count) - obj.Count;
+        float height = (42 * entries.Count) - entries.Count;
         viewHistoryContent.sizeDelta = new Vector2(0, height);
 
         // The first row starts one button height plus 5 below the top of the centered content
         // rect, and each later row sits 40 lower.
         float curY = (height / 2) - (ButtonViewHistory.sizeDelta.y + 5);
-        foreach (var el in obj)
+        foreach (var el in entries)
         {
             GameObject newView = Instantiate(ButtonViewHistory.gameObject);
             newView.transform.SetParent(viewHistoryContent, false);
@@ -2603,7 +2603,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     /// New elements are placed at the page origin and selected. Nothing happens when no page is
     /// active.
     /// </summary>
-    public void createElement(GameObject obj)
+    public void createElement(GameObject prefab)
     {
         Page page = getCurrentPage();
         if (page == null)
@@ -2611,7 +2611,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             Debug.Log("No page found!");
             return;
         }
-        GameObject item = Instantiate(obj);
+        GameObject item = Instantiate(prefab);
         if (!item.activeSelf)
         {
             item.SetActive(true);
@@ -2632,7 +2632,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     /// Same as createElement but hands back the instance. It is null when no page is active, and
     /// the VideoFeedback defaults step is not done here.
     /// </summary>
-    public void createElement(GameObject obj, out GameObject returnedObj)
+    public void createElement(GameObject prefab, out GameObject returnedObj)
     {
         returnedObj = null;
         Page page = getCurrentPage();
@@ -2641,7 +2641,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             Debug.Log("No page found!");
             return;
         }
-        GameObject item = Instantiate(obj);
+        GameObject item = Instantiate(prefab);
         if (!item.activeSelf)
         {
             item.SetActive(true);
