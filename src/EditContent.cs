@@ -3949,7 +3949,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
                 foreach (JSONObject j in jpage.GetField("layout").list)
                 {
-                    GameObject res = renderElement(j, page.transform, indexies);
+                    renderElement(j, page.transform, indexies);
                 }
 
                 page.container.GetComponent<UIContainer>().gatherNeighbour();
@@ -4329,7 +4329,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             if (switchButton.page.template == PageTemplate.Feedback)
             {
                 switchButton.page.DisableAllComponent();
-                switchButton.page.ActivateComponent(new e_ComponentsTool[2]
+                switchButton.page.ActivateComponent(new e_ComponentsTool[]
                 {
                     e_ComponentsTool.TextBlock,
                     e_ComponentsTool.Feedback
@@ -4372,7 +4372,7 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         FileBrowser.OpenFilePanel(
         title: "3D модель Wavefront",
         startDirectory: Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
-        extensions: new string[1] { "obj" },
+        extensions: new string[] { "obj" },
         buttonText: "Open",
         callback: (canceled, filePath) =>
         {
