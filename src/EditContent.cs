@@ -874,11 +874,11 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         // Modern ----> Button
         else if (type == 1)
         {
-            GameObject[] modermButtons = GameObject.FindGameObjectsWithTag("ModernButton");
+            GameObject[] oldButtons = GameObject.FindGameObjectsWithTag("ModernButton");
 
-            if (modermButtons.Length != 0)
+            if (oldButtons.Length != 0)
             {
-                foreach (var item in modermButtons)
+                foreach (var item in oldButtons)
                 {
                     DeleteMainMenuButton(item.GetComponent<MainMenuBotton>());
                 }
@@ -919,11 +919,11 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         // IconButton --> Modern
         else if (type == 2)
         {
-            GameObject[] modermButtons = GameObject.FindGameObjectsWithTag("IconButton");
+            GameObject[] oldButtons = GameObject.FindGameObjectsWithTag("IconButton");
 
-            if (modermButtons.Length != 0)
+            if (oldButtons.Length != 0)
             {
-                foreach (var item in modermButtons)
+                foreach (var item in oldButtons)
                 {
                     DeleteMainMenuButton(item.GetComponent<MainMenuBotton>());
                 }
@@ -1035,10 +1035,10 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     /// </summary>
     public Page getCurrentPage()
     {
-        Paginator pagInator = pageMenu.GetComponent<Paginator>();
+        Paginator paginator = pageMenu.GetComponent<Paginator>();
         Page active_page = null;
         int i = 0;
-        foreach (var item in pagInator.pageItems)
+        foreach (var item in paginator.pageItems)
         {
             SwitchButton button = item.GetComponent<SwitchButton>();
             if (button.switched)
@@ -3358,12 +3358,12 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         JSONObject menu = new JSONObject(data);
 
         JSONObject colorThemeN = menu.GetField("colorTheme");
-        Transform colorTheneFather = mainPageSettings.transform.Find("ColorThemes");
+        Transform colorThemes = mainPageSettings.transform.Find("ColorThemes");
         // The first child theme is the default when the name is missing or not found.
-        ColorTheme colorTheme = colorTheneFather.GetChild(0).GetComponent<ColorTheme>();
+        ColorTheme colorTheme = colorThemes.GetChild(0).GetComponent<ColorTheme>();
         if (colorThemeN)
         {
-            foreach (Transform theme in colorTheneFather)
+            foreach (Transform theme in colorThemes)
             {
                 if(theme.name == colorThemeN.str)
                 {
@@ -3406,26 +3406,26 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
                 if (mapItem.HasField("PointTerminals"))
                 {
-                    var PoInts = mapItem.GetField("PointTerminals").GetField("Points");
-                    for (int i = 0; i < PoInts.Count; i++)
+                    var points = mapItem.GetField("PointTerminals").GetField("Points");
+                    for (int i = 0; i < points.Count; i++)
                     {
-                        if (PoInts[i].HasField("x") && PoInts[i].HasField("y"))
+                        if (points[i].HasField("x") && points[i].HasField("y"))
                         {
-                            ClickMap.instance.AddTerminal(new Vector2(PoInts[i].GetField("x").f, PoInts[i].GetField("y").f), false, PoInts[i].HasField("Description") ? Regex.Unescape(PoInts[i].GetField("Description").str) : "");
+                            ClickMap.instance.AddTerminal(new Vector2(points[i].GetField("x").f, points[i].GetField("y").f), false, points[i].HasField("Description") ? Regex.Unescape(points[i].GetField("Description").str) : "");
                             
                         }
                     }
-                    var Line = mapItem.GetField("PointTerminals").GetField("Lines");
-                    for (int i = 0; i < Line.Count; i++)
+                    var lines = mapItem.GetField("PointTerminals").GetField("Lines");
+                    for (int i = 0; i < lines.Count; i++)
                     {
-                        List<Vector2> lin = new List<Vector2>();
+                        List<Vector2> line = new List<Vector2>();
                         // Each line is an array of points, and each point needs x and y.
-                        for (int j = 0; j < Line[i].Count; j++)
+                        for (int j = 0; j < lines[i].Count; j++)
                         {
 
-                            lin.Add(new Vector2(Line[i][j].GetField("x").f, Line[i][j].GetField("y").f));
+                            line.Add(new Vector2(lines[i][j].GetField("x").f, lines[i][j].GetField("y").f));
                         }
-                        ClickMap.instance.AddLine(lin, false);
+                        ClickMap.instance.AddLine(line, false);
                     }
                 }
 
