@@ -3678,24 +3678,24 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
             // Slider pages are appended to whatever pages the slider already has. Entries without
             // a name still add an empty page.
-            foreach (JSONObject i in banners.list)
+            foreach (JSONObject bannerJson in banners.list)
             {
                 UI.Pagination.Page page = slider.AddPageUsingTemplate();
                 page.PageTitle = "Page " + slider.NumberOfPages;
 
                 RawImage img = page.transform.Find("BannerButton").GetComponent<RawImage>();
 
-                if (i.GetField("name"))
+                if (bannerJson.GetField("name"))
                 {
-                    FileManager.addToRender(i.GetField("name").str, img);
+                    FileManager.addToRender(bannerJson.GetField("name").str, img);
                     foreach (Transform child in img.transform)
                     {
                         child.gameObject.SetActive(false);
                     }
 
-                    if (i.GetField("lang") && !string.IsNullOrEmpty(i.GetField("lang").str))
+                    if (bannerJson.GetField("lang") && !string.IsNullOrEmpty(bannerJson.GetField("lang").str))
                     {
-                        string lang = Regex.Unescape( i.GetField("lang").str );
+                        string lang = Regex.Unescape( bannerJson.GetField("lang").str );
                         img.GetComponent<BannerButton>().lang = lang;
                     }
                 }
@@ -3786,12 +3786,12 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                     // Icons are looked up by sprite name, first among the regular icons and then
                     // the exclusive ones. The first icon is the fallback.
                     string iconName = jbutton.GetField("icon").str;
-                    foreach (UnityEngine.UI.Image i in addButtonWindow.icons)
+                    foreach (UnityEngine.UI.Image candidate in addButtonWindow.icons)
                     {
-                        if (i.sprite.name == iconName)
+                        if (candidate.sprite.name == iconName)
                         {
 
-                            icon = i;
+                            icon = candidate;
                             break;
                         }
                     }
@@ -3800,10 +3800,10 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                     {
                         foreach (Transform child in addButtonWindow.exclusiveIcons.transform)
                         {
-                            UnityEngine.UI.Image i = child.GetComponent<UnityEngine.UI.Image>();
-                            if (i.sprite.name == iconName)
+                            UnityEngine.UI.Image candidate = child.GetComponent<UnityEngine.UI.Image>();
+                            if (candidate.sprite.name == iconName)
                             {
-                                icon = i;
+                                icon = candidate;
                                 break;
                             }
                         }
@@ -3920,17 +3920,17 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                 // The new page's menu item is the last one at this point, so the label goes there.
                 menuItems[menuItems.Count - 1].GetComponentInChildren<InputField>().text = Regex.Unescape(jpage.GetField("name").str);
                 page = pages[pageId];
-                foreach (JSONObject i in jpage.GetField("sub_pages").list)
+                foreach (JSONObject subPage in jpage.GetField("sub_pages").list)
                 {
                
-                    string subPageName = Regex.Unescape(i.GetField("name").str);
-                    string subPageURL = i.GetField("url") ? Regex.Unescape(i.GetField("url").str) : "";
+                    string subPageName = Regex.Unescape(subPage.GetField("name").str);
+                    string subPageURL = subPage.GetField("url") ? Regex.Unescape(subPage.GetField("url").str) : "";
                     page.AddLeftMenuButton(leftMenuButton, subPageName, menuItems.Count - 1, subPageURL);
                     UIContainer container = page.pageLeftMenu.containers[page.pageLeftMenu.containers.Count - 1];
                     // Only the first layout entry of each sub-page is used, and its content holds
                     // the elements. Types renderElement cannot rebuild (datetime, mark, CanteenMenu)
                     // come back as null and are skipped, as in a page's container.
-                    foreach (JSONObject it in i.GetField("layout")[0].GetField("content").list)
+                    foreach (JSONObject it in subPage.GetField("layout")[0].GetField("content").list)
                     {
                         GameObject item = renderElement(it, container.container.transform, indexies);
                         if (item)
