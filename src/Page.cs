@@ -34,7 +34,7 @@ public class Page : MonoBehaviour
 
     public const int INITIAL_TOP_OFFSET = -42;
     /// <summary>
-    /// Keep this equal to the 29 subtracted in GetWidth, since CanMove adds it back.
+    /// GetWidth subtracts this and CanMove adds it back.
     /// </summary>
     private const int paddingForRightScroll = 29;
 
@@ -178,8 +178,8 @@ public class Page : MonoBehaviour
 
     public float GetWidth()
     {
-        // This subtracts the same 29 units as paddingForRightScroll, which CanMove adds back.
-        return container.transform.GetComponent<RectTransform>().sizeDelta.x - 29;
+        // CanMove adds these units back.
+        return container.transform.GetComponent<RectTransform>().sizeDelta.x - paddingForRightScroll;
     }
 
     public float GetLeftX()
