@@ -424,9 +424,9 @@ public class Page : MonoBehaviour
             field.enabled = false;
 
 
-            foreach (Button button1 in paginator.pageItems[pageId].GetComponentsInChildren<Button>())
+            foreach (Button itemButton in paginator.pageItems[pageId].GetComponentsInChildren<Button>())
             {
-                button1.gameObject.SetActive(false);
+                itemButton.gameObject.SetActive(false);
             }
 
         }
@@ -517,15 +517,15 @@ public class Page : MonoBehaviour
             }
             else
             {
-                foreach (Transform child1 in (element as UIContainer).container.transform)
+                foreach (Transform containerChild in (element as UIContainer).container.transform)
                 {
-                    UIElement element1 = child1.GetComponent<UIElement>();
-                    if (element1.type == ElementType.Special)
+                    UIElement containerElement = containerChild.GetComponent<UIElement>();
+                    if (containerElement.type == ElementType.Special)
                     {
                         continue;
                     }
 
-                    existedElements.Add(element1);
+                    existedElements.Add(containerElement);
                 }
             }
         }
@@ -600,16 +600,16 @@ public class Page : MonoBehaviour
                         // Languages with no texture are left out of imageLangs.
                         if (pair.Value.texture != null)
                         {
-                            JSONObject bufObj1 = new JSONObject(JSONObject.Type.OBJECT);
-                            bufObj1.AddField("name", pair.Value.texture.name);
+                            JSONObject imageLangObj = new JSONObject(JSONObject.Type.OBJECT);
+                            imageLangObj.AddField("name", pair.Value.texture.name);
 
                             // Когда на странице огромные картинки, то создается запись со свойствами картинки в файле сохранений недопустимо больших размеров
                             Debug.Log("Log component image");
 
-                            bufObj1.AddField("w", pair.Value.w);
-                            bufObj1.AddField("h", pair.Value.h);
+                            imageLangObj.AddField("w", pair.Value.w);
+                            imageLangObj.AddField("h", pair.Value.h);
 
-                            langsObj.AddField(pair.Key, bufObj1);
+                            langsObj.AddField(pair.Key, imageLangObj);
                         }
                     }
 
@@ -954,9 +954,9 @@ public class Page : MonoBehaviour
                 JSONObject pageObj = new JSONObject(JSONObject.Type.OBJECT);
                 subPagesObject.Add(pageObj);
 
-                string testname = pageLeftMenu.leftMenuItems[i].text.rescaleObject.GetComponent<Text>().text;
+                string subPageName = pageLeftMenu.leftMenuItems[i].text.rescaleObject.GetComponent<Text>().text;
 
-                pageObj.AddField("name", StringUtils.inUtfSequence(testname));
+                pageObj.AddField("name", StringUtils.inUtfSequence(subPageName));
 
                 // The url is written only when it is not empty.
                 if (pageLeftMenu.leftMenuItems[i].url != "")
@@ -964,13 +964,13 @@ public class Page : MonoBehaviour
                     pageObj.AddField("url", pageLeftMenu.leftMenuItems[i].url);
                 }
 
-                JSONObject layoutObject_1 = new JSONObject(JSONObject.Type.ARRAY);
-                pageObj.AddField("layout", layoutObject_1);
+                JSONObject subPageLayout = new JSONObject(JSONObject.Type.ARRAY);
+                pageObj.AddField("layout", subPageLayout);
 
                 // Each sub-page layout holds exactly one entry, the serialized container of that
                 // sub-page.
                 JSONObject transObject = serializeElement(container, pageItems);
-                layoutObject_1.Add(transObject);
+                subPageLayout.Add(transObject);
             }
         }
         else
