@@ -1157,9 +1157,9 @@ public class Page : MonoBehaviour
         // set below.
         RectTransform contRectTransform = EditContent.instance.pageOne.GetComponent<Page>().container.GetComponent<RectTransform>();
         var cont = contRectTransform.sizeDelta;
-        foreach (Page pagesList in EditContent.instance.pages)
+        foreach (Page page in EditContent.instance.pages)
         {
-            if (pagesList.template == PageTemplate.GridWithLeftMenu)
+            if (page.template == PageTemplate.GridWithLeftMenu)
             {
                 // With the template on, left-menu sub-page containers are 130 narrower in each
                 // orientation: 930 vs 1060, 779 vs 909, 570 vs 700. Other orientations keep the
@@ -1195,7 +1195,7 @@ public class Page : MonoBehaviour
                     }
                 }
 
-                foreach (UIContainer container in pagesList.transform.GetComponentInChildren<PageLeftMenu>().containers)
+                foreach (UIContainer container in page.transform.GetComponentInChildren<PageLeftMenu>().containers)
                 {
                     // Only containers tagged "ScrollView" are resized.
                     if (container.tag == "ScrollView")
@@ -1205,7 +1205,7 @@ public class Page : MonoBehaviour
                 }
             }
 
-            if (pagesList.container != null)
+            if (page.container != null)
             {
                 // With the template on, the main container is 80 narrower: 1140 instead of 1220.
                 if (isTemplate)
@@ -1216,7 +1216,7 @@ public class Page : MonoBehaviour
                 {
                     cont.x = 1220f;
                 }
-                (pagesList.container.transform as RectTransform).sizeDelta = cont;
+                (page.container.transform as RectTransform).sizeDelta = cont;
             }
             // pageOne's container is written on every pass and ends with the last page's width.
             contRectTransform.sizeDelta = cont;
