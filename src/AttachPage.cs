@@ -45,10 +45,9 @@ public class AttachPage : MonoBehaviour
 		dropdown.ClearOptions();
 		System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
 		list.Add("Нет");
-		GameObject[] array = paginator.pageItems.ToArray();
-		foreach (GameObject gameObject in array)
+		foreach (GameObject pageItem in paginator.pageItems)
 		{
-			list.Add(gameObject.GetComponentInChildren<InputField>().text);
+			list.Add(pageItem.GetComponentInChildren<InputField>().text);
 		}
 		dropdown.AddOptions(list);
 		// SetCurrentButton must run before the object is enabled, or button is null here.
