@@ -30,7 +30,6 @@ public class Paginator : MonoBehaviour
         pg.SetActive(true);
         pg.transform.SetParent(pageSidebar.transform, false);
         pg.transform.SetSiblingIndex(pageItems[at - 1].transform.GetSiblingIndex() + 1);
-        InputField inputField = pg.GetComponentInChildren<InputField>();
         
         Reposition();
 
@@ -71,7 +70,6 @@ public class Paginator : MonoBehaviour
         GameObject pg = Instantiate(pageItemPrefab);
         pg.SetActive(true);
         pg.transform.SetParent(pageSidebar.transform, false);
-        InputField inputField = pg.GetComponentInChildren<InputField>();
         
         Reposition();
 
