@@ -39,7 +39,7 @@ public class LeftMenuBotton : UIButton
         leftPagePanel.containers.RemoveAt(curIndex);
         Page currentPage = leftPagePanel.transform.parent.GetComponent<Page>();
         Paginator paginator = EditContent.instance.pageMenu.GetComponent<Paginator>();
-        var delPageLefetMenus = paginator.pageItems.FindAll((GameObject pageItem) =>
+        var pageItemsOfPage = paginator.pageItems.FindAll((GameObject pageItem) =>
         {
             return pageItem.GetComponent<SwitchButton>().page == currentPage;
         });
@@ -47,8 +47,8 @@ public class LeftMenuBotton : UIButton
         // items by index among the items that share the current page.
         if (curIndex != 0)
         {
-            paginator.pageItems.Remove(delPageLefetMenus[curIndex]);
-            DestroyImmediate(delPageLefetMenus[curIndex]);
+            paginator.pageItems.Remove(pageItemsOfPage[curIndex]);
+            DestroyImmediate(pageItemsOfPage[curIndex]);
             paginator.Reposition();
         }
         Destroy(gameObject);
