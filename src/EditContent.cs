@@ -1036,8 +1036,6 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     public Page getCurrentPage()
     {
         Paginator paginator = pageMenu.GetComponent<Paginator>();
-        Page active_page = null;
-        int i = 0;
         foreach (var item in paginator.pageItems)
         {
             SwitchButton button = item.GetComponent<SwitchButton>();
@@ -1052,10 +1050,9 @@ public class EditContent : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                     return button.parentPage;
                 }
             }
-            i++;
         }
 
-        return active_page;
+        return null;
     }
 
     /// <summary>
