@@ -130,15 +130,21 @@ public class NewsForm : MonoBehaviour {
     /// </summary>
     float RowsHeight() {
         var group = GetComponent<GridLayoutGroup>();
-        int entries = GetComponentsInChildren<NewsItem>(true).Count(i => i != prefab);
-        return (entries + group.constraintCount - 1) / group.constraintCount * (group.cellSize.y + group.spacing.y);
+        return (EntryCount() + group.constraintCount - 1) / group.constraintCount * (group.cellSize.y + group.spacing.y);
+    }
+
+    /// <summary>
+    /// The entries on the form, without the inactive template they are copied from.
+    /// </summary>
+    int EntryCount() {
+        return GetComponentsInChildren<NewsItem>(true).Count(i => i != prefab);
     }
 
     public NewsItem create() {
         // Grows the panel by one row of the current mode when the entry starts a new row, before
         // the entry is added.
         var group = GetComponent<GridLayoutGroup>();
-        if(GetComponentsInChildren<NewsItem>(true).Count(i => i != prefab) % group.constraintCount == 0)
+        if(EntryCount() % group.constraintCount == 0)
             GetComponent<UIElement>().ResizeByY(group.cellSize.y + group.spacing.y);
         var item = Instantiate(prefab);
         item.gameObject.SetActive(true);
